@@ -1,0 +1,103 @@
+using System.Collections;
+using System.Collections.Generic;
+
+using UnityEngine;
+
+[RequireComponent(typeof(AudioSource))]
+[RequireComponent(typeof(AudioListener))]
+public class AudioAssistant : MonoBehaviour {
+	public static AudioAssistant main;
+
+	private AudioSource sfx;
+
+	public AudioClip audioDrop;
+	public AudioClip audioGosterge;
+	public AudioClip audioDeskbell;
+	public AudioClip audioTurnSound;
+	public AudioClip audioHandOver;
+	public AudioClip audioFinishOK;
+	public AudioClip audioNewBoard;
+	public AudioClip audioSitBoard;
+
+
+
+	private string currentTrack;
+
+	private static Dictionary<string, AudioClip> data = new Dictionary<string, AudioClip>();
+	public static bool muteEffect = false;
+
+	private float musicVolume = 0.34f;
+
+	void Awake() {
+		main = this;
+
+		AudioSource[] sources = GetComponents<AudioSource>();
+		sfx = sources[0];
+
+		data.Clear();
+		data.Add("DropSound", audioDrop);
+		data.Add("Gosterge", audioGosterge);
+		data.Add("Deskbell", audioDeskbell);
+		data.Add("TurnSound", audioTurnSound);
+		data.Add("ElBitiris", audioHandOver);
+		data.Add("FinishOK", audioFinishOK);
+		data.Add("NewBoardSound", audioNewBoard);
+		data.Add("SitBoardSound", audioSitBoard);
+
+		muteEffect = (PlayerPrefs.GetInt("MuteEffect") == 1);
+	}
+
+	public void PlayMusic(string track) {
+		if (track != string.Empty) currentTrack = track;
+
+		AudioClip clip = null;
+
+		switch(track) {
+		}
+
+		StartCoroutine(main.CrossFade(clip));
+	}
+
+	IEnumerator CrossFade(AudioClip to) {
+		float delay = 1f;
+
+		if (sfx.clip != null) {
+			while (delay > 0) {
+				sfx.volume = delay * musicVolume;
+				delay -= Time.unscaledDeltaTime;
+				yield return 0;
+			}
+		}
+
+		sfx.clip = to;
+
+		if (to == null) {
+			sfx.Stop();
+			yield break;
+		}
+
+		delay = 0;
+		if(!sfx.isPlaying) sfx.Play();
+		while (delay < 1f) {
+			sfx.volume = delay * musicVolume;
+			delay += Time.unscaledDeltaTime;
+			yield return 0;
+		}
+
+		sfx.volume = musicVolume;
+	}
+
+	public static void Shot(string clip) {
+		if (!muteEffect && data.ContainsKey(clip)) {
+			if(data[clip] == null)
+				return;
+			main.sfx.PlayOneShot(data[clip]);
+		}
+	}
+
+	public static void MuteEffectsButton() {
+		muteEffect = !muteEffect;
+		PlayerPrefs.SetInt("MuteEffect", muteEffect ? 1 : 0);
+		PlayerPrefs.Save();
+	}
+}
