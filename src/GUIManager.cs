@@ -75,7 +75,7 @@ public class GUIManager : MonoBehaviour {
         return activeMenuPanel;
     }
 
-    public void ShowMessage(string message, string title, System.Action cbOk, string textOkBtn = "Tamam", System.Action cbCancel = null, string textCancalBtn = "iptal")
+    public void ShowMessage(string message, string title, System.Action cbOk = null, string textOkBtn = "Tamam", System.Action cbCancel = null, string textCancalBtn = "iptal")
     {
 
         // Returns silently when no panel or dialog is registered, so cbOk is never called.

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Facebook.Unity;
 using SimpleSQL;
-using MiniJSON;
 
 using Newtonsoft.Json;
 

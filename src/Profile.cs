@@ -3,8 +3,6 @@ using SimpleJSON;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using TwitterClient;
-using TwitterClient.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;

@@ -1,7 +1,5 @@
 using Newtonsoft.Json.Linq;
 using SimpleJSON;
-using TwitterClient;
-using TwitterClient.Models;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// Message codes the chat panel sends under.
+/// </summary>
+public enum ReceiveType
+{
+    BroadcastChat = Cmd.SEND_GET_CHAT_MESSAGE
+}

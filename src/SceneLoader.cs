@@ -1,0 +1,40 @@
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Loads scenes by name and remembers the scene loaded before the current one.
+/// </summary>
+public class SceneLoader
+{
+    private static SceneLoader instance;
+    private static string loadedSceneName = string.Empty;
+    private static string prevLoadedSceneName = string.Empty;
+
+    public static SceneLoader Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new SceneLoader();
+            }
+            return instance;
+        }
+    }
+
+    public void LoadScene(string sceneName)
+    {
+        prevLoadedSceneName = loadedSceneName;
+        loadedSceneName = sceneName;
+        SceneManager.LoadScene(sceneName);
+    }
+
+    public static string GetLoadedSceneName()
+    {
+        return loadedSceneName;
+    }
+
+    public static string GetPrevLoadedSceneName()
+    {
+        return prevLoadedSceneName;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Message codes the in-game settings send under.
+/// </summary>
+public class SocketMessageType
+{
+    public const int ChangeTableSettings = Cmd.SEND_SET_OPTIONS;
+}

@@ -1,0 +1,36 @@
+// Stand-in for the game's web API / server (not rebuilt): the player accounts, kept in memory for both the web API and the room server.
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+
+public class Account
+{
+    public string Username, Password, Nick, Avatar;
+    public int Points, Won, Lost, Abandoned;
+    public bool Guest;
+    // The Facebook access token this account was registered with (null for other accounts).
+    public string FacebookToken;
+}
+
+public static class Accounts
+{
+    private static readonly ConcurrentDictionary<string, Account> accounts = new ConcurrentDictionary<string, Account>();
+
+    public static Account Find(string username)
+    {
+        Account account;
+        if (username != null && accounts.TryGetValue(username, out account))
+            return account;
+        return null;
+    }
+
+    // Returns the account stored under its username: the given one, or the one that already had that name.
+    public static Account Add(Account a)
+    {
+        return accounts.GetOrAdd(a.Username, a);
+    }
+
+    public static IEnumerable<Account> All
+    {
+        get { return accounts.Values; }
+    }
+}
