@@ -1,5 +1,17 @@
 // Plays the host's part: the typed commands stand in for the player's taps and drags and for the
-// inspector (set, call, wait, drag, show, quit). Used by Program and by the tests.
+// inspector. Used by Program and by the tests. One command a line:
+//   set Type.member[.member...] value   set a field or property; the value is the rest of the
+//                                       line (string, number, bool, enum name, null, or @path)
+//   call Type.method [args]             call a method (public or not) with that many arguments;
+//                                       "double quotes" keep blanks in one argument
+//   wait seconds                        run frames for that many game seconds
+//   drag path path                      press on the first object's position, release on the second's
+//   show                                the scene's name and every active Text with its path
+//   quit
+// A path starts with a type name - its first component on an active object (else on an inactive
+// one), or its static members for a class that is not a component - or, when no type has that
+// name, with a GameObject's name. Members may be indexed: BoardManager.slots[3].
+// After every command but wait and quit one frame runs. Failures print `error: ...`.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -91,6 +103,7 @@ public sealed class Commands
         string path = FirstWord(rest, out string valueText);
         Segment last;
         Node parent = ResolveParent(path, out last);
+        CheckNotNull(parent, last.Name);
         if (last.Indexes.Count == 0)
         {
             MemberInfo member = FindMember(parent.Type, last.Name, parent.Value == null);
@@ -139,6 +152,7 @@ public sealed class Commands
         }
         Segment last;
         Node target = ResolveParent(words[0], out last);
+        CheckNotNull(target, last.Name);
         List<string> arguments = words.Skip(1).ToList();
 
         List<MethodInfo> candidates = new List<MethodInfo>();
@@ -280,6 +294,7 @@ public sealed class Commands
     {
         public object Value;
         public Type Type;
+        public bool IsStatic;
     }
 
     sealed class Segment
@@ -345,14 +360,27 @@ public sealed class Commands
         return node;
     }
 
+    /// <summary>The first segment names a type (its first component in the scene, or its
+    /// static members) or, when no type has that name, a GameObject by name.</summary>
     static Node Root(Segment segment)
     {
         Type type = FindType(segment.Name);
-        Node node = new Node { Type = type };
+        if (type == null)
+        {
+            GameObject go = FindObject(segment.Name);
+            Node named = new Node { Value = go, Type = typeof(GameObject) };
+            foreach (int index in segment.Indexes)
+            {
+                named = Element(named, index);
+            }
+            return named;
+        }
+        Node node = new Node { Type = type, IsStatic = true };
         if (typeof(Component).IsAssignableFrom(type))
         {
             node.Value = FindComponent(type);
             node.Type = node.Value.GetType();
+            node.IsStatic = false;
         }
         foreach (int index in segment.Indexes)
         {
@@ -373,10 +401,19 @@ public sealed class Commands
 
     static Node Member(Node node, string name)
     {
+        CheckNotNull(node, name);
         MemberInfo member = FindMember(node.Type, name, node.Value == null);
         object value = member is FieldInfo field ? field.GetValue(node.Value) : ((PropertyInfo)member).GetValue(node.Value);
         Type declared = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
         return new Node { Value = value, Type = value != null ? value.GetType() : declared };
+    }
+
+    static void CheckNotNull(Node node, string member)
+    {
+        if (node.Value == null && !node.IsStatic)
+        {
+            throw new InvalidOperationException("null where " + member + " is wanted");
+        }
     }
 
     static Node Element(Node node, int index)
@@ -429,11 +466,33 @@ public sealed class Commands
                 }
             }
         }
-        if (found == null)
-        {
-            throw new InvalidOperationException("no type " + name);
-        }
         return found;
+    }
+
+    /// <summary>The first active GameObject of that name, else the first inactive one.</summary>
+    static GameObject FindObject(string name)
+    {
+        GameObject inactive = null;
+        foreach (GameObject go in EngineHost.AllObjects.ToList())
+        {
+            if (go == null || go.name != name)
+            {
+                continue;
+            }
+            if (go.activeInHierarchy)
+            {
+                return go;
+            }
+            if (inactive == null)
+            {
+                inactive = go;
+            }
+        }
+        if (inactive == null)
+        {
+            throw new InvalidOperationException("no type or object named " + name);
+        }
+        return inactive;
     }
 
     /// <summary>The first component of that type on an active object; if none is active, the

@@ -169,12 +169,17 @@ static class GameScene
     {
         GameObject boardRoot = board.gameObject;
 
-        // Table commands before a hand is dealt and after the match: leave, change table.
+        // The top bar: leave the table, open the chat.
+        GameObject topBar = SceneKit.Child(root, "UIGameTopBar", 0f, 0f);
+        board.uiGameTopBar = topBar.AddComponent<UIGameTopBar>();
+        SceneKit.TapButton(topBar, "btnLeave", boardRoot, "OnClickedLeaveBoardRequest", 1190f, 680f);
+        SceneKit.TapButton(topBar, "btnChat", boardRoot, "OnClickedChatButton", 90f, 680f);
+
+        // Shown before a hand is dealt and after the match: change table. Going double shows
+        // during a hand.
         hud.CPBottomCommands = SceneKit.Child(root, "CPBottomCommands", 0f, 0f);
-        SceneKit.TapButton(hud.CPBottomCommands, "btnLeave", boardRoot, "OnClickedLeaveBoardRequest", 1190f, 680f);
-        SceneKit.TapButton(hud.CPBottomCommands, "btnChangeBoard", boardRoot, "OnClickedChangeBoardRequest", 1020f, 680f);
+        SceneKit.TapButton(hud.CPBottomCommands, "btnChangeBoard", boardRoot, "OnClickedChangeBoardRequest", 640f, 260f);
         hud.goBtnCifteGit = SceneKit.TapButton(root, "btnCifteGit", boardRoot, "OnClickedToCifteGit", 1180f, 280f, false).gameObject;
-        SceneKit.TapButton(root, "btnChat", boardRoot, "OnClickedChatButton", 90f, 680f);
 
         hud.goDoubleIndicators = new GameObject[4];
         for (int i = 0; i < 4; i++)
@@ -189,7 +194,7 @@ static class GameScene
         hud.goGameOver = SceneKit.Child(root, "GameOver", 640f, 360f, false);
         hud.txtGameOverTitle = SceneKit.Label(hud.goGameOver, "txtGameOverTitle", 0f, 100f);
         hud.txtGameOverMessage = SceneKit.Label(hud.goGameOver, "txtGameOverMessage", 0f, 20f);
-        SceneKit.TapButton(hud.goGameOver, "btnClose", root, "CloseGameOver", 0f, -100f);
+        SceneKit.TapButton(hud.goGameOver, "btnClose", root, "CloseGameOver", 200f, -100f);
 
         // Chat: the unread badge (shared by BoardManager and the chat panel) and the balloons of
         // the other three seats.
@@ -202,7 +207,6 @@ static class GameScene
         board.goLeftPlayerChatBaloon = Baloon(root, "LeftPlayerChatBaloon", 180f, 420f);
 
         board.showHand = ShowHandPanel(root);
-        board.uiGameTopBar = SceneKit.Child(root, "UIGameTopBar", 640f, 700f).AddComponent<UIGameTopBar>();
         board.profilePop = Panels.Profile(root);
         board.goChatPanel = Panels.Chat(root, unread, unreadCount).gameObject;
         UISettingsInGame settings = Panels.SettingsInGame(root);

@@ -1,11 +1,11 @@
 // Plays the host's part: the MainMenu scene (build index 1): the player's nick, score and avatar,
-// the daily bonus, the online count, the rotating menu (ParallaxMenu) whose six items are tap
-// buttons, and the popups opened from here.
+// the daily bonus, the online count, the rotating menu (ParallaxMenu), a row of tap buttons and
+// the popups opened from here.
 using UnityEngine;
 
 static class MainMenuScene
 {
-    /// <summary>The rotating menu's items: object name and the MainMenu method a tap on it sends.</summary>
+    /// <summary>The tap buttons: object name and the MainMenu method a tap on it sends.</summary>
     public static readonly string[,] MenuItems =
     {
         { "btnHemenOyna", "OnHemenOynaPressed" },
@@ -28,13 +28,20 @@ static class MainMenuScene
         menu.avatarImage = SceneKit.Picture(root, "avatarImage", 80f, 660f);
         menu.playerCount = SceneKit.Label(root, "playerCount", 1150f, 680f);
 
-        // ParallaxMenu places its children on a circle around itself in Start.
-        GameObject parallax = SceneKit.Child(root, "ParallaxMenu", 640f, 360f);
+        // ParallaxMenu places its six items on a circle around itself in Start and turns them
+        // by horizontal drags.
+        GameObject parallax = SceneKit.Child(root, "ParallaxMenu", 640f, 380f);
         menu.parallaxMenu = parallax.AddComponent<ParallaxMenu>();
         menu.parallaxMenu.menuPanel = menu;
+        for (int i = 0; i < 6; i++)
+        {
+            SceneKit.Picture(parallax, "Item" + i);
+        }
+
+        // The menu's tap buttons, in a row along the bottom.
         for (int i = 0; i < MenuItems.GetLength(0); i++)
         {
-            SceneKit.TapButton(parallax, MenuItems[i, 0], root, MenuItems[i, 1], 0f, 0f);
+            SceneKit.TapButton(root, MenuItems[i, 0], root, MenuItems[i, 1], 140f + 200f * i, 60f);
         }
 
         menu.goDailybonus = SceneKit.Child(root, "DailyBonus", 640f, 560f);

@@ -50,8 +50,6 @@ public static class Constants
         callback(sprite, path);
     }
 
-    // FindSomewheretoSit(object) and GetImageTexture(string, Action<Sprite, string>) are written by
-    // the rooms and web parts.
 
     /// <summary>
     /// Asks to sit at a public table of the room: an empty seat at a table that has not started

@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 public class SceneLoader
 {
     private static SceneLoader instance;
-    private static string loadedSceneName = string.Empty;
     private static string prevLoadedSceneName = string.Empty;
 
     public static SceneLoader Instance
@@ -23,14 +22,13 @@ public class SceneLoader
 
     public void LoadScene(string sceneName)
     {
-        prevLoadedSceneName = loadedSceneName;
-        loadedSceneName = sceneName;
+        prevLoadedSceneName = GetLoadedSceneName();
         SceneManager.LoadScene(sceneName);
     }
 
     public static string GetLoadedSceneName()
     {
-        return loadedSceneName;
+        return SceneManager.GetActiveScene().name;
     }
 
     public static string GetPrevLoadedSceneName()

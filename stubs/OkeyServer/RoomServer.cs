@@ -92,6 +92,12 @@ public sealed partial class RoomServer
     public int Port { get; private set; }
 
     /// <summary>
+    /// Multiplies every wait of the server (bots taking seats and moving, the start countdown,
+    /// the pause between rounds); a test may make the bots quicker with, say, 0.1.
+    /// </summary>
+    public double DelayScale { get; set; } = 1;
+
+    /// <summary>
     /// port 0 takes any free port; Port tells which after Start.
     /// </summary>
     public RoomServer(int port)
@@ -216,7 +222,7 @@ public sealed partial class RoomServer
 
     private void Schedule(double seconds, Action work)
     {
-        scheduled.Add(new KeyValuePair<DateTime, Action>(DateTime.UtcNow.AddSeconds(seconds), work));
+        scheduled.Add(new KeyValuePair<DateTime, Action>(DateTime.UtcNow.AddSeconds(seconds * DelayScale), work));
     }
 
     private IEnumerable<RoomSession> InRoom

@@ -3,7 +3,7 @@ using System;
 
 public sealed class ServerHost : IDisposable
 {
-    private RoomServer roomServer;
+    public RoomServer Rooms { get; private set; }
     private WebApi webApi;
 
     public int HttpPort, TcpPort;
@@ -14,9 +14,9 @@ public sealed class ServerHost : IDisposable
     public static ServerHost Start(int httpPort = 0, int tcpPort = 0)
     {
         ServerHost host = new ServerHost();
-        host.roomServer = new RoomServer(tcpPort);
-        host.roomServer.Start();
-        host.TcpPort = host.roomServer.Port;
+        host.Rooms = new RoomServer(tcpPort);
+        host.Rooms.Start();
+        host.TcpPort = host.Rooms.Port;
         host.webApi = new WebApi(httpPort, host.TcpPort);
         host.HttpPort = host.webApi.Port;
         return host;
@@ -25,6 +25,6 @@ public sealed class ServerHost : IDisposable
     public void Dispose()
     {
         webApi.Dispose();
-        roomServer.Stop();
+        Rooms.Stop();
     }
 }

@@ -458,5 +458,15 @@ namespace UnityEngine.SceneManagement
         {
             EngineHost.RequestScene(sceneName);
         }
+
+        public static Scene GetActiveScene()
+        {
+            return new Scene { name = EngineHost.LoadedSceneName ?? string.Empty };
+        }
+    }
+
+    public struct Scene
+    {
+        public string name;
     }
 }
