@@ -162,6 +162,14 @@ static class Panels
         chat.inRoomSliderContent = SceneKit.Content(chat.onBoardUsersContainer, "Content", 200f);
         chat.inRoomListItem = Assets.InRoomListItem;
 
+        // The ready-made messages; each one's button sends its Text to InstantMessageClicked.
+        chat.InstantMessageContainer = SceneKit.Child(go, "InstantMessages", 0f, -300f);
+        string[] instantMessages = { "Merhaba", "İyi oyunlar", "Teşekkürler" };
+        for (int i = 0; i < instantMessages.Length; i++)
+        {
+            SceneKit.Label(chat.InstantMessageContainer, "InstantMessage" + i, -200f + 200f * i, 0f, instantMessages[i]);
+        }
+
         chat.goUnreadBoardChatNotification = unread;
         chat.txtUnreadBoardChatCount = unreadCount;
         return chat;

@@ -238,7 +238,5 @@ public partial class GameManager : MonoBehaviour
 
         dbManager.Execute("CREATE TABLE IF NOT EXISTS PrivateChat (mid INTEGER PRIMARY KEY AUTOINCREMENT, SendDate INTEGER, IdAccount TEXT, IdSender TEXT, IsPublic INTEGER, Subject TEXT, Message TEXT, IsSent INTEGER, IsRead INTEGER, SessionId INTEGER)");
         dbManager.Execute("CREATE TABLE IF NOT EXISTS PrivateChatList (_id INTEGER PRIMARY KEY AUTOINCREMENT, me TEXT, user_name TEXT, creatingDate INTEGER)");
-        dbManager.Execute("CREATE TABLE IF NOT EXISTS WeaponType (WeaponTypeID INTEGER PRIMARY KEY, Description TEXT)");
-        dbManager.Execute("CREATE TABLE IF NOT EXISTS Weapon (WeaponID INTEGER PRIMARY KEY, WeaponName TEXT, Damage REAL, Cost REAL, Weight REAL, WeaponTypeID INTEGER)");
     }
 }

@@ -579,7 +579,8 @@ public partial class GameManager
     }
 
     /// <summary>
-    /// type;tableId;username;avatar;privateData;profaneWord;-;message (type 1 lobby, 2 table).
+    /// type;tableId;username;avatar;privateData;profaneWord;-;message (type 1 lobby, 2 table), or
+    /// 3;-1;username;avatar;privateData;profaneWord;addressee;message (private: kept in PrivateChat).
     /// </summary>
     private void OnChat(string[] fields)
     {
@@ -587,7 +588,16 @@ public partial class GameManager
         if (chatType == 2 && !IsMyTable(fields[1]))
             return;
         string message = string.Join(";", fields, 7, fields.Length - 7);
-        ChatPanel.appendText(fields[2], message, chatType);
+        Chat chat = ChatPanel.appendText(fields[2], message, chatType);
+        if (chatType == 3 && chat != null)
+        {
+            PrivateChat received = new PrivateChat();
+            received.SendDate = DateTime.Now.Ticks;
+            received.IdAccount = Constants.profile.un;
+            received.IdSender = fields[2];
+            received.Message = chat.chatMessage;
+            PrivateChat.InsertMessage(received);
+        }
     }
 
     private void OnInvited(int tableId, string inviter)

@@ -128,7 +128,7 @@ public class PrivateChat
 
     public static List<string> LoadDistinct(string me, int limit = 0)
     {
-        string sql = @"SELECT DISTINCT IdAccount FROM (SELECT DISTINCT IdAccount, SendDate FROM  PrivateChat where IdSender=? UNION SELECT DISTINCT IdSender, SendDate FROM  PrivateChat where IdAccount=?) ORDER BY SendDate DESC";
+        string sql = @"SELECT IdAccount FROM (SELECT IdAccount, SendDate FROM  PrivateChat where IdSender=? UNION SELECT IdSender, SendDate FROM  PrivateChat where IdAccount=?) GROUP BY IdAccount ORDER BY MAX(SendDate) DESC";
 
         if (limit > 0)
         {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -53,6 +54,41 @@ public class UIPrivateChatPanel : MonoBehaviour
     {
         otherAccount = account;
         PrivateChat.SetAllMessagesRead(Constants.profile.un, account);
+        Refresh();
+    }
+
+    /// <summary>
+    /// Sends the message to the opened conversation's player as a type 3 chat, whose addressee
+    /// takes the field the room chats leave as "-", and keeps it as sent and read.
+    /// </summary>
+    public void SendPrivateMessage(string message)
+    {
+        if (string.IsNullOrEmpty(otherAccount) || string.IsNullOrEmpty(message))
+        {
+            return;
+        }
+        string me = Constants.profile.un;
+        string[] wordCheck = ChatPanel.checkWords(message);
+        SocketController.getInstance().SendMessageToServer((int)ReceiveType.BroadcastChat,
+            "3;-1;" + me + ";-1;" + wordCheck[2] + ";" + wordCheck[1] + ";" + otherAccount + ";" + wordCheck[0]);
+
+        PrivateChat sent = new PrivateChat();
+        sent.SendDate = DateTime.Now.Ticks;
+        sent.IdAccount = otherAccount;
+        sent.IdSender = me;
+        sent.Message = wordCheck[0];
+        sent.IsSent = 1;
+        sent.IsRead = 1;
+        PrivateChat.InsertMessage(sent);
+    }
+
+    public void DeleteConversation(string account)
+    {
+        PrivateChat.DeleteConversation(Constants.profile.un, account);
+        if (otherAccount == account)
+        {
+            otherAccount = string.Empty;
+        }
         Refresh();
     }
 

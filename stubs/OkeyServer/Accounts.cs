@@ -7,6 +7,8 @@ public class Account
     public string Username, Password, Nick, Avatar;
     public int Points, Won, Lost, Abandoned;
     public bool Guest;
+    // The paid package's end, "dd.MM.yyyy HH:mm:ss" (empty: not paid); the profile's paid_exp.
+    public string PaidExpire;
     // The Facebook access token this account was registered with (null for other accounts).
     public string FacebookToken;
 }

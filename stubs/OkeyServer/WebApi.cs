@@ -328,7 +328,7 @@ public sealed class WebApi : IDisposable
             un = account.Username,
             supernick = account.Nick ?? string.Empty,
             use_supernick = string.IsNullOrEmpty(account.Nick) ? "0" : "1",
-            paid_exp = string.Empty,
+            paid_exp = account.PaidExpire ?? string.Empty,
             avatar = account.Avatar,
             super_exp = string.Empty,
             charismatic_expire = string.Empty,
