@@ -93,6 +93,8 @@ static class Panels
         popup.sliderBoardType = SceneKit.Steps(go, "sliderBoardType", 2f, 0f, -60f);
         popup.boardTypeToolTip = SceneKit.Child(go, "boardTypeToolTip", 137f, -30f);
         SceneKit.Label(popup.boardTypeToolTip, "Text");
+        popup.sliderHandCount.onValueChanged.AddListener(value => popup.slideHandCount(popup.sliderHandCount));
+        popup.sliderBoardType.onValueChanged.AddListener(value => popup.slideBoardType(popup.sliderBoardType));
         SceneKit.TapButton(go, "btnKur", go, "CrateBoard", 0f, -160f);
         return popup;
     }

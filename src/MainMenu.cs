@@ -233,8 +233,7 @@ public class MainMenu : MenuPanel
     }
 
     public void openCreateBoard() {
-        TableListPositionControl.snapping++;
-        goMasaKur.SetActive(true);
+        goMasaKur.GetComponent<UICreateBoard>().Open();
     }
 
     #endregion

@@ -81,7 +81,9 @@ public class MasaKurPopup : Popup {
 
 	public void Kur() {
 		Close();
-		SocketController.getInstance().SendMasaKur(false);
+		int[] options = GetOptions();
+		// The privacy list starts at 0 (Açık), the table type at 1 (PUBLIC).
+		SocketController.getInstance().SendMasaKur(false, new int[] { options[0], options[1] + 1, options[2], options[3] });
 	}
 
 

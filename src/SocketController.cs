@@ -94,7 +94,15 @@ public class SocketController
     /// </summary>
     public void SendMasaKur(bool firstRound)
     {
-        int[] options = UICreateBoard.GetOptions();
+        SendMasaKur(firstRound, UICreateBoard.GetOptions());
+    }
+
+    /// <summary>
+    /// options: hand count index, table type (1 public, 2 private, 3 protected), indicator index
+    /// (0 with indicator), partner index (1 with partner).
+    /// </summary>
+    public void SendMasaKur(bool firstRound, int[] options)
+    {
         int[] matchLengths = new int[] { 2, 5, 7, 11, 15, 21 };
         int matchLength = matchLengths[Math.Max(0, Math.Min(matchLengths.Length - 1, options[0]))];
         // Index 0 of the indicator choice means "with indicator"; option 4 is 3 for partner games.

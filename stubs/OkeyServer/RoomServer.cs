@@ -17,7 +17,7 @@ using Newtonsoft.Json.Linq;
 //   4   SEND_GET_CHAT_MESSAGE      type;tableId;username;avatar;privateData;profaneWord;-;message (type 1 lobby, 2 table)
 //   7   SEND_INVITE_REQUEST        tableId;username
 //   8   SEND_CREATE_TABLE_REQUEST  firstRound(1/0);1=type;3=matchLength;4=partner;6=silent;7=indicator;12=hostsRack
-//   9   SEND_JOIN                  tableId;side;false   or   tableId;side;9 (take a bot's seat)
+//   9   SEND_JOIN                  tableId;side;false   or   tableId;side;9 (take a bot's seat); side 7 watches
 //   11  SEND_STANDUP_REQUEST       tableId                                   leave without losing points?
 //   12  SEND_SET_OPTIONS           tableId;key=value
 //   13  KICK_IDLE_USER             tableId                                   three timed-out turns: leave
@@ -290,6 +290,12 @@ public sealed partial class RoomServer
                     int side = int.Parse(fields[1]) - 3;
                     if (side >= 0 && side < 4 && (table.Seats[side] == null || table.IsBot[side]))
                         SeatHuman(table, side, session);
+                    else if (side == 4)
+                    {
+                        table.Listeners.Add(session.Username);
+                        session.TableId = table.Id;
+                        BroadcastRoom(Cmd.SIT_TABLE, table.Id + ";" + session.Username + ";7");
+                    }
                 }
                 break;
             case Cmd.SEND_USER_ACTION:
@@ -580,6 +586,7 @@ public sealed partial class RoomServer
             }
         }
         BroadcastRoom(Cmd.SEND_DELETE_USER_FROM_TABLE, table.Id + ";" + session.Username + ";7;" + kickedText);
+        table.Listeners.Remove(session.Username);
         session.TableId = 0;
 
         if (!table.HasHumans)

@@ -23,6 +23,10 @@ public sealed class ServerTable
     public readonly string[] Seats = new string[4];
     public readonly bool[] IsBot = new bool[4];
     /// <summary>
+    /// The watchers (JoinType NONE).
+    /// </summary>
+    public readonly List<string> Listeners = new List<string>();
+    /// <summary>
     /// Option key to value, the keys TableData.SetOption knows (1 type, 2 game type, 3 match
     /// length, 4 partner (3 = with partner), 6 silent, 7 indicator, 12 host's rack).
     /// </summary>
@@ -126,7 +130,7 @@ public sealed class ServerTable
             ["id"] = Id,
             ["host"] = Owner,
             ["gamers"] = gamers,
-            ["listeners"] = string.Empty,
+            ["listeners"] = string.Concat(Listeners.Select(x => x + ";")),
             ["options"] = options,
             ["multiplier"] = 1,
             ["started"] = Started
