@@ -106,7 +106,7 @@ public class Register : MonoBehaviour
         {
             // Each failed check replaces text, so only the last failed rule is shown, though all
             // of them are checked.
-            if (data.namesurname == string.Empty)
+            if (data.namesurname.Trim() == string.Empty)
             {
                 Tools.Log("Ad Soyad boş geçilemez", true);
                 text = "Ad Soyad alanı boş geçilemez.";

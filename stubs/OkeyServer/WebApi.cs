@@ -366,7 +366,7 @@ public sealed class WebApi : IDisposable
 
     private string SupportMail(Dictionary<string, string> fields)
     {
-        if (string.IsNullOrEmpty(Field(fields, "sikayet")))
+        if (string.IsNullOrWhiteSpace(Field(fields, "sikayet")))
             return Json(new { status = "0", error = "Şikayet metni boş.", source = "supportMail" });
         Console.WriteLine("support mail from " + Field(fields, "un") + ": " + Field(fields, "sikayetBasligi") + " / " + Field(fields, "sikayet"));
         return Json(new { status = "1", error = string.Empty });

@@ -64,7 +64,7 @@ namespace UnityEngine
         public bool isActiveAndEnabled => enabledValue && gameObjectValue.activeInHierarchy;
     }
 
-    // World position is the parent's position plus localPosition (rotation and scale of parents are ignored).
+    // World position is the parent's position plus localPosition turned by the parent's rotation (parents' scale is ignored).
     public class Transform : Component, IEnumerable
     {
         internal Transform parentValue;
@@ -82,8 +82,8 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentValue == null ? localPosition : parentValue.position + localPosition; }
-            set { localPosition = parentValue == null ? value : value - parentValue.position; }
+            get { return parentValue == null ? localPosition : parentValue.position + parentValue.rotation * localPosition; }
+            set { localPosition = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * (value - parentValue.position); }
         }
 
         public Vector3 lossyScale
