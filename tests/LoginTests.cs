@@ -59,9 +59,7 @@ public class LoginTests
     [InlineData("fb-new-token", "facebook_")]
     public void FacebookLoginReachesMainMenu(string token, string username)
     {
-        Account known = WebApi.NewAccount("fbuser", string.Empty, false);
-        known.FacebookToken = "fb-known-token";
-        Accounts.Add(known);
+        Accounts.Add(WebApi.NewAccount("fbuser", string.Empty, false)).FacebookToken = "fb-known-token";
         FB.TestToken = token;
         try
         {
@@ -127,8 +125,7 @@ public class LoginTests
         Assert.Equal("secret1", Accounts.Find("newplayer").Password);
     }
 
-    // Login.Start shows the version, then asks for an update when the API has a newer one and
-    // tells when there is no network.
+    // Login.Start: a newer version on the API asks for an update; no network shows a message.
     [Theory]
     [InlineData("9.9", NetworkReachability.ReachableViaLocalAreaNetwork, "Oyunun yeni bir sürümü var. Lütfen güncelleyiniz.")]
     [InlineData("1.421", NetworkReachability.NotReachable, "İnternet bağlantınızı kontrol ediniz.")]
