@@ -82,9 +82,10 @@ public partial class GameManager
         }
         else if (IsConnected())
         {
-            // The resume job: the turn time already used, then the whole board again.
-            SocketController.getInstance().SendMessageToServer(Cmd.MOBILE_AWAKE, tableId);
+            // The whole board again, then the turn time already used: the board's answer starts
+            // the turn timer at full time, the awake answer then sets what is left.
             SocketController.getInstance().SendMessageToServer(Cmd.SEND_LAST_INFO_REQUEST, tableId);
+            SocketController.getInstance().SendMessageToServer(Cmd.MOBILE_AWAKE, tableId);
         }
     }
 

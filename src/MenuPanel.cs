@@ -409,15 +409,17 @@ public class MenuPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Asked when leaving during a game. kaptan is the player who decides on a leave without
-    /// losing points; when it is a person, a second question offers to ask them first (the answer
-    /// comes back through BoardManager), otherwise the player leaves losing points.
+    /// Asked when leaving during a game, naming kaptan, the player the table is left to, who also
+    /// decides on a leave without losing points; when it is a person, a second question offers to
+    /// ask them first (the answer comes back through BoardManager), otherwise the player leaves
+    /// losing points.
     /// </summary>
     public void ShowExitGameDialog(Profile kaptan)
     {
         if (dialog == null) return;
 
-        dialog.ShowMessage("Oyun devam ederken masadan kalkmak istediğinize emin misiniz?", "Uyarı", () =>
+        string taker = kaptan != null ? " Masa " + kaptan.GetNick() + " oyuncusuna kalacak." : string.Empty;
+        dialog.ShowMessage("Oyun devam ederken masadan kalkmak istediğinize emin misiniz?" + taker, "Uyarı", () =>
         {
             if (kaptan == null || kaptan.isBot)
             {
