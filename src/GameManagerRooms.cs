@@ -483,7 +483,8 @@ public partial class GameManager
     {
         if (fields[0] == "table")
         {
-            Constants.tablesInRoom.TryRemove(int.Parse(fields[1]));
+            // The carousel may still hold the closed table (its players' leaves came first).
+            if (Constants.tablesInRoom.TryRemove(int.Parse(fields[1])) && OnTablesReceived != null) OnTablesReceived();
         }
         else if (Constants.profile == null || fields[1] != Constants.profile.un)
         {
