@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // The TablesMenu scene: the room's tables in the carousel, kept up to date, filtered and turned,
@@ -52,6 +51,8 @@ public class TablesTests
         play.Run("call MainMenu.GoRoomSelection");
         play.WaitUntil(() => play.Scene == "TablesMenu" && GameManager.Instance.IsPlayerInRoom());
         play.WaitUntil(() => Constants.tablesInRoom.GetValues().Count(t => !t.AreSeatsEmpty()) == tables);
+        // SitTable drops taps in the first two seconds of the game's clock.
+        play.Run("wait 2");
     }
 
     static TableItemView Card(int order) => (TableItemView)TableListPositionControl.Instance.GetListBoxItemByOrder(order);
@@ -100,5 +101,156 @@ public class TablesTests
         // The last player going closes the table: its card goes too.
         bob.Close();
         play.WaitUntil(() => Ids() == ",,");
+    }
+
+    /// <summary>Table 1 (bob's, with these options) filled by bots, then table 2 (carol's, no
+    /// partner) where bots never come; alice watches both in the carousel.</summary>
+    static Other BotsAtOneTableNoneAtTheOther(Play play, string firstOptions)
+    {
+        new Other(play, "bob", firstOptions);
+        EnterTables(play, 1);
+        play.WaitUntil(() => Constants.tablesInRoom.GetValues()[0].GetBotCount() == 3);
+        play.Server.Rooms.DelayScale = 1000;
+        Other carol = new Other(play, "carol", Single);
+        play.WaitUntil(() => Ids() == "1,2,");
+        return carol;
+    }
+
+    [Fact]
+    public void FiltersNarrowTheCarouselAlsoWhenATableChanges()
+    {
+        using Play play = Start(0.01);
+        Other carol = BotsAtOneTableNoneAtTheOther(play, Partner);
+
+        play.Run("call UITopBar.SetEsFilter 1");
+        Assert.Equal(",1,", Ids());
+        play.Run("call UITopBar.SetEsFilter 2");
+        Assert.Equal(",2,", Ids());
+        carol.Send(Cmd.SEND_SET_OPTIONS, "2;4=3");
+        play.WaitUntil(() => Ids() == ",,");
+        carol.Send(Cmd.SEND_SET_OPTIONS, "2;4=0");
+        play.WaitUntil(() => Ids() == ",2,");
+
+        play.Run("call UITopBar.SetEsFilter 0", "call UITopBar.SetRobotFilter 1");
+        Assert.Equal(",2,", Ids());
+        play.Run("call UITopBar.SetRobotFilter 2");
+        Assert.Equal(",1,", Ids());
+    }
+
+    [Fact]
+    public void DraggingTheRightCardToTheCentreBringsTheNextTable()
+    {
+        using Play play = Start();
+        foreach (string name in new[] { "bob", "carol", "dave", "erin" })
+            new Other(play, name, Single);
+        EnterTables(play, 4);
+        play.WaitUntil(() => Ids() == "4,3,2");
+
+        play.Run("drag TableListPositionControl.listBoxes[2] TableListPositionControl.listBoxes[1]", "wait 4");
+        Assert.Equal("3,2,1", Ids());
+        Assert.Equal("bob", Name(Card(2), JoinType.SOUTH));
+        play.Run("drag TableListPositionControl.listBoxes[2] TableListPositionControl.listBoxes[1]", "wait 4");
+        Assert.Equal("2,1,4", Ids());
+    }
+
+    static void WaitForGame(Play play) => play.WaitUntil(() => play.Scene == "Game" && BoardManager.instance != null);
+
+    static string Seat(JoinType seat) => Constants.tableData.GetPlayerNameByPosition(seat - JoinType.SOUTH);
+
+    [Fact]
+    public void SittingAtAFreeSeatLoadsTheGame()
+    {
+        using Play play = Start();
+        new Other(play, "bob", Single);
+        EnterTables(play, 1);
+
+        play.Run("call TableListPositionControl.listBoxes[1].SitTable 4");
+
+        WaitForGame(play);
+        play.WaitForText("SeatView0/usernameText: alice");
+        Assert.Equal("alice", Seat(JoinType.EAST));
+    }
+
+    [Fact]
+    public void SittingAtABotsSeatTakesItOver()
+    {
+        using Play play = Start(0.01);
+        new Other(play, "bob", Single);
+        EnterTables(play, 1);
+        play.WaitUntil(() => Name(Card(1), JoinType.EAST).StartsWith("Robot"));
+
+        play.Run("call TableListPositionControl.listBoxes[1].SitTable 4");
+
+        WaitForGame(play);
+        play.WaitUntil(() => Seat(JoinType.EAST) == "alice");
+    }
+
+    [Fact]
+    public void AProtectedTableIsNotSatAtWithoutAnInvitation()
+    {
+        using Play play = Start();
+        new Other(play, "bob", "1=3;3=5;4=0;7=1");
+        EnterTables(play, 1);
+
+        play.Run("call TableListPositionControl.listBoxes[1].SitTable 4", "wait 1");
+
+        Assert.Contains("davet edilmeden oturamazsınız", play.Show());
+        Assert.Null(Constants.tableData);
+    }
+
+    [Fact]
+    public void APlaceholderSeatCreatesANewTable()
+    {
+        using Play play = Start();
+        EnterTables(play, 0);
+
+        play.Run("call TableListPositionControl.listBoxes[1].SitTable 3");
+
+        WaitForGame(play);
+        // The table the placeholder card promised: two hands, with the indicator.
+        Assert.Equal("alice", Constants.tableData.Owner);
+        Assert.Equal(2, Constants.tableData.MatchLenght);
+        Assert.True(Constants.tableData.withGosterge);
+    }
+
+    [Fact]
+    public void PlayNowPrefersAFreeSeatToABotsSeat()
+    {
+        using Play play = Start(0.01);
+        BotsAtOneTableNoneAtTheOther(play, Single);
+
+        play.Run("drag btnPlayNow btnPlayNow");
+
+        WaitForGame(play);
+        Assert.Equal(2, Constants.tableData.tableId);
+        Assert.Equal("alice", Seat(JoinType.EAST));
+    }
+
+    [Fact]
+    public void PlayNowWithOnlyAProtectedTableCreatesOne()
+    {
+        using Play play = Start();
+        new Other(play, "bob", "1=3;3=5;4=0;7=1");
+        EnterTables(play, 1);
+
+        play.Run("drag btnPlayNow btnPlayNow");
+
+        WaitForGame(play);
+        Assert.Equal("alice", Constants.tableData.Owner);
+    }
+
+    [Fact]
+    public void PlayNowFromTheMainMenuSitsDownAndLeavingReturnsThere()
+    {
+        using Play play = Start();
+        new Other(play, "bob", Single);
+
+        play.Run("drag btnHemenOyna btnHemenOyna");
+
+        WaitForGame(play);
+        Assert.Equal(1, Constants.tableData.tableId);
+        Assert.True(Constants.connectedWithPlayNow);
+        play.Run("drag btnLeave btnLeave");
+        play.WaitUntil(() => play.Scene == "MainMenu");
     }
 }
