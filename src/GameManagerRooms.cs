@@ -379,6 +379,9 @@ public partial class GameManager
                         Profile shown = Constants.GetProfileByUsername(fields[0]);
                         if (shown != null) ApplyStats(shown, fields);
                         ObserverCenter.Instance.PostNotification("OnProfile", fields);
+                        // In the menus no board listens: the menu's own profile popup shows it.
+                        MenuPanel menu = SceneLoader.GetLoadedSceneName() == "Game" ? null : GUIManager.Instance.GetMenuPanel();
+                        if (menu != null && menu.profilePop != null) menu.profilePop.OnProfileReceived(fields);
                     }
                     break;
                 case Cmd.GO_DOUBLE:

@@ -9,6 +9,9 @@ public class Account
     public bool Guest;
     // The Facebook access token this account was registered with (null for other accounts).
     public string FacebookToken;
+    // Package expiry dates ("dd.MM.yyyy HH:mm:ss", empty: none) and the private rooms open to this account.
+    public string PaidExpire = string.Empty, SuperExpire = string.Empty, CharismaticExpire = string.Empty;
+    public List<string> PrivateRooms = new List<string>();
 }
 
 public static class Accounts

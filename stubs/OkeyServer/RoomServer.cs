@@ -1,5 +1,6 @@
 // Stand-in for the game's room server (not rebuilt): one room over TCP on 127.0.0.1, framed like src/SocketConnection.cs and encoded with Cryptor.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -90,6 +91,23 @@ public sealed partial class RoomServer
     private volatile bool running;
 
     public int Port { get; private set; }
+
+    /// <summary>
+    /// The complaints received, each as its body "username;nick;complainer;text".
+    /// </summary>
+    public readonly ConcurrentQueue<string> Complaints = new ConcurrentQueue<string>();
+
+    /// <summary>
+    /// Whether the player in the room has asked not to get the other player's chat.
+    /// </summary>
+    public bool Ignores(string username, string other)
+    {
+        lock (gate)
+        {
+            RoomSession session = SessionOf(username);
+            return session != null && session.Ignored.Contains(other);
+        }
+    }
 
     /// <summary>
     /// Multiplies every wait of the server (bots taking seats and moving, the start countdown,
@@ -382,6 +400,7 @@ public sealed partial class RoomServer
                 break;
             case Cmd.COMPLAIN_ABOUT_CHAT:
                 Console.WriteLine("complaint about " + fields[0] + " by " + fields[2] + ": " + string.Join(";", fields.Skip(3)));
+                Complaints.Enqueue(body);
                 break;
             case Cmd.I_AM_SUSPENDING:
                 break;

@@ -197,7 +197,7 @@ public sealed class WebApi : IDisposable
             case "version.php": return Json(new { version = Version });
             case "quickPlay.php": return Json(new { server = "127.0.0.1", port = roomPort.ToString(), roomid = RoomId, roomname = RoomName });
             case "playerCount.php": return Json(new { count = loggedIn.Count.ToString() });
-            case "privateRooms.php": return Json(new { rooms = new object[0] });
+            case "privateRooms.php": return PrivateRooms(Field(fields, "username"));
             case "profileAPI.php": return ProfileApi(Field(fields, "command"), Field(fields, "new_supernick"), Field(fields, "loginState"));
             case "supportMail.php": return SupportMail(fields);
         }
@@ -328,10 +328,10 @@ public sealed class WebApi : IDisposable
             un = account.Username,
             supernick = account.Nick ?? string.Empty,
             use_supernick = string.IsNullOrEmpty(account.Nick) ? "0" : "1",
-            paid_exp = string.Empty,
+            paid_exp = account.PaidExpire,
             avatar = account.Avatar,
-            super_exp = string.Empty,
-            charismatic_expire = string.Empty,
+            super_exp = account.SuperExpire,
+            charismatic_expire = account.CharismaticExpire,
             score = account.Points.ToString(),
             won = account.Won.ToString(),
             lost = account.Lost.ToString(),
@@ -339,6 +339,24 @@ public sealed class WebApi : IDisposable
             exp = "0",
             abandoned = account.Abandoned.ToString()
         };
+    }
+
+    // Each private room of the account, on this room server, numbered after the public room.
+    private string PrivateRooms(string username)
+    {
+        Account account = Accounts.Find(username);
+        List<string> names = account != null ? account.PrivateRooms : new List<string>();
+        var rooms = names.Select((roomName, i) => new
+        {
+            server = "127.0.0.1",
+            port = roomPort.ToString(),
+            roomid = (i + 2).ToString(),
+            roomname = roomName,
+            playercount = "0",
+            multiplier = "1",
+            roomtype = "private"
+        });
+        return Json(new { rooms = rooms });
     }
 
     private string ProfileApi(string command, string newSuperNick, string loginState)

@@ -1,0 +1,224 @@
+using System;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+/// <summary>A second player in the room, speaking the room protocol as the game does.</summary>
+sealed class RoomClient : IDisposable
+{
+    readonly TcpClient client = new TcpClient();
+
+    public RoomClient(Play play, string username)
+    {
+        client.Connect("127.0.0.1", play.Server.TcpPort);
+        Task.Run(() => { try { client.GetStream().CopyTo(System.IO.Stream.Null); } catch { } });
+        Send(Cmd.SEND_NICKNAME, username + ";" + WebApi.RoomId + ";" + username);
+    }
+
+    public void Send(int code, string body)
+        => client.GetStream().Write(Cryptor.Encrypt(code + ";" + body, SocketController.EncryptionKey).Concat(new byte[] { 0xC, 0xA, 0x9, 0x8, 0xB }).ToArray());
+
+    public void Dispose() => client.Dispose();
+}
+
+// Another player's profile (ayse13 looks at mehmet13) and what the profile popup does.
+public class ProfileTests
+{
+    static readonly string Later = DateTime.Now.AddDays(30).ToString("dd.MM.yyyy HH:mm:ss");
+
+    static Account Member(string username)
+    {
+        Account account = Accounts.Add(WebApi.NewAccount(username, "secret1", false));
+        account.Nick = account.SuperExpire = account.PaidExpire = string.Empty;
+        account.PrivateRooms.Clear();
+        return account;
+    }
+
+    /// <summary>Logs in (a guest when user is null: no account) and plays now; mehmet13 sits at the table and
+    /// his profile is opened from his seat.</summary>
+    static RoomClient AtTableWithProfile(Play play, string user)
+    {
+        play.Server.Rooms.DelayScale = 0.1;
+        Member("mehmet13");
+        if (user == null)
+            play.Run("call Login.GuestLoginPressed");
+        else
+            play.Login(user, "secret1");
+        play.WaitUntil(() => play.Scene == "MainMenu");
+        play.Run("call MainMenu.OnHemenOynaPressed");
+        play.WaitUntil(() => play.Scene == "Game" && Constants.tableData != null);
+        RoomClient client = new RoomClient(play, "mehmet13");
+        for (int side = 3; side <= 6; side++)
+            client.Send(Cmd.SEND_JOIN, Constants.tableData.tableId + ";" + side + ";9");
+        string seat = null;
+        play.WaitUntil(() => (seat = play.Show().Split('\n').FirstOrDefault(l => l.EndsWith("/usernameText: mehmet13"))) != null);
+        play.Run("call BoardManager.OnProfileButtonPressed " + seat.Split("SeatView")[1][0]);
+        play.WaitForText("ProfilePopup/isimText: mehmet13");
+        return client;
+    }
+
+    static RoomClient InTablesMenuWithOther(Play play)
+    {
+        play.Login(Member("ayse13").Username, "secret1");
+        play.Run("call MainMenu.GoRoomSelection");
+        play.WaitUntil(() => play.Scene == "TablesMenu" && GameManager.Instance.IsConnected());
+        RoomClient client = new RoomClient(play, Member("mehmet13").Username);
+        play.WaitUntil(() => Constants.GetProfileByUsername("mehmet13") != null);
+        return client;
+    }
+
+    [Fact]
+    public void SeatOpensAnotherPlayersProfile()
+    {
+        using var play = new Play();
+        Account other = Member("mehmet13");
+        other.Points = 1234; other.Won = 3; other.Lost = 2; other.Abandoned = 1; other.Avatar = "5";
+
+        using RoomClient client = AtTableWithProfile(play, Member("ayse13").Username);
+
+        Assert.Contains("puanText: 1234\nGameHud/ProfilePopup/kazandiText: 3\nGameHud/ProfilePopup/kaybettiText: 2\nGameHud/ProfilePopup/kactiText: 1", play.Show());
+        Assert.Same(Resources.Load<Sprite>("Avatars/av5"), play.Find<ProfilePopup>().avatarImage.sprite);
+    }
+
+    [Fact]
+    public void ProfileAnswerInTheMenusOpensTheMenuPopup()
+    {
+        using var play = new Play();
+        using RoomClient client = InTablesMenuWithOther(play);
+
+        play.Run("call SocketController.mInstance.SendProfileRequest mehmet13");
+
+        play.WaitForText("TablesMenu/ProfilePopup/isimText: mehmet13");
+    }
+
+    [Theory]
+    [InlineData(1, "ah tahtakurusu")]
+    [InlineData(3, "*** *** ***")]
+    public void SwearFilterChoiceAppliesToIncomingChat(int choice, string shown)
+    {
+        using var play = new Play();
+        using RoomClient client = InTablesMenuWithOther(play);
+        Pattern.patt = new[] { "tahtakurusu" };
+
+        play.Run("call TablesMenu.OnProfilePressed", "call ProfilePopup.radioButtonClicked " + choice);
+        client.Send(Cmd.SEND_GET_CHAT_MESSAGE, "1;-1;mehmet13;1;;0;-;ah tahtakurusu");
+
+        play.WaitUntil(() => Constants.allChats.Count > 0);
+        Assert.Equal(shown, Constants.allChats.Last().chatMessage);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void BlockTogglesTheIgnoreListAndTellsTheServerForPaidMembers(bool paid)
+    {
+        using var play = new Play();
+        Member("ayse13").PaidExpire = paid ? Later : string.Empty;
+        using RoomClient client = AtTableWithProfile(play, "ayse13");
+
+        play.Run("call ProfilePopup.ignorePlayerClicked");
+        Assert.Contains("EngelleButtonText: Engeli Kaldır", play.Show());
+        Assert.True(Constants.profile.isIgnoredPlayer("mehmet13"));
+        play.WaitUntil(() => play.Server.Rooms.Ignores("ayse13", "mehmet13") == paid);
+
+        play.Run("call ProfilePopup.ignorePlayerClicked");
+        Assert.Contains("EngelleButtonText: Engelle", play.Show());
+        Assert.False(Constants.profile.isIgnoredPlayer("mehmet13"));
+        play.WaitUntil(() => !play.Server.Rooms.Ignores("ayse13", "mehmet13"));
+    }
+
+    static Play WithOwnProfile(Account account)
+    {
+        Play play = new Play();
+        play.Login(account.Username, "secret1");
+        play.Run("call MainMenu.OnProfilePressed");
+        return play;
+    }
+
+    [Fact]
+    public void SuperNickIsCheckedSavedThenTurnedOff()
+    {
+        Account account = Member("ayse13");
+        account.SuperExpire = Later;
+        using var play = WithOwnProfile(account);
+        Assert.True(play.Find<ProfilePopup>().btnSuperNick.gameObject.activeSelf);
+        const string edit = "call ProfilePopup.ClickSuperNickEdit", nick = "set ProfilePopup.inputSuperNick.text ";
+
+        play.Run(edit, nick + "abc", edit);
+        play.WaitForText("txtMessage: Rumuz en az 4 en fazla 32 karakter olmalıdır.");
+        play.Run(nick + "Kral 1!", edit);
+        play.WaitForText("txtMessage: Rumuzunuz alfabe karakterleri dışındaki");
+        play.Run(nick + "Kral_1", edit);
+        play.WaitForText("ProfilePopup/isimText: Kral_1");
+        Assert.Equal("Kral_1", account.Nick);
+
+        play.Run(edit, nick, edit);
+        play.WaitForText("ProfilePopup/isimText: ayse13");
+        Assert.Equal(string.Empty, account.Nick);
+    }
+
+    [Fact]
+    public void PackagesAndPrivateRoomsAreListedThenClosed()
+    {
+        Account account = Member("ayse13");
+        account.SuperExpire = account.PaidExpire = Later;
+        account.PrivateRooms.Add("Dostlar");
+        using var play = WithOwnProfile(account);
+
+        play.Run("call ProfilePopup.ClickPackets");
+        string screen = play.Show();
+        Assert.Contains("txtPacketName: Süper Paket\nMainMenu/ProfilePopup/PaketlerimContainer/Content/PacketListItem(Clone)/txtExpireDate: " + Later, screen);
+        Assert.Contains("txtPacketName: Sosyal Paket", screen);
+        play.Run("call ProfilePopup.ClosePacketList", "call ProfilePopup.GetPrivateRoom");
+        Assert.DoesNotContain("PacketListItem", play.Show());
+
+        play.WaitForText("PrivateRoomListItem(Clone)/txtRoomName: Dostlar");
+        play.Run("call ProfilePopup.ClosePrivateRoomList");
+        Assert.DoesNotContain("Dostlar", play.Show());
+        Assert.True(play.Find<ProfilePopup>().goKufurFiltresi.activeSelf);
+    }
+
+    [Theory]
+    [InlineData("ClickPackets", "Satın alınmış bir paketiniz bulunmamaktadır.")]
+    [InlineData("GetPrivateRoom", "Erişiminiz olan özel bir oda bulunmamaktadır.")]
+    public void NoPackageOrPrivateRoomIsSaid(string button, string message)
+    {
+        using var play = WithOwnProfile(Member("ayse13"));
+
+        play.Run("call ProfilePopup." + button);
+
+        play.WaitForText("Dialog/txtMessage: " + message);
+    }
+
+    [Fact]
+    public void ComplaintNeedsTextReachesTheServerAndStopsAtTheLimit()
+    {
+        using var play = new Play();
+        using RoomClient client = AtTableWithProfile(play, Member("ayse13").Username);
+        play.Run("set Constants.complaintCount 9", "call ProfilePopup.OnClickSikayet @GameHud", "call UISikayet.SendSikayet");
+        play.WaitForText("Dialog/txtMessage: Lütfen şikayetinizi kısaca yazınız.");
+
+        play.Run("set UISikayet.inputSikayet.text kufur etti", "call UISikayet.SendSikayet");
+        play.WaitForText("Dialog/txtMessage: Şikayet kaydınız oluşturulmuştur.");
+        Assert.Null(play.Find<UISikayet>());
+        play.WaitUntil(() => play.Server.Rooms.Complaints.Contains("mehmet13;mehmet13;ayse13;Küfür - kufur etti"));
+
+        play.Run("call ProfilePopup.OnClickSikayet @GameHud");
+        play.WaitForText("Dialog/txtMessage: Şikayet limitini doldurunuz.");
+        Assert.Null(play.Find<UISikayet>());
+    }
+
+    [Fact]
+    public void GuestIsAskedToLogInToComplain()
+    {
+        using var play = new Play();
+        using RoomClient client = AtTableWithProfile(play, null);
+
+        play.Run("call ProfilePopup.OnClickSikayet @GameHud", "set UISikayet.inputSikayet.text kufur etti", "call UISikayet.SendSikayet");
+
+        play.WaitForText("Dialog/txtMessage: Şikayette bulunabilmek için üye girişi yapmanız gerekmektedir. Üye girişi yapmak istiyor musunuz?");
+        Assert.Empty(play.Server.Rooms.Complaints);
+    }
+}
