@@ -254,7 +254,7 @@ public sealed class Commands
         throw new InvalidOperationException(path + " has no position");
     }
 
-    // show: the loaded scene and every active Text with its path.
+    // show: the loaded scene and every active Text (or GUIText) with its path.
     void Show()
     {
         output.WriteLine("scene " + EngineHost.LoadedSceneName);
@@ -264,13 +264,15 @@ public sealed class Commands
             {
                 continue;
             }
-            foreach (Text text in go.GetComponents<Text>())
+            foreach (Behaviour label in go.GetComponents<Behaviour>())
             {
-                if (!text.enabled)
+                // Text, and the legacy GUIText that SimpleTable writes to.
+                string shown = label is Text text ? text.text ?? string.Empty : label is GUIText guiText ? guiText.text ?? string.Empty : null;
+                if (shown == null || !label.enabled)
                 {
                     continue;
                 }
-                string value = (text.text ?? string.Empty).Replace("\r", "").Replace("\n", "\\n");
+                string value = shown.Replace("\r", "").Replace("\n", "\\n");
                 output.WriteLine(PathOf(go) + ": " + value);
             }
         }

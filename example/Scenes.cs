@@ -10,5 +10,6 @@ static class Scenes
         EngineHost.RegisterScene("MainMenu", 1, MainMenuScene.Build);
         EngineHost.RegisterScene("TablesMenu", 2, TablesMenuScene.Build);
         EngineHost.RegisterScene("Game", 3, GameScene.Build);
+        EngineHost.RegisterScene("SimpleTable", 4, SimpleTableScene.Build);
     }
 }

@@ -91,6 +91,14 @@ public partial class GameManager : MonoBehaviour
     }
 
     /// <summary>
+    /// A first start: no login is kept from an earlier run (LoginSucceeded stores the last one).
+    /// </summary>
+    public static bool IsFirstStart()
+    {
+        return !PlayerPrefs.HasKey(LastLoginStateKey);
+    }
+
+    /// <summary>
     /// Called once a login answered with success (Constants.loginData already holds the API's login
     /// state). Stores the login, fetches the initial data and goes to the main menu.
     /// </summary>

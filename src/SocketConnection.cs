@@ -97,9 +97,17 @@ public class SocketConnection
 
     void ConnectCallback(IAsyncResult ar)
     {
-        // EndConnect throws here on a failed connect and nothing catches it, so onConnect is never
-        // raised for that attempt.
-        socket.EndConnect(ar);
+        // A failed connect is only logged (as Unity would do with the uncaught exception), so
+        // onConnect is never raised for that attempt.
+        try
+        {
+            socket.EndConnect(ar);
+        }
+        catch (Exception ex)
+        {
+            DebugPanel.Log("ConnectCallback", ex.Message);
+            return;
+        }
         DebugPanel.Log("ConnectCallback", "Socket connected to " + socket.RemoteEndPoint.ToString());
 
         // Receiving must start before onConnect so nothing the server sends right after connecting

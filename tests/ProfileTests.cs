@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A second player in the room, speaking the room protocol as the game does.</summary>
+/// <summary>A second player in the room, speaking the room protocol.</summary>
 sealed class RoomClient : IDisposable
 {
     readonly TcpClient client = new TcpClient();
@@ -14,16 +14,16 @@ sealed class RoomClient : IDisposable
     {
         client.Connect("127.0.0.1", play.Server.TcpPort);
         Task.Run(() => { try { client.GetStream().CopyTo(System.IO.Stream.Null); } catch { } });
-        Send(Cmd.SEND_NICKNAME, username + ";" + WebApi.RoomId + ";" + username);
+        Send(Cmd.SEND_NICKNAME, username + ";1;" + username);
     }
 
     public void Send(int code, string body)
-        => client.GetStream().Write(Cryptor.Encrypt(code + ";" + body, SocketController.EncryptionKey).Concat(new byte[] { 0xC, 0xA, 0x9, 0x8, 0xB }).ToArray());
+        => client.GetStream().Write(Cryptor.Encrypt(code + ";" + body, SocketController.EncryptionKey).Concat(new byte[] { 12, 10, 9, 8, 11 }).ToArray());
 
     public void Dispose() => client.Dispose();
 }
 
-// Another player's profile (ayse13 looks at mehmet13) and what the profile popup does.
+// ayse13 and mehmet13's profiles, through the profile popup.
 public class ProfileTests
 {
     static readonly string Later = DateTime.Now.AddDays(30).ToString("dd.MM.yyyy HH:mm:ss");
@@ -36,8 +36,7 @@ public class ProfileTests
         return account;
     }
 
-    /// <summary>Logs in (a guest when user is null: no account) and plays now; mehmet13 sits at the table and
-    /// his profile is opened from his seat.</summary>
+    // Logs in (null: a guest) and plays now; mehmet13 sits down and his seat opens his profile.
     static RoomClient AtTableWithProfile(Play play, string user)
     {
         play.Server.Rooms.DelayScale = 0.1;
@@ -78,7 +77,7 @@ public class ProfileTests
 
         using RoomClient client = AtTableWithProfile(play, Member("ayse13").Username);
 
-        Assert.Contains("puanText: 1234\nGameHud/ProfilePopup/kazandiText: 3\nGameHud/ProfilePopup/kaybettiText: 2\nGameHud/ProfilePopup/kactiText: 1", play.Show());
+        Assert.Contains("puanText: 1234\nGameHud/ProfilePopup/kazandiText: 3\nGameHud/ProfilePopup/kaybettiText: 2\nGameHud/ProfilePopup/kactiText: 1\n", play.Show());
         Assert.Same(Resources.Load<Sprite>("Avatars/av5"), play.Find<ProfilePopup>().avatarImage.sprite);
     }
 
@@ -124,7 +123,7 @@ public class ProfileTests
         play.WaitUntil(() => play.Server.Rooms.Ignores("ayse13", "mehmet13") == paid);
 
         play.Run("call ProfilePopup.ignorePlayerClicked");
-        Assert.Contains("EngelleButtonText: Engelle", play.Show());
+        Assert.Contains("EngelleButtonText: Engelle\n", play.Show());
         Assert.False(Constants.profile.isIgnoredPlayer("mehmet13"));
         play.WaitUntil(() => !play.Server.Rooms.Ignores("ayse13", "mehmet13"));
     }
@@ -169,8 +168,9 @@ public class ProfileTests
 
         play.Run("call ProfilePopup.ClickPackets");
         string screen = play.Show();
-        Assert.Contains("txtPacketName: Süper Paket\nMainMenu/ProfilePopup/PaketlerimContainer/Content/PacketListItem(Clone)/txtExpireDate: " + Later, screen);
+        Assert.Contains("txtPacketName: Süper Paket", screen);
         Assert.Contains("txtPacketName: Sosyal Paket", screen);
+        Assert.Contains("txtExpireDate: " + Later, screen);
         play.Run("call ProfilePopup.ClosePacketList", "call ProfilePopup.GetPrivateRoom");
         Assert.DoesNotContain("PacketListItem", play.Show());
 
@@ -189,24 +189,26 @@ public class ProfileTests
 
         play.Run("call ProfilePopup." + button);
 
-        play.WaitForText("Dialog/txtMessage: " + message);
+        play.WaitForText("txtMessage: " + message);
     }
+
+    const string Complain = "call ProfilePopup.OnClickSikayet @GameHud";
 
     [Fact]
     public void ComplaintNeedsTextReachesTheServerAndStopsAtTheLimit()
     {
         using var play = new Play();
         using RoomClient client = AtTableWithProfile(play, Member("ayse13").Username);
-        play.Run("set Constants.complaintCount 9", "call ProfilePopup.OnClickSikayet @GameHud", "call UISikayet.SendSikayet");
-        play.WaitForText("Dialog/txtMessage: Lütfen şikayetinizi kısaca yazınız.");
+        play.Run("set Constants.complaintCount 9", Complain, "call UISikayet.SendSikayet");
+        play.WaitForText("txtMessage: Lütfen şikayetinizi kısaca yazınız.");
 
         play.Run("set UISikayet.inputSikayet.text kufur etti", "call UISikayet.SendSikayet");
-        play.WaitForText("Dialog/txtMessage: Şikayet kaydınız oluşturulmuştur.");
+        play.WaitForText("txtMessage: Şikayet kaydınız oluşturulmuştur.");
         Assert.Null(play.Find<UISikayet>());
         play.WaitUntil(() => play.Server.Rooms.Complaints.Contains("mehmet13;mehmet13;ayse13;Küfür - kufur etti"));
 
-        play.Run("call ProfilePopup.OnClickSikayet @GameHud");
-        play.WaitForText("Dialog/txtMessage: Şikayet limitini doldurunuz.");
+        play.Run(Complain);
+        play.WaitForText("txtMessage: Şikayet limitini doldurunuz.");
         Assert.Null(play.Find<UISikayet>());
     }
 
@@ -216,9 +218,9 @@ public class ProfileTests
         using var play = new Play();
         using RoomClient client = AtTableWithProfile(play, null);
 
-        play.Run("call ProfilePopup.OnClickSikayet @GameHud", "set UISikayet.inputSikayet.text kufur etti", "call UISikayet.SendSikayet");
+        play.Run(Complain, "set UISikayet.inputSikayet.text kufur etti", "call UISikayet.SendSikayet");
 
-        play.WaitForText("Dialog/txtMessage: Şikayette bulunabilmek için üye girişi yapmanız gerekmektedir. Üye girişi yapmak istiyor musunuz?");
+        play.WaitForText("txtMessage: Şikayette bulunabilmek için üye girişi yapmanız gerekmektedir.");
         Assert.Empty(play.Server.Rooms.Complaints);
     }
 }

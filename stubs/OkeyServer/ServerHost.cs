@@ -5,6 +5,7 @@ public sealed class ServerHost : IDisposable
 {
     public RoomServer Rooms { get; private set; }
     private WebApi webApi;
+    public WebApi Web { get { return webApi; } }
 
     public int HttpPort, TcpPort;
 

@@ -37,6 +37,9 @@ public sealed class WebApi : IDisposable
 
     public int Port { get; private set; }
 
+    // The support reports received, each as "un: sikayetBasligi / sikayet".
+    public readonly ConcurrentQueue<string> SupportMails = new ConcurrentQueue<string>();
+
     public WebApi(int port, int roomPort)
     {
         this.roomPort = roomPort;
@@ -386,7 +389,9 @@ public sealed class WebApi : IDisposable
     {
         if (string.IsNullOrEmpty(Field(fields, "sikayet")))
             return Json(new { status = "0", error = "Şikayet metni boş.", source = "supportMail" });
-        Console.WriteLine("support mail from " + Field(fields, "un") + ": " + Field(fields, "sikayetBasligi") + " / " + Field(fields, "sikayet"));
+        string mail = Field(fields, "un") + ": " + Field(fields, "sikayetBasligi") + " / " + Field(fields, "sikayet");
+        Console.WriteLine("support mail from " + mail);
+        SupportMails.Enqueue(mail);
         return Json(new { status = "1", error = string.Empty });
     }
 }

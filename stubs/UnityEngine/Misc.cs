@@ -399,13 +399,16 @@ namespace UnityEngine
     {
     }
 
-    // No sound is made: Play marks the source playing until Stop.
+    // No sound is made: Play marks the source playing until Stop; PlayOneShot notes the clip.
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
         public bool mute;
         private bool playing;
+
+        /// <summary>The clips given to PlayOneShot, in order.</summary>
+        public readonly List<AudioClip> oneShots = new List<AudioClip>();
 
         public bool isPlaying => playing;
 
@@ -421,6 +424,7 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
+            oneShots.Add(clip);
         }
     }
 
