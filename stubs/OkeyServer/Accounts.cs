@@ -7,10 +7,11 @@ public class Account
     public string Username, Password, Nick, Avatar;
     public int Points, Won, Lost, Abandoned;
     public bool Guest;
-    // The paid package's end, "dd.MM.yyyy HH:mm:ss" (empty: not paid); the profile's paid_exp.
-    public string PaidExpire;
     // The Facebook access token this account was registered with (null for other accounts).
     public string FacebookToken;
+    // Package expiry dates ("dd.MM.yyyy HH:mm:ss", empty: none) and the private rooms open to this account.
+    public string PaidExpire = string.Empty, SuperExpire = string.Empty, CharismaticExpire = string.Empty;
+    public List<string> PrivateRooms = new List<string>();
 }
 
 public static class Accounts
