@@ -55,7 +55,13 @@ static class GameScene
         SceneKit.Fader();
 
         GameObject managers = SceneKit.Root("Managers");
-        managers.AddComponent<Scoreboard>();
+        Scoreboard scoreboard = managers.AddComponent<Scoreboard>();
+        // The scores by seat position (JoinType - 3), top right.
+        scoreboard.scoreTexts = new Text[4];
+        for (int i = 0; i < 4; i++)
+        {
+            scoreboard.scoreTexts[i] = SceneKit.Label(managers, "Score" + (JoinType)(i + 3), 1200f, 700f - 20f * i);
+        }
         AudioAssistant audio = managers.AddComponent<AudioAssistant>();
         audio.audioDrop = Clip("DropSound");
         audio.audioGosterge = Clip("Gosterge");

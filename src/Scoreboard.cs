@@ -10,6 +10,9 @@ public class Scoreboard : MonoBehaviour {
 
     public static Scoreboard main;
 
+    // The score shown for each seat, by seat position (JoinType - 3).
+    public Text[] scoreTexts;
+
     Dictionary<JoinType, int> scores;	
 	
 	private void Awake()
@@ -37,6 +40,7 @@ public class Scoreboard : MonoBehaviour {
 		}
 	
 		scores[jType] = score;
+		if(scoreTexts != null)scoreTexts[(int)jType - 3].text = scoreToWrite;
 	}
 
 	private void SetName(string userName, JoinType jType){

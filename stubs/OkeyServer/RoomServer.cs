@@ -98,6 +98,12 @@ public sealed partial class RoomServer
     public double DelayScale { get; set; } = 1;
 
     /// <summary>
+    /// Test hook: when set, every deal is this one instead of a shuffle (the deal message's fields
+    /// after the table id: the starting JoinType, then the 106 stones).
+    /// </summary>
+    public List<int> NextDeal { get; set; }
+
+    /// <summary>
     /// port 0 takes any free port; Port tells which after Start.
     /// </summary>
     public RoomServer(int port)
@@ -633,7 +639,7 @@ public sealed partial class RoomServer
     private void DealRound(ServerTable table)
     {
         table.Generation++;
-        List<int> deal = table.Deal(random);
+        List<int> deal = table.Deal(random, NextDeal);
         BroadcastTable(table, Cmd.SEND_DEAL_HAND, table.Id + ";" + string.Join(";", deal));
         if (table.IsBot[table.Current])
             ScheduleBotMove(table);

@@ -147,9 +147,9 @@ public sealed class ServerTable
     /// Shuffles the 106 stones and returns the deal message's fields after the table id: the
     /// starting JoinType, the four hands (the starter's block holds 15), 45 pile stones and 4
     /// indicator candidates; the first candidate that is not 53 is the indicator, the rest go on
-    /// the pile after the 45.
+    /// the pile after the 45. knownDeal (a test's) replaces the shuffle and the starter.
     /// </summary>
-    public List<int> Deal(Random random)
+    public List<int> Deal(Random random, List<int> knownDeal = null)
     {
         List<int> stones = new List<int>();
         for (int code = 1; code <= 53; code++)
@@ -163,6 +163,12 @@ public sealed class ServerTable
             int swap = stones[i];
             stones[i] = stones[j];
             stones[j] = swap;
+        }
+        if (knownDeal != null)
+        {
+            stones = knownDeal.GetRange(1, stones.Count);
+            // The position before the starter's (JoinType - 4), as play passes on below.
+            Starter = knownDeal[0] % 4;
         }
 
         Starter = (Starter + 1) % 4;
