@@ -1,11 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
 using Xunit;
 
 // Scoring at the table: the indicator, finishing a hand, going double, a drawn hand and the end of
-// a match. alice sits SOUTH and starts every hand with a known rack; the indicator is red 5, so
-// the okey is red 6 (code 6). Codes are colour * 13 + value.
+// a match. deniz (an account only these tests use, as the server's accounts outlive a test) sits
+// SOUTH and starts every hand with a known rack; the indicator is red 5, so the okey is red 6
+// (code 6). Codes are colour * 13 + value.
 public class ScoringTests
 {
     // Red 1..11, a set of fives and the stone to finish with; the deal sorts them into slots 0..10,
@@ -25,21 +27,29 @@ public class ScoringTests
         return deal;
     }
 
-    /// <summary>alice opens a table (quick play: a 2 point match) and waits for her rack.</summary>
+    /// <summary>deniz opens a table (quick play: a 2 point match) and waits for her rack.</summary>
     static Play Sit(List<int> deal, int handCountIndex = -1, int partnerIndex = 0)
     {
         Play play = new Play();
-        Accounts.Add(WebApi.NewAccount("alice", "secret1", false));
+        Accounts.Add(WebApi.NewAccount("deniz", "secret1", false));
         play.Server.Rooms.DelayScale = 0.05;
         play.Server.Rooms.NextDeal = deal;
-        play.Login("alice", "secret1");
-        if (handCountIndex < 0)
-            play.Run("drag btnHemenOyna btnHemenOyna");
-        else
-            play.Run("drag btnMasaKur btnMasaKur", "set UICreateBoard.HandCountIndex " + handCountIndex,
-                "set UICreateBoard.partnerIndex " + partnerIndex, "drag btnKur btnKur");
-        play.WaitUntil(() => Board(play)?.slots[14].stone != null);
-        return play;
+        try
+        {
+            play.Login("deniz", "secret1");
+            if (handCountIndex < 0)
+                play.Run("drag btnHemenOyna btnHemenOyna");
+            else
+                play.Run("drag btnMasaKur btnMasaKur", "set UICreateBoard.HandCountIndex " + handCountIndex,
+                    "set UICreateBoard.partnerIndex " + partnerIndex, "drag btnKur btnKur");
+            play.WaitUntil(() => Board(play)?.slots[14].stone != null);
+            return play;
+        }
+        catch
+        {
+            play.Dispose();
+            throw;
+        }
     }
 
     static BoardManager Board(Play play) => play.Find<BoardManager>();
@@ -57,7 +67,7 @@ public class ScoringTests
 
         Drop(play, 4);
 
-        play.WaitForText("alice göstergeyi gösterdi.");
+        play.WaitForText("deniz göstergeyi gösterdi.");
         Assert.Equal(scores, Scores(play));
         Assert.Equal("5", Board(play).slots[4].stone.text.text);
     }
@@ -76,11 +86,83 @@ public class ScoringTests
 
         Drop(play, 23);
 
-        play.WaitForText("ShowHand/txtPlayerName: alice");
+        play.WaitForText("ShowHand/txtPlayerName: deniz");
         Assert.Contains("ShowHand/stone10: 11", play.Show());
         Assert.Contains("GameOver/txtGameOverTitle: El Bitti", play.Show());
         Assert.Equal(scores, Scores(play));
         play.WaitUntil(() => Board(play).slots[14].stone != null);
         Assert.Equal(scores, Scores(play));
+    }
+
+    [Fact]
+    public void GoingDoubleIsAnnouncedAllowsOnlyPairsAndMakesADoubledLoserPayTwice()
+    {
+        // Sorted into runs of blue 1..3 (twice) and black 1..4 (twice), and yellow 1 in slot 23.
+        using Play play = Sit(Deal(14, 14, 15, 15, 16, 16, 27, 27, 28, 28, 29, 29, 30, 30, 40), 3);
+        MenuPanel hud = play.Find<MenuPanel>();
+        int table = Constants.tableData.tableId;
+        using TcpClient bob = new TcpClient("127.0.0.1", play.Server.TcpPort);
+        // bob, a second player without the game, takes the EAST robot's seat and goes double.
+        foreach (string message in new[] { Cmd.SEND_NICKNAME + ";bob;1;-", Cmd.SEND_JOIN + ";" + table + ";4;9", Cmd.GO_DOUBLE + ";" + table })
+            bob.GetStream().Write(Cryptor.Encrypt(message, SocketController.EncryptionKey).Concat(new byte[] { 0xC, 0xA, 0x9, 0x8, 0xB }).ToArray());
+        play.WaitForText("bob çifte gidiyor.");
+        Assert.True(hud.goDoubleIndicators[1].activeSelf);
+
+        play.Run("drag btnCifteGit btnCifteGit", "call UICustomDialog.OnClickedDialogButton true");
+        play.WaitForText("deniz çifte gidiyor.");
+        Assert.True(hud.goDoubleIndicators[0].activeSelf);
+        Assert.False(hud.goBtnCifteGit.activeSelf);
+
+        Drop(play, 23);
+        Assert.Equal("1", Board(play).slots[23].stone.text.text);
+        play.Run("call BoardManager.CiftDiz");
+        Drop(play, 23);
+
+        play.WaitForText("ShowHand/txtPlayerName: deniz");
+        Assert.Equal("11 3 7 7", Scores(play));
+    }
+
+    [Fact]
+    public void AnEmptyPileDrawsTheHandAndAnIndicatorAtOnePointIsRefused()
+    {
+        using Play play = Sit(Deal(Runs(26)));
+        Drop(play, 4);
+        play.WaitUntil(() => Scores(play) == "2 1 1 1");
+        Drop(play, 23, 26);
+
+        Func<bool> drawn = () => play.Show().Contains("Taş kalmadığı için oyun berabere bitmiştir");
+        while (!drawn())
+        {
+            play.WaitUntil(() => Board(play).ortaShine.activeSelf || drawn());
+            if (Board(play).ortaShine.activeSelf)
+            {
+                Drop(play, 24, 23);
+                Drop(play, 23, 26);
+            }
+        }
+        play.WaitUntil(() => !drawn());
+        play.WaitUntil(() => Board(play).slots[14].stone != null);
+
+        Drop(play, 4);
+        play.WaitForText("Bir oyuncunun puanı 1 olduğu için gösterge gösteremezsiniz.");
+        Assert.Equal("2 1 1 1", Scores(play));
+    }
+
+    [Fact]
+    public void TheMatchEndsBelowOnePointAndTheMenuShowsTheNewScore()
+    {
+        using Play play = Sit(Deal(Runs(26)));
+        int points = Constants.profile.point;
+
+        Drop(play, 23);
+
+        play.WaitForText("txtGameOverTitle: Oyun Bitti");
+        Assert.Contains("txtGameOverMessage: Kazanan: deniz (10 puan)", play.Show());
+        // The stand-in never ends a match drawn ("&1"); its message as it would arrive.
+        ObserverCenter.Instance.PostNotification("OnGameEnded", new[] { "" + Constants.tableData.tableId, "deniz=l=&1" });
+        Assert.StartsWith("Oyunu kimse kazanamadı.", play.Find<MenuPanel>().txtGameOverMessage.text);
+        play.Run("drag btnLeave btnLeave");
+        play.WaitUntil(() => play.Scene == "MainMenu");
+        play.WaitUntil(() => play.Find<MainMenu>().scoreText.text == "" + (points + 10));
     }
 }
