@@ -15,8 +15,6 @@ public static class Program
         Commands commands = new Commands(Console.Out);
         try
         {
-            // Launching the game: Login.Start then plays the first round on a first start.
-            Constants.isFirstRound = GameManager.IsFirstStart();
             Host.Start();
         }
         catch (Exception e)

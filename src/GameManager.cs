@@ -69,6 +69,8 @@ public partial class GameManager : MonoBehaviour
 
         instance = this;
         DontDestroyOnLoad(gameObject);
+        // A first start keeps no login from an earlier run (LoginSucceeded stores the last one).
+        Constants.isFirstRound = !PlayerPrefs.HasKey(LastLoginStateKey);
 
         if (FindObjectOfType(typeof(HTTPController)) == null)
         {
@@ -88,14 +90,6 @@ public partial class GameManager : MonoBehaviour
         {
             PlayerPrefs.SetInt(LastLoginStateKey, (int)value);
         }
-    }
-
-    /// <summary>
-    /// A first start: no login is kept from an earlier run (LoginSucceeded stores the last one).
-    /// </summary>
-    public static bool IsFirstStart()
-    {
-        return !PlayerPrefs.HasKey(LastLoginStateKey);
     }
 
     /// <summary>
@@ -246,5 +240,7 @@ public partial class GameManager : MonoBehaviour
 
         dbManager.Execute("CREATE TABLE IF NOT EXISTS PrivateChat (mid INTEGER PRIMARY KEY AUTOINCREMENT, SendDate INTEGER, IdAccount TEXT, IdSender TEXT, IsPublic INTEGER, Subject TEXT, Message TEXT, IsSent INTEGER, IsRead INTEGER, SessionId INTEGER)");
         dbManager.Execute("CREATE TABLE IF NOT EXISTS PrivateChatList (_id INTEGER PRIMARY KEY AUTOINCREMENT, me TEXT, user_name TEXT, creatingDate INTEGER)");
+        dbManager.Execute("CREATE TABLE IF NOT EXISTS WeaponType (WeaponTypeID INTEGER PRIMARY KEY, Description TEXT)");
+        dbManager.Execute("CREATE TABLE IF NOT EXISTS Weapon (WeaponID INTEGER PRIMARY KEY, WeaponName TEXT, Damage REAL, Cost REAL, Weight REAL, WeaponTypeID INTEGER)");
     }
 }

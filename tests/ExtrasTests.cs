@@ -5,8 +5,6 @@ using Xunit;
 // First round, shop, sounds, fades, tooltips and dialogs, and the local database sample.
 public class ExtrasTests
 {
-    static void FirstStart(Play play) => play.Run("set Constants.isFirstRound true", "call SceneManager.LoadScene LoginMenu");
-
     static Play AsGuestInMainMenu()
     {
         Play play = new Play();
@@ -19,9 +17,8 @@ public class ExtrasTests
     [Fact]
     public void FirstStartPlaysAsGuestAndLeavingAsksToRegister()
     {
-        using var play = new Play();
+        using var play = new Play(firstStart: true);
         play.Server.Rooms.DelayScale = 0.1;
-        FirstStart(play);
         play.WaitUntil(() => play.Scene == "Game" && Constants.tableData != null);
         Assert.True(Constants.profile.isGuest());
 
@@ -35,9 +32,8 @@ public class ExtrasTests
     [Fact]
     public void FirstRoundWithoutGameReportsAndReturnsToLogin()
     {
-        using var play = new Play();
+        using var play = new Play(firstStart: true);
         play.Server.Rooms.Stop();
-        FirstStart(play);
 
         play.WaitUntil(() => play.Scene == "LoginMenu" && play.Server.Web.SupportMails.Any(m => m.Contains("Servera ulasilamiyor.")));
         Assert.False(Constants.isFirstRound);

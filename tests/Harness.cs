@@ -21,12 +21,15 @@ public sealed class Play : IDisposable
     readonly Commands commands;
     readonly string folder = Directory.CreateTempSubdirectory("okey").FullName;
 
-    public Play()
+    /// <summary>A start with a login kept from an earlier run, unless it is the first start.</summary>
+    public Play(bool firstStart = false)
     {
         ResetGameStatics();
         Server = ServerHost.Start();
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Server.HttpPort);
         PlayerPrefs.FilePath = Path.Combine(folder, "prefs.json");
+        if (!firstStart)
+            PlayerPrefs.SetInt("LastLoginState", (int)LoginState.GUEST);
         EngineHost.RealSleepPerFrameMs = 2;
         commands = new Commands(output);
         Host.Start();
