@@ -1956,6 +1956,7 @@ public class BoardManager : MonoBehaviour
 
         foreach (KeyValuePair<int, List<StoneObject>> pairs in intermediate)
         {
+            if (pairs.Value.Count == 0) continue;
             for (int j = 0; j < pairs.Value.Count; j++)
             {
                 slots[start + j].SetStoneObject(pairs.Value[j]);
@@ -2041,9 +2042,10 @@ public class BoardManager : MonoBehaviour
                         {
                             // A duplicate inside a run is moved to the end of the list, so the run
                             // can continue. The counters step back so the same position is checked
-                            // again.
+                            // again. Not when the list already ends with that value (the okey and
+                            // the false okeys can make three alike), which would repeat forever.
                             if (renkler[i][k].stone.color == renkler[i][k-1].stone.color && renkler[i][k].stone.value == renkler[i][k - 1].stone.value
-                                && k < renkler[i].Count -1)
+                                && renkler[i][renkler[i].Count - 1].stone.value != renkler[i][k].stone.value)
                             {
                                 StoneObject t = renkler[i][k];
                                 renkler[i].RemoveAt(k);
@@ -2074,7 +2076,7 @@ public class BoardManager : MonoBehaviour
                             }
                             continue;
                         }
-                        else if(k == renkler[i].Count - 1 && c > 0)
+                        else if(k == renkler[i].Count - 1 && c >= 2)
                         {
                             List<StoneObject> temp = new List<StoneObject>();
                             for(;c >= 0;c--)
