@@ -62,8 +62,8 @@ using Newtonsoft.Json.Linq;
 //   54  GET_LAST_INFO_REQUEST      1;points;commaList (ServerTable.LastInfo)   or   0           -> OnLastInfoRequireReceived
 //   66  GO_DOUBLE                  tableId;username                                             -> OnGoDoubleAnnounce
 //   221 MOBILE_AWAKE               milliseconds since the turn started                          -> OnMobileAwake
-//   32  SEND_RESUME_GAME           tableId            a seat was taken over mid-round           -> OnSendResumeGame
-//   182 RESTART_COUNTER            tableId            (not sent by this stand-in)               -> OnRestartCounter
+//   32  SEND_RESUME_GAME           tableId            another seat was taken over mid-round     -> OnSendResumeGame
+//   182 RESTART_COUNTER            tableId            the seat whose turn it is was taken over  -> OnRestartCounter
 
 /// <summary>
 /// Plays the host's side plainly: one room, its players, tables and seats; bots fill free seats,
@@ -572,7 +572,13 @@ public sealed partial class RoomServer
         // start, then asks for the board.
         if (table.Announced)
             session.Send(Cmd.SEND_START_GAME, "" + table.Id);
-        if (table.RoundOn)
+        // Taking over the seat whose turn it is starts that turn's count anew; another seat's goes on.
+        if (table.RoundOn && table.Current == position)
+        {
+            table.TurnStart = DateTime.UtcNow;
+            BroadcastTable(table, Cmd.RESTART_COUNTER, "" + table.Id, session);
+        }
+        else if (table.RoundOn)
             BroadcastTable(table, Cmd.SEND_RESUME_GAME, "" + table.Id, session);
         if (!table.IsFull)
             ScheduleBotFill(table, botFillDelay);
