@@ -1,70 +1,19 @@
 using System;
-using System.Collections.Concurrent;
 using System.Globalization;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 // Table and lobby chat, the sending and receiving rules, and private messages. The other people
-// are raw clients on the room server (the game's own SocketConnection and Cryptor).
+// are RoomPersons.
 public class ChatTests
 {
-    /// <summary>A person in the room who is not this game: sends bodies, keeps what arrives.</summary>
-    sealed class Person : IDisposable
-    {
-        readonly SocketConnection link;
-        readonly string name;
-        public readonly ConcurrentQueue<string> Got = new ConcurrentQueue<string>();
-
-        public Person(Play play, string name)
-        {
-            this.name = name;
-            link = SocketConnection.createConnection("127.0.0.1", play.Server.TcpPort);
-            link.onConnect = c => c.Send(Cmd.SEND_NICKNAME + ";" + name + ";1;");
-            link.onData = (c, data) => Got.Enqueue(Cryptor.Decrypt(data, SocketController.EncryptionKey));
-            link.onDisconnect = (c, reason) => { };
-            link.Connect();
-            play.WaitUntil(() => Constants.GetProfileByUsername(name) != null);
-        }
-
-        public void Send(int code, string body) => link.Send(code + ";" + body);
-
-        public bool HasGot(string text) => Got.Any(m => m.EndsWith(text));
-
-        /// <summary>A table chat, returned once the server relayed it (to the game too).</summary>
-        public void Say(Play play, string message)
-        {
-            Send(Cmd.SEND_GET_CHAT_MESSAGE, "2;" + Constants.tableData.tableId + ";" + name + ";-1;1;0;-;" + message);
-            play.WaitUntil(() => HasGot(";-;" + message));
-        }
-
-        public void SitAtMyTable(Play play)
-        {
-            int seat = Enumerable.Range(3, 4).First(s => Constants.tableData.GetPlayerByType((JoinType)s) == null);
-            Send(Cmd.SEND_JOIN, Constants.tableData.tableId + ";" + seat + ";false");
-            play.WaitUntil(() => Constants.tableData.IsPlayerInTable(name));
-        }
-
-        public void Dispose() => link.CloseConnection();
-    }
-
-    /// <summary>Logs in, plays now and waits at the new table; no bots come during a test.</summary>
-    static Play AtTable(Account account, bool guest = false)
+    /// <summary>Logs in (null: a guest), plays now and waits at the new table; no bots come during a test.</summary>
+    static Play AtTable(string user)
     {
         Play play = new Play();
         play.Server.Rooms.DelayScale = 10;
-        if (guest)
-        {
-            play.Run("call Login.GuestLoginPressed");
-            play.WaitUntil(() => play.Scene == "MainMenu");
-        }
-        else
-        {
-            Accounts.Add(account);
-            play.Login(account.Username, account.Password);
-        }
-        play.Run("call MainMenu.OnHemenOynaPressed");
-        play.WaitUntil(() => play.Scene == "Game" && BoardManager.instance != null && Constants.tableData != null);
+        play.Login(user);
+        play.PlayNow();
         return play;
     }
 
@@ -81,11 +30,11 @@ public class ChatTests
     [Fact]
     public void TableChatShowsInListBalloonAndBadgeAndReadyMadeMessagesReachTheTable()
     {
-        using Play play = AtTable(WebApi.NewAccount("alice", "secret1", false));
-        using Person bob = new Person(play, "bob");
-        bob.SitAtMyTable(play);
+        using Play play = AtTable("alice");
+        using RoomPerson bob = new RoomPerson(play, "bob");
+        bob.SitAtTheGamesTable();
 
-        bob.Say(play, "selam alice");
+        bob.Say("selam alice");
         play.WaitUntil(() => play.Find<ChatBaloon>() != null);
         Assert.Equal("RightPlayerChatBaloon", play.Find<ChatBaloon>().name);
         Assert.Equal("selam alice", play.Find<ChatBaloon>().txtMessage.text);
@@ -108,21 +57,21 @@ public class ChatTests
     public void LobbyChatOfAPaidMemberReachesTheRoom()
     {
         // Accounts outlive a test: the paid member has a name of its own.
-        Account zeynep = WebApi.NewAccount("zeynep", "secret1", false);
-        zeynep.PaidExpire = DateTime.Now.AddDays(30).ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
-        using Play play = AtTable(zeynep);
-        using Person bob = new Person(play, "bob");
+        Accounts.Add(WebApi.NewAccount("zeynep", "secret1", false)).PaidExpire
+            = DateTime.Now.AddDays(30).ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+        using Play play = AtTable("zeynep");
+        using RoomPerson bob = new RoomPerson(play, "bob");
 
         play.Run("drag btnChat btnChat", "set UIChatPanel.lobbyToggle.isOn true", "call UIChatPanel.SendChatClicked \"lobiye selam\"");
 
-        play.WaitUntil(() => bob.Got.Contains("4;1;-1;zeynep;-1;2;0;-;lobiye selam"));
+        play.WaitUntil(() => bob.Saw(Cmd.SEND_GET_CHAT_MESSAGE, "1;-1;zeynep;-1;2;0;-;lobiye selam"));
         play.WaitForText("txtChat: lobiye selam");
     }
 
     [Fact]
     public void UnpaidLobbyIsOfferedTheShopAndLongOrSeventhMessagesAreRefused()
     {
-        using Play play = AtTable(WebApi.NewAccount("alice", "secret1", false));
+        using Play play = AtTable("alice");
         play.Run("drag btnChat btnChat", "set UIChatPanel.lobbyToggle.isOn true", "call UIChatPanel.SendChatClicked lobi");
         Assert.Contains("platinum veya süper paket sahibi olmalısınız", play.Show());
         play.Run("call UICustomDialog.OnClickedDialogButton true");
@@ -141,13 +90,13 @@ public class ChatTests
     [Fact]
     public void GuestIsRefused()
     {
-        using Play play = AtTable(null, guest: true);
-        using Person bob = new Person(play, "bob");
-        bob.SitAtMyTable(play);
+        using Play play = AtTable(null);
+        using RoomPerson bob = new RoomPerson(play, "bob");
+        bob.SitAtTheGamesTable();
 
         play.Run("drag btnChat btnChat", "call UIChatPanel.SendChatClicked merhaba");
         Assert.Contains("Üye girişi yapmadığınız için bu özelliği kullanamazsınız.", play.Show());
-        bob.Say(play, "sonra");
+        bob.Say("sonra");
         play.WaitForText("txtChat: sonra");
         Assert.Equal(1, Rows(play));
         Assert.False(bob.HasGot(";-;merhaba"));
@@ -156,20 +105,20 @@ public class ChatTests
     [Fact]
     public void SwearFilterMasksWordsOrHidesTheMessageAndIgnoredSendersAreNotShown()
     {
-        using Play play = AtTable(WebApi.NewAccount("alice", "secret1", false));
-        using Person bob = new Person(play, "bob");
-        bob.SitAtMyTable(play);
+        using Play play = AtTable("alice");
+        using RoomPerson bob = new RoomPerson(play, "bob");
+        bob.SitAtTheGamesTable();
         play.Run("drag btnChat btnChat");
         // The popup's filter choices 1..3 are types 0 (none), 1 (words) and 2 (the message).
         foreach (var (choice, shown) in new[] { (1, "naber lan"), (2, "naber ****"), (3, "*** *** ***") })
         {
             OpenProfile(play, "call BoardManager.OnProfileButtonPressed 0", "alice", "call ProfilePopup.radioButtonClicked " + choice);
-            bob.Say(play, "naber lan");
+            bob.Say("naber lan");
             play.WaitForText("txtChat: " + shown);
         }
 
         OpenProfile(play, "call ChatItem.OnProfileButtonPressed", "bob", "call ProfilePopup.ignorePlayerClicked");
-        bob.Say(play, "gizli");
+        bob.Say("gizli");
         play.Run("call UIChatPanel.SendChatClicked ben");
         play.WaitForText("txtChat: ben");
         Assert.DoesNotContain("gizli", play.Show());
@@ -178,14 +127,14 @@ public class ChatTests
     [Fact]
     public void PrivateMessagesAreSentStoredListedNewestFirstReadAndDeleted()
     {
-        using Play play = AtTable(WebApi.NewAccount("alice", "secret1", false));
-        using Person bob = new Person(play, "bob");
-        using Person carol = new Person(play, "carol");
+        using Play play = AtTable("alice");
+        using RoomPerson bob = new RoomPerson(play, "bob");
+        using RoomPerson carol = new RoomPerson(play, "carol");
         Func<string> conversations = () => UIPrivateChatPanel.instance.txtConversations.text;
 
         play.Run("call MenuPanel.ShowPrivateChat @GameHud", "call UIPrivateChatPanel.OpenConversation carol",
             "call UIPrivateChatPanel.SendPrivateMessage \"selam carol\"");
-        play.WaitUntil(() => carol.Got.Contains("4;3;-1;alice;-1;2;0;carol;selam carol"));
+        play.WaitUntil(() => carol.Saw(Cmd.SEND_GET_CHAT_MESSAGE, "3;-1;alice;-1;2;0;carol;selam carol"));
         Assert.Contains("txtMessages: alice: selam carol", play.Show());
 
         bob.Send(Cmd.SEND_GET_CHAT_MESSAGE, "3;-1;bob;-1;1;0;alice;merhaba");

@@ -9,8 +9,7 @@ public class ExtrasTests
     {
         Play play = new Play();
         play.Server.Rooms.DelayScale = 0.5;
-        play.Run("call Login.GuestLoginPressed");
-        play.WaitUntil(() => play.Scene == "MainMenu");
+        play.Login(null);
         return play;
     }
 

@@ -70,6 +70,33 @@ public sealed class Play : IDisposable
         WaitUntil(() => Scene == "MainMenu");
     }
 
+    /// <summary>Logs in as that user, with an account of password secret1 unless it has one, or as a guest (null).</summary>
+    public void Login(string user)
+    {
+        if (user != null)
+        {
+            Accounts.Add(WebApi.NewAccount(user, "secret1", false));
+            Login(user, "secret1");
+            return;
+        }
+        Run("call Login.GuestLoginPressed");
+        WaitUntil(() => Scene == "MainMenu");
+    }
+
+    /// <summary>From MainMenu, plays now and waits at the table.</summary>
+    public void PlayNow()
+    {
+        Run("call MainMenu.OnHemenOynaPressed");
+        WaitUntil(() => Scene == "Game" && BoardManager.instance != null && Constants.tableData != null);
+    }
+
+    /// <summary>From MainMenu, goes to the room's tables.</summary>
+    public void GoToTables()
+    {
+        Run("call MainMenu.GoRoomSelection");
+        WaitUntil(() => Scene == "TablesMenu" && GameManager.Instance.IsPlayerInRoom());
+    }
+
     public void Dispose()
     {
         try { GameManager.Instance?.DisconnectFromServer(false); } catch { }

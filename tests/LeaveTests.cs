@@ -1,33 +1,12 @@
 using System;
-using System.Collections.Concurrent;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Leaving a table and coming back: leave, stand-up requests, change table, lost connection, resume.
-// alice is the game; bob (or a second link of alice) is a plain client of the room server.
+// alice is the game; bob (or a second link of alice) is a RoomPerson.
 public class LeaveTests
 {
-    sealed class Raw : IDisposable
-    {
-        readonly SocketConnection con;
-        readonly ConcurrentQueue<string> got = new ConcurrentQueue<string>();
-
-        public Raw(Play play, string user)
-        {
-            con = SocketConnection.createConnection("127.0.0.1", play.Server.TcpPort);
-            con.onConnect = c => Send(Cmd.SEND_NICKNAME, user + ";1;");
-            con.onData = (c, d) => got.Enqueue(Cryptor.Decrypt(d, SocketController.EncryptionKey));
-            con.onDisconnect = (c, r) => { };
-            con.Connect();
-            play.WaitUntil(() => Has(Cmd.GET_INIT_PARAMETER + ";"));
-        }
-
-        public void Send(int code, string body) => con.Send(code + ";" + body);
-        public bool Has(string message) => got.Any(m => m.StartsWith(message));
-        public void Dispose() => con.CloseConnection();
-    }
-
     static int Table => Constants.tableData.tableId;
     static BoardManager Board => BoardManager.instance;
     static int Rack => Board.slots.Take(24).Count(s => s.stone != null);
@@ -38,26 +17,22 @@ public class LeaveTests
     {
         var play = new Play();
         play.Server.Rooms.DelayScale = delayScale;
-        Accounts.Add(WebApi.NewAccount("alice", "secret1", false));
-        play.Login("alice", "secret1");
+        play.Login("alice");
         if (playNow)
         {
-            play.Run("call MainMenu.OnHemenOynaPressed");
+            play.PlayNow();
+            return play;
         }
-        else
-        {
-            play.Run("call MainMenu.GoRoomSelection");
-            play.WaitUntil(() => GameManager.Instance.IsPlayerInRoom());
-            play.Run("drag btnPlayNow btnPlayNow");
-        }
+        play.GoToTables();
+        play.Run("drag btnPlayNow btnPlayNow");
         play.WaitUntil(() => play.Scene == "Game" && Board != null);
         return play;
     }
 
     // bob takes the seat on alice's right (EAST) and the match starts; he never moves.
-    static Raw Join(Play play)
+    static RoomPerson Join(Play play)
     {
-        var bob = new Raw(play, "bob");
+        var bob = new RoomPerson(play, "bob");
         bob.Send(Cmd.SEND_JOIN, Table + ";4;9");
         play.WaitUntil(() => Dealt);
         return bob;
@@ -103,7 +78,7 @@ public class LeaveTests
         play.Run("drag btnLeave btnLeave");
         Tap(play, true);
         Tap(play, true);
-        play.WaitUntil(() => bob.Has(Cmd.GET_STANDUP_REQUEST + ";" + Table + ";alice"));
+        play.WaitUntil(() => bob.Saw(Cmd.GET_STANDUP_REQUEST, Table + ";alice"));
         bob.Send(Cmd.SEND_STANDUP_ANSWER, Table + (accept ? ";1" : ";0"));
         play.WaitForText(accept ? "teklifiniz kabul edildi" : "teklifiniz kabul edilmedi");
         Tap(play, true);
@@ -120,7 +95,7 @@ public class LeaveTests
         bob.Send(Cmd.SEND_STANDUP_REQUEST, "" + Table);
         play.WaitForText("bob puan kaybetmeden masadan kalkmak istiyor");
         Tap(play, true);
-        play.WaitUntil(() => bob.Has(Cmd.GET_STANDUP_ANSWER + ";" + Table + ";1"));
+        play.WaitUntil(() => bob.Saw(Cmd.GET_STANDUP_ANSWER, Table + ";1"));
     }
 
     [Theory]
@@ -130,10 +105,10 @@ public class LeaveTests
     {
         using var play = Seat(true, 1);
         int first = Table;
-        using var bob = otherTable ? new Raw(play, "bob") : null;
+        using var bob = otherTable ? new RoomPerson(play, "bob") : null;
         if (otherTable)
         {
-            bob.Send(Cmd.SEND_CREATE_TABLE_REQUEST, "0;1=1;3=11;4=0;6=0;7=1;12=0");
+            bob.CreateTable();
             play.WaitUntil(() => Constants.tablesInRoom.GetKeys().Count == 2);
         }
         play.Run("drag btnChangeBoard btnChangeBoard");
@@ -146,7 +121,7 @@ public class LeaveTests
     public void LostConnectionGoesBackToTablesWithMessage()
     {
         using var play = Seat();
-        using var twin = new Raw(play, "alice");
+        using var twin = new RoomPerson(play, "alice");
         play.WaitForText("Masayla bağlantınız koptu.");
         Assert.Equal("TablesMenu", play.Scene);
     }
@@ -172,7 +147,7 @@ public class LeaveTests
         using var play = Seat();
         using var bob = Join(play);
         play.Server.Rooms.DelayScale = 1;
-        using var twin = new Raw(play, "alice");
+        using var twin = new RoomPerson(play, "alice");
         play.WaitUntil(() => play.Scene == "TablesMenu" && GameManager.Instance.IsPlayerInRoom());
         Tap(play, true);
         play.Run("call TableListPositionControl.listBoxes[1].SitTable 3");

@@ -11,8 +11,7 @@ public class MainMenuTests
     static Play LoggedIn(string user)
     {
         Play play = new Play();
-        Accounts.Add(WebApi.NewAccount(user, "secret1", false));
-        play.Login(user, "secret1");
+        play.Login(user);
         play.Run("wait 0.1");
         return play;
     }

@@ -9,11 +9,9 @@ public class PlayTests
 {
     static BoardManager EnterGame(Play play, double delayScale = 0.1)
     {
-        Accounts.Add(WebApi.NewAccount("alice", "secret1", false));
         play.Server.Rooms.DelayScale = delayScale;
-        play.Login("alice", "secret1");
-        play.Run("drag btnHemenOyna btnHemenOyna");
-        play.WaitUntil(() => play.Scene == "Game" && BoardManager.instance != null);
+        play.Login("alice");
+        play.PlayNow();
         return BoardManager.instance;
     }
 

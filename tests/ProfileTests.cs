@@ -1,27 +1,7 @@
 using System;
 using System.Linq;
-using System.Net.Sockets;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
-
-/// <summary>A second player in the room, speaking the room protocol.</summary>
-sealed class RoomClient : IDisposable
-{
-    readonly TcpClient client = new TcpClient();
-
-    public RoomClient(Play play, string username)
-    {
-        client.Connect("127.0.0.1", play.Server.TcpPort);
-        Task.Run(() => { try { client.GetStream().CopyTo(System.IO.Stream.Null); } catch { } });
-        Send(Cmd.SEND_NICKNAME, username + ";1;" + username);
-    }
-
-    public void Send(int code, string body)
-        => client.GetStream().Write(Cryptor.Encrypt(code + ";" + body, SocketController.EncryptionKey).Concat(new byte[] { 12, 10, 9, 8, 11 }).ToArray());
-
-    public void Dispose() => client.Dispose();
-}
 
 // ayse13 and mehmet13's profiles, through the profile popup.
 public class ProfileTests
@@ -37,20 +17,14 @@ public class ProfileTests
     }
 
     // Logs in (null: a guest) and plays now; mehmet13 sits down and his seat opens his profile.
-    static RoomClient AtTableWithProfile(Play play, string user)
+    static RoomPerson AtTableWithProfile(Play play, string user)
     {
         play.Server.Rooms.DelayScale = 0.1;
         Member("mehmet13");
-        if (user == null)
-            play.Run("call Login.GuestLoginPressed");
-        else
-            play.Login(user, "secret1");
-        play.WaitUntil(() => play.Scene == "MainMenu");
-        play.Run("call MainMenu.OnHemenOynaPressed");
-        play.WaitUntil(() => play.Scene == "Game" && Constants.tableData != null);
-        RoomClient client = new RoomClient(play, "mehmet13");
-        for (int side = 3; side <= 6; side++)
-            client.Send(Cmd.SEND_JOIN, Constants.tableData.tableId + ";" + side + ";9");
+        play.Login(user);
+        play.PlayNow();
+        RoomPerson client = new RoomPerson(play, "mehmet13");
+        client.SitAtTheGamesTable();
         string seat = null;
         play.WaitUntil(() => (seat = play.Show().Split('\n').FirstOrDefault(l => l.EndsWith("/usernameText: mehmet13"))) != null);
         play.Run("call BoardManager.OnProfileButtonPressed " + seat.Split("SeatView")[1][0]);
@@ -58,14 +32,11 @@ public class ProfileTests
         return client;
     }
 
-    static RoomClient InTablesMenuWithOther(Play play)
+    static RoomPerson InTablesMenuWithOther(Play play)
     {
-        play.Login(Member("ayse13").Username, "secret1");
-        play.Run("call MainMenu.GoRoomSelection");
-        play.WaitUntil(() => play.Scene == "TablesMenu" && GameManager.Instance.IsConnected());
-        RoomClient client = new RoomClient(play, Member("mehmet13").Username);
-        play.WaitUntil(() => Constants.GetProfileByUsername("mehmet13") != null);
-        return client;
+        play.Login(Member("ayse13").Username);
+        play.GoToTables();
+        return new RoomPerson(play, Member("mehmet13").Username);
     }
 
     [Fact]
@@ -75,7 +46,7 @@ public class ProfileTests
         Account other = Member("mehmet13");
         other.Points = 1234; other.Won = 3; other.Lost = 2; other.Abandoned = 1; other.Avatar = "5";
 
-        using RoomClient client = AtTableWithProfile(play, Member("ayse13").Username);
+        using RoomPerson client = AtTableWithProfile(play, Member("ayse13").Username);
 
         Assert.Contains("puanText: 1234\nGameHud/ProfilePopup/kazandiText: 3\nGameHud/ProfilePopup/kaybettiText: 2\nGameHud/ProfilePopup/kactiText: 1\n", play.Show());
         Assert.Same(Resources.Load<Sprite>("Avatars/av5"), play.Find<ProfilePopup>().avatarImage.sprite);
@@ -85,7 +56,7 @@ public class ProfileTests
     public void ProfileAnswerInTheMenusOpensTheMenuPopup()
     {
         using var play = new Play();
-        using RoomClient client = InTablesMenuWithOther(play);
+        using RoomPerson client = InTablesMenuWithOther(play);
 
         play.Run("call SocketController.mInstance.SendProfileRequest mehmet13");
 
@@ -98,7 +69,7 @@ public class ProfileTests
     public void SwearFilterChoiceAppliesToIncomingChat(int choice, string shown)
     {
         using var play = new Play();
-        using RoomClient client = InTablesMenuWithOther(play);
+        using RoomPerson client = InTablesMenuWithOther(play);
         Pattern.patt = new[] { "tahtakurusu" };
 
         play.Run("call TablesMenu.OnProfilePressed", "call ProfilePopup.radioButtonClicked " + choice);
@@ -115,7 +86,7 @@ public class ProfileTests
     {
         using var play = new Play();
         Member("ayse13").PaidExpire = paid ? Later : string.Empty;
-        using RoomClient client = AtTableWithProfile(play, "ayse13");
+        using RoomPerson client = AtTableWithProfile(play, "ayse13");
 
         play.Run("call ProfilePopup.ignorePlayerClicked");
         Assert.Contains("EngelleButtonText: Engeli Kaldır", play.Show());
@@ -131,7 +102,7 @@ public class ProfileTests
     static Play WithOwnProfile(Account account)
     {
         Play play = new Play();
-        play.Login(account.Username, "secret1");
+        play.Login(account.Username);
         play.Run("call MainMenu.OnProfilePressed");
         return play;
     }
@@ -198,7 +169,7 @@ public class ProfileTests
     public void ComplaintNeedsTextReachesTheServerAndStopsAtTheLimit()
     {
         using var play = new Play();
-        using RoomClient client = AtTableWithProfile(play, Member("ayse13").Username);
+        using RoomPerson client = AtTableWithProfile(play, Member("ayse13").Username);
         play.Run("set Constants.complaintCount 9", Complain, "call UISikayet.SendSikayet");
         play.WaitForText("txtMessage: Lütfen şikayetinizi kısaca yazınız.");
 
@@ -216,7 +187,7 @@ public class ProfileTests
     public void GuestIsAskedToLogInToComplain()
     {
         using var play = new Play();
-        using RoomClient client = AtTableWithProfile(play, null);
+        using RoomPerson client = AtTableWithProfile(play, null);
 
         play.Run(Complain, "set UISikayet.inputSikayet.text kufur etti", "call UISikayet.SendSikayet");
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Sockets;
 using Xunit;
 
 // Scoring at the table: the indicator, finishing a hand, going double, a drawn hand and the end of
@@ -31,12 +30,11 @@ public class ScoringTests
     static Play Sit(List<int> deal, int handCountIndex = -1, int partnerIndex = 0)
     {
         Play play = new Play();
-        Accounts.Add(WebApi.NewAccount("deniz", "secret1", false));
         play.Server.Rooms.DelayScale = 0.05;
         play.Server.Rooms.NextDeal = deal;
         try
         {
-            play.Login("deniz", "secret1");
+            play.Login("deniz");
             if (handCountIndex < 0)
                 play.Run("drag btnHemenOyna btnHemenOyna");
             else
@@ -101,10 +99,10 @@ public class ScoringTests
         using Play play = Sit(Deal(14, 14, 15, 15, 16, 16, 27, 27, 28, 28, 29, 29, 30, 30, 40), 3);
         MenuPanel hud = play.Find<MenuPanel>();
         int table = Constants.tableData.tableId;
-        using TcpClient bob = new TcpClient("127.0.0.1", play.Server.TcpPort);
         // bob, a second player without the game, takes the EAST robot's seat and goes double.
-        foreach (string message in new[] { Cmd.SEND_NICKNAME + ";bob;1;-", Cmd.SEND_JOIN + ";" + table + ";4;9", Cmd.GO_DOUBLE + ";" + table })
-            bob.GetStream().Write(Cryptor.Encrypt(message, SocketController.EncryptionKey).Concat(new byte[] { 0xC, 0xA, 0x9, 0x8, 0xB }).ToArray());
+        using RoomPerson bob = new RoomPerson(play, "bob");
+        bob.Send(Cmd.SEND_JOIN, table + ";4;9");
+        bob.Send(Cmd.GO_DOUBLE, "" + table);
         play.WaitForText("bob çifte gidiyor.");
         Assert.True(hud.goDoubleIndicators[1].activeSelf);
 

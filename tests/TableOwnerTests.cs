@@ -1,75 +1,34 @@
 using System;
-using System.Collections.Concurrent;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
 // Creating a table and the owner's tools: create, invite, kick, table settings. The other person
-// is a raw client of the room server (RoomServer.cs lists the protocol).
+// is a RoomPerson.
 public class TableOwnerTests
 {
-    sealed class Person : IDisposable
+    static RoomPerson Person(Play play, string user, int points = 1000)
     {
-        readonly SocketConnection link;
-        readonly ConcurrentQueue<string> got = new ConcurrentQueue<string>();
-
-        public Person(Play play, string user, int points = 1000)
-        {
-            Accounts.Add(WebApi.NewAccount(user, "secret1", false)).Points = points;
-            link = SocketConnection.createConnection("127.0.0.1", play.Server.TcpPort);
-            link.onData = (c, data) => got.Enqueue(Cryptor.Decrypt(data, SocketController.EncryptionKey));
-            link.onDisconnect = (c, reason) => { };
-            link.onConnect = c => Send(Cmd.SEND_NICKNAME, user + ";1;");
-            link.Connect();
-            play.WaitUntil(() => Got(Cmd.GET_INIT_PARAMETER) != null);
-        }
-
-        public void Send(int code, string body) => link.Send(code + ";" + body);
-
-        public bool Saw(int code, string body) => got.Contains(code + ";" + body);
-
-        /// <summary>The body of the last message with that code, or null.</summary>
-        public string Got(int code) => got.LastOrDefault(m => m.StartsWith(code + ";"))?.Substring((code + ";").Length);
-
-        public int CreateTable(Play play, string firstRound = "0")
-        {
-            Send(Cmd.SEND_CREATE_TABLE_REQUEST, firstRound + ";1=1;3=11;4=0;6=0;7=1;12=0");
-            play.WaitUntil(() => Got(Cmd.SEND_CREATE_TABLE_REQUEST) != null);
-            return (int)JObject.Parse(Got(Cmd.SEND_CREATE_TABLE_REQUEST))["id"];
-        }
-
-        public void Dispose() => link.CloseConnection();
-    }
-
-    static void Enter(Play play, string user)
-    {
-        Accounts.Add(WebApi.NewAccount(user, "secret1", false));
-        play.Login(user, "secret1");
+        Accounts.Add(WebApi.NewAccount(user, "secret1", false)).Points = points;
+        return new RoomPerson(play, user);
     }
 
     /// <summary>Alice creates a table from MainMenu's popup and waits on the board as its owner.</summary>
     static void CreateAsAlice(Play play, params string[] choices)
     {
-        Enter(play, "alice");
+        play.Login("alice");
         play.Run("call MainMenu.openCreateBoard");
         play.Run(choices);
         play.Run("drag btnKur btnKur");
         play.WaitUntil(() => play.Scene == "Game" && play.Show().Contains("SeatView0/usernameText: alice"));
     }
 
-    static void GoToTables(Play play, string user)
-    {
-        Enter(play, user);
-        play.Run("call MainMenu.GoRoomSelection");
-        play.WaitUntil(() => GameManager.Instance.IsPlayerInRoom());
-    }
-
     /// <summary>Alice (raw) creates a table; bob (the game) sits at it from TablesMenu.</summary>
-    static int BobSitsAtAlicesTable(Play play, Person alice)
+    static int BobSitsAtAlicesTable(Play play, RoomPerson alice)
     {
-        int tableId = alice.CreateTable(play);
-        GoToTables(play, "bob");
+        int tableId = alice.CreateTable();
+        play.Login("bob");
+        play.GoToTables();
         play.Run("wait 2", "call TableListPositionControl.listBoxes[1].SitTable 4");
         play.WaitUntil(() => play.Scene == "Game" && play.Show().Contains("usernameText: alice"));
         return tableId;
@@ -102,7 +61,8 @@ public class TableOwnerTests
     {
         using var play = new Play();
         play.Server.Rooms.DelayScale = 100;
-        GoToTables(play, "alice");
+        play.Login("alice");
+        play.GoToTables();
 
         play.Run("call MasaKurPopup.Open", "call MasaKurPopup.OnRightOptionButtonClicked 0", "call MasaKurPopup.OnLeftOptionButtonClicked 1",
             "call MasaKurPopup.OnRightOptionButtonClicked 3");
@@ -121,12 +81,12 @@ public class TableOwnerTests
     {
         using var play = new Play();
         play.Server.Rooms.DelayScale = 0.1;
-        using var carol = new Person(play, "carol");
-        carol.CreateTable(play, "1");
-        play.WaitUntil(() => carol.Got(Cmd.GET_START_GAME) != null);
+        using var carol = Person(play, "carol");
+        carol.CreateTable(firstRound: "1");
+        play.WaitUntil(() => carol.Has(Cmd.GET_START_GAME));
         play.Server.Rooms.DelayScale = 100;
-        using var bob = new Person(play, "bob", 900);
-        using var dave = new Person(play, "dave", 1500);
+        using var bob = Person(play, "bob", 900);
+        using var dave = Person(play, "dave", 1500);
         CreateAsAlice(play);
 
         play.Run("call UIInvite.OnInviteClicked");
@@ -151,10 +111,11 @@ public class TableOwnerTests
     {
         using var play = new Play();
         play.Server.Rooms.DelayScale = 100;
-        using var alice = new Person(play, "alice");
-        int tableId = alice.CreateTable(play);
+        using var alice = Person(play, "alice");
+        int tableId = alice.CreateTable();
         PlayerPrefs.SetInt("DeclineTheInvite", declineTheInvite ? 1 : 0);
-        GoToTables(play, "bob");
+        play.Login("bob");
+        play.GoToTables();
 
         alice.Send(Cmd.SEND_INVITE_REQUEST, tableId + ";bob");
         if (declineTheInvite)
@@ -174,8 +135,8 @@ public class TableOwnerTests
     {
         using var play = new Play();
         play.Server.Rooms.DelayScale = 100;
-        using var bob = new Person(play, "bob");
-        using var carol = new Person(play, "carol");
+        using var bob = Person(play, "bob");
+        using var carol = Person(play, "carol");
         CreateAsAlice(play);
         int tableId = Constants.tableData.tableId;
         bob.Send(Cmd.SEND_JOIN, tableId + ";4;false");
@@ -196,7 +157,7 @@ public class TableOwnerTests
     {
         using var play = new Play();
         play.Server.Rooms.DelayScale = 100;
-        using var alice = new Person(play, "alice");
+        using var alice = Person(play, "alice");
         int tableId = BobSitsAtAlicesTable(play, alice);
 
         alice.Send(Cmd.KICK_USER, tableId + ";bob");
@@ -210,7 +171,7 @@ public class TableOwnerTests
     {
         using var play = new Play();
         play.Server.Rooms.DelayScale = 100;
-        using var alice = new Person(play, "alice");
+        using var alice = Person(play, "alice");
         int tableId = BobSitsAtAlicesTable(play, alice);
         play.Run("call UISettingsInGame.gameObject.SetActive true");
         UISettingsInGame settings = play.Find<UISettingsInGame>();
@@ -234,7 +195,7 @@ public class TableOwnerTests
     {
         using var play = new Play();
         play.Server.Rooms.DelayScale = 100;
-        using var bob = new Person(play, "bob");
+        using var bob = Person(play, "bob");
         CreateAsAlice(play);
         int tableId = Constants.tableData.tableId;
         // Each change waits for its echo: the refresh it brings sets the toggles from the table.

@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using System.Linq;
 using Xunit;
 
@@ -6,34 +5,6 @@ using Xunit;
 // and the ways to sit down.
 public class TablesTests
 {
-    /// <summary>Another player in the room: a raw link made of the game's own SocketConnection
-    /// and Cryptor, speaking the room protocol (stubs/OkeyServer/RoomServer.cs).</summary>
-    sealed class Other
-    {
-        readonly SocketConnection link;
-        readonly ConcurrentQueue<string> received = new ConcurrentQueue<string>();
-
-        public Other(Play play, string username, string tableOptions = null)
-        {
-            bool connected = false;
-            link = SocketConnection.createConnection("127.0.0.1", play.Server.TcpPort);
-            link.onConnect = c => connected = true;
-            link.onData = (c, data) => received.Enqueue(Cryptor.Decrypt(data, SocketController.EncryptionKey));
-            link.onDisconnect = (c, reason) => { };
-            link.Connect();
-            play.WaitUntil(() => connected);
-            Send(Cmd.SEND_NICKNAME, username + ";1;" + username);
-            play.WaitUntil(() => received.Any(m => m.StartsWith(Cmd.GET_INIT_PARAMETER + ";")));
-            // A table of its own ("1=type;3=length;4=partner;7=indicator"), sitting at SOUTH.
-            if (tableOptions != null)
-                Send(Cmd.SEND_CREATE_TABLE_REQUEST, "0;" + tableOptions);
-        }
-
-        public void Send(int code, string body) => link.Send(code + ";" + body);
-
-        public void Close() => link.CloseConnection();
-    }
-
     const string Partner = "1=1;3=5;4=3;7=1", Single = "1=1;3=7;4=0;7=0";
 
     /// <summary>A new run with the server's bots held back (slow), alice logged in.</summary>
@@ -41,15 +12,13 @@ public class TablesTests
     {
         Play play = new Play();
         play.Server.Rooms.DelayScale = delayScale;
-        Accounts.Add(WebApi.NewAccount("alice", "secret1", false));
-        play.Login("alice", "secret1");
+        play.Login("alice");
         return play;
     }
 
     static void EnterTables(Play play, int tables)
     {
-        play.Run("call MainMenu.GoRoomSelection");
-        play.WaitUntil(() => play.Scene == "TablesMenu" && GameManager.Instance.IsPlayerInRoom());
+        play.GoToTables();
         play.WaitUntil(() => Constants.tablesInRoom.GetValues().Count(t => !t.AreSeatsEmpty()) == tables);
         // SitTable drops taps in the first two seconds of the game's clock.
         play.Run("wait 2");
@@ -68,7 +37,7 @@ public class TablesTests
     public void EnteringTablesShowsTheRoomsTableWithPlaceholdersBeside()
     {
         using Play play = Start();
-        new Other(play, "bob", Partner);
+        new RoomPerson(play, "bob").CreateTable(Partner);
 
         EnterTables(play, 1);
 
@@ -88,9 +57,10 @@ public class TablesTests
         EnterTables(play, 0);
         Assert.Equal(",,", Ids());
 
-        Other bob = new Other(play, "bob", Single);
+        RoomPerson bob = new RoomPerson(play, "bob");
+        bob.CreateTable(Single);
         play.WaitUntil(() => Ids() == ",1," && Name(Card(1), JoinType.SOUTH) == "bob");
-        Other carol = new Other(play, "carol");
+        RoomPerson carol = new RoomPerson(play, "carol");
         carol.Send(Cmd.SEND_JOIN, "1;5;false");
         play.WaitUntil(() => Name(Card(1), JoinType.NORTH) == "carol");
         bob.Send(Cmd.SEND_SET_OPTIONS, "1;4=3");
@@ -99,19 +69,20 @@ public class TablesTests
         play.WaitUntil(() => Empty(Card(1), JoinType.NORTH) && Name(Card(1), JoinType.NORTH) == "");
 
         // The last player going closes the table: its card goes too.
-        bob.Close();
+        bob.Dispose();
         play.WaitUntil(() => Ids() == ",,");
     }
 
     /// <summary>Table 1 (bob's, with these options) filled by bots, then table 2 (carol's, no
     /// partner) where bots never come; alice watches both in the carousel.</summary>
-    static Other BotsAtOneTableNoneAtTheOther(Play play, string firstOptions)
+    static RoomPerson BotsAtOneTableNoneAtTheOther(Play play, string firstOptions)
     {
-        new Other(play, "bob", firstOptions);
+        new RoomPerson(play, "bob").CreateTable(firstOptions);
         EnterTables(play, 1);
         play.WaitUntil(() => Constants.tablesInRoom.GetValues()[0].GetBotCount() == 3);
         play.Server.Rooms.DelayScale = 1000;
-        Other carol = new Other(play, "carol", Single);
+        RoomPerson carol = new RoomPerson(play, "carol");
+        carol.CreateTable(Single);
         play.WaitUntil(() => Ids() == "1,2,");
         return carol;
     }
@@ -120,7 +91,7 @@ public class TablesTests
     public void FiltersNarrowTheCarouselAlsoWhenATableChanges()
     {
         using Play play = Start(0.01);
-        Other carol = BotsAtOneTableNoneAtTheOther(play, Partner);
+        RoomPerson carol = BotsAtOneTableNoneAtTheOther(play, Partner);
 
         play.Run("call UITopBar.SetEsFilter 1");
         Assert.Equal(",1,", Ids());
@@ -142,7 +113,7 @@ public class TablesTests
     {
         using Play play = Start();
         foreach (string name in new[] { "bob", "carol", "dave", "erin" })
-            new Other(play, name, Single);
+            new RoomPerson(play, name).CreateTable(Single);
         EnterTables(play, 4);
         play.WaitUntil(() => Ids() == "4,3,2");
 
@@ -161,7 +132,7 @@ public class TablesTests
     public void SittingAtAFreeSeatLoadsTheGame()
     {
         using Play play = Start();
-        new Other(play, "bob", Single);
+        new RoomPerson(play, "bob").CreateTable(Single);
         EnterTables(play, 1);
 
         play.Run("call TableListPositionControl.listBoxes[1].SitTable 4");
@@ -175,7 +146,7 @@ public class TablesTests
     public void SittingAtABotsSeatTakesItOver()
     {
         using Play play = Start(0.01);
-        new Other(play, "bob", Single);
+        new RoomPerson(play, "bob").CreateTable(Single);
         EnterTables(play, 1);
         play.WaitUntil(() => Name(Card(1), JoinType.EAST).StartsWith("Robot"));
 
@@ -189,7 +160,7 @@ public class TablesTests
     public void AProtectedTableIsNotSatAtWithoutAnInvitation()
     {
         using Play play = Start();
-        new Other(play, "bob", "1=3;3=5;4=0;7=1");
+        new RoomPerson(play, "bob").CreateTable("1=3;3=5;4=0;7=1");
         EnterTables(play, 1);
 
         play.Run("call TableListPositionControl.listBoxes[1].SitTable 4", "wait 1");
@@ -230,7 +201,7 @@ public class TablesTests
     public void PlayNowWithOnlyAProtectedTableCreatesOne()
     {
         using Play play = Start();
-        new Other(play, "bob", "1=3;3=5;4=0;7=1");
+        new RoomPerson(play, "bob").CreateTable("1=3;3=5;4=0;7=1");
         EnterTables(play, 1);
 
         play.Run("drag btnPlayNow btnPlayNow");
@@ -243,7 +214,7 @@ public class TablesTests
     public void PlayNowFromTheMainMenuSitsDownAndLeavingReturnsThere()
     {
         using Play play = Start();
-        new Other(play, "bob", Single);
+        new RoomPerson(play, "bob").CreateTable(Single);
 
         play.Run("drag btnHemenOyna btnHemenOyna");
 
