@@ -169,4 +169,20 @@ public class LeaveTests
         string shown = timer.txtTime.text;
         play.WaitUntil(() => timer.txtTime.text != shown, 5);
     }
+
+    [Fact]
+    public void TakingOverTheSeatWhoseTurnItIsRestartsItsCounter()
+    {
+        using var play = Seat();
+        play.WaitUntil(() => Dealt);
+        play.Server.Rooms.DelayScale = 1000;
+        GameState state = null;
+        Timer timer = null;
+        play.WaitUntil(() => (state = Board.gameStateManager.Peek()).currentPlayer != Constants.playersPositionOnTable
+            && (timer = Board.timers.First(t => t.gameObject.activeSelf)).txtTime.text == "35", 60);
+
+        using var bob = new RoomPerson(play, "bob");
+        bob.Send(Cmd.SEND_JOIN, Table + ";" + (state.currentPlayer + 3) + ";9");
+        play.WaitUntil(() => int.Parse(timer.txtTime.text) >= 39, 5);
+    }
 }
