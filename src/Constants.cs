@@ -35,6 +35,15 @@ public static class Constants
     }
 
     /// <summary>
+    /// The player's nick, or the username itself when the player is not known.
+    /// </summary>
+    public static string GetNickByUsername(string username)
+    {
+        Profile profile = GetProfileByUsername(username);
+        return profile != null ? profile.GetNick() : username;
+    }
+
+    /// <summary>
     /// Hands the avatar sprite "Avatars/av" + code to the callback with the path it was loaded
     /// from; an unknown code falls back to "Avatars/av9".
     /// </summary>

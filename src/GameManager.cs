@@ -108,7 +108,7 @@ public partial class GameManager : MonoBehaviour
             PlayerPrefs.SetString(ZenvonoPasswordKey, password);
         }
 
-        string url = HTTPController.ApiUrl + "initialData.php?loginState=" + Uri.EscapeDataString(Constants.loginData ?? string.Empty);
+        string url = HTTPController.ApiUrl + "initialData.php?loginState=" + HTTPController.Escape(Constants.loginData);
         StartCoroutine(HTTPController.instance.MakeHTTPGET(url, OnInitialData, true));
     }
 

@@ -117,7 +117,7 @@ public partial class GameManager
             if (!isInRoom)
                 playNowPending = playNow;
             else if (playNow)
-                SitSomewhereOrCreateTable();
+                SitSomewhereOrCreateTable(null);
             return;
         }
 
@@ -180,7 +180,7 @@ public partial class GameManager
         Constants.connectedWithPlayNow = true;
         if (IsPlayerInRoom())
         {
-            SitSomewhereOrCreateTable();
+            SitSomewhereOrCreateTable(null);
             return;
         }
         HTTPController.instance.QuickPlay((data) =>
@@ -191,14 +191,7 @@ public partial class GameManager
                 return;
             }
             JObject root = JObject.Parse(data);
-            Game room = new Game();
-            room.ip = (string)root["server"];
-            room.port = int.Parse((string)root["port"]);
-            room.roomId = (string)root["roomid"];
-            room.roomname = (string)root["roomname"];
-            room.playNow = true;
-            Constants.lastConnectedRoom = room;
-            ConnectToServer(new string[] { room.ip, "" + room.port, room.roomId, "1", room.roomname });
+            ConnectToServer(new string[] { (string)root["server"], (string)root["port"], (string)root["roomid"], "1", (string)root["roomname"] });
         });
     }
 
@@ -215,13 +208,8 @@ public partial class GameManager
         while (SceneLoader.GetLoadedSceneName() == "Game" && IsConnected())
             yield return null;
 
-        if (!IsPlayerInRoom())
-            yield break;
-        if (!Constants.FindSomewheretoSit(previousTableId))
-        {
-            UICreateBoard.sitFakeTable = true;
-            SocketController.getInstance().SendMasaKur(false);
-        }
+        if (IsPlayerInRoom())
+            SitSomewhereOrCreateTable(previousTableId);
     }
 
     /// <summary>
@@ -235,9 +223,12 @@ public partial class GameManager
             SocketController.getInstance().SendMessageToServer(Cmd.KICK_IDLE_USER, "" + Constants.tableData.tableId);
     }
 
-    private void SitSomewhereOrCreateTable()
+    /// <summary>
+    /// exceptTableId: the table just left, or null (see Constants.FindSomewheretoSit).
+    /// </summary>
+    private void SitSomewhereOrCreateTable(object exceptTableId)
     {
-        if (!Constants.FindSomewheretoSit(null))
+        if (!Constants.FindSomewheretoSit(exceptTableId))
         {
             UICreateBoard.sitFakeTable = true;
             SocketController.getInstance().SendMasaKur(false);
@@ -343,10 +334,7 @@ public partial class GameManager
                     break;
                 case Cmd.GET_INVITE_ANSWER:
                     if (fields[2] != "1")
-                    {
-                        Profile invited = Constants.GetProfileByUsername(fields[1]);
-                        GUIManager.Instance.ShowMessage((invited != null ? invited.GetNick() : fields[1]) + " davetinizi kabul etmedi.", "Davet", null, "Tamam", null, "iptal");
-                    }
+                        GUIManager.Instance.ShowMessage(Constants.GetNickByUsername(fields[1]) + " davetinizi kabul etmedi.", "Davet", null, "Tamam", null, "iptal");
                     break;
                 case Cmd.GET_STANDUP_REQUEST:
                     if (OnGetStandUpRequest != null) OnGetStandUpRequest(int.Parse(fields[0]), fields[1]);
@@ -433,7 +421,7 @@ public partial class GameManager
         if (OnTablesReceived != null) OnTablesReceived();
         if (playNow)
         {
-            SitSomewhereOrCreateTable();
+            SitSomewhereOrCreateTable(null);
         }
     }
 
@@ -558,7 +546,7 @@ public partial class GameManager
             td.RemovePlayer(username, joinType);
         if (profile != null && joinType == JoinType.NONE)
             profile.TableId = 0;
-        if (OnPlayerLeftTable != null) OnPlayerLeftTable(tableId, joinType, username, profile != null ? profile.GetNick() : username, kicked);
+        if (OnPlayerLeftTable != null) OnPlayerLeftTable(tableId, joinType, username, Constants.GetNickByUsername(username), kicked);
         if (joinType == JoinType.NONE && Constants.profile != null && username == Constants.profile.un && IsMyTable(fields[0]))
         {
             Constants.tableData = null;
@@ -613,9 +601,7 @@ public partial class GameManager
             socket.SendInviteAnswer(tableId, inviter, false);
             return;
         }
-        Profile profile = Constants.GetProfileByUsername(inviter);
-        string nick = profile != null ? profile.GetNick() : inviter;
-        GUIManager.Instance.ShowMessage(nick + " sizi " + tableId + " numaralı masaya davet ediyor.", "Davet",
+        GUIManager.Instance.ShowMessage(Constants.GetNickByUsername(inviter) + " sizi " + tableId + " numaralı masaya davet ediyor.", "Davet",
             () => socket.SendInviteAnswer(tableId, inviter, true), "Kabul Et",
             () => socket.SendInviteAnswer(tableId, inviter, false), "Reddet");
     }

@@ -121,7 +121,7 @@ public class HTTPController : MonoBehaviour
         }
     }
 
-    private static string Escape(string text)
+    public static string Escape(string text)
     {
         return Uri.EscapeDataString(text ?? string.Empty);
     }

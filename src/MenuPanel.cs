@@ -320,7 +320,7 @@ public class MenuPanel : MonoBehaviour
         }
         if (show && isGoingDouble)
         {
-            ShowToastMessage(GetNickOf(username) + " çifte gidiyor.");
+            ShowToastMessage(Constants.GetNickByUsername(username) + " çifte gidiyor.");
         }
     }
 
@@ -347,7 +347,7 @@ public class MenuPanel : MonoBehaviour
                 if (string.IsNullOrEmpty(winners[i])) continue;
 
                 string point = (points != null && i < points.Length) ? points[i] : string.Empty;
-                names.Add(GetNickOf(winners[i]) + (string.IsNullOrEmpty(point) ? string.Empty : " (" + point + " puan)"));
+                names.Add(Constants.GetNickByUsername(winners[i]) + (string.IsNullOrEmpty(point) ? string.Empty : " (" + point + " puan)"));
             }
             message = isMatchOver ? "Kazanan: " + string.Join(", ", names.ToArray()) : string.Join(", ", names.ToArray()) + " eli bitirdi.";
         }
@@ -403,7 +403,7 @@ public class MenuPanel : MonoBehaviour
     {
         if (dialog == null) return;
 
-        dialog.ShowMessage(GetNickOf(requestedUser) + " puan kaybetmeden masadan kalkmak istiyor. Kabul ediyor musunuz?", "Uyarı",
+        dialog.ShowMessage(Constants.GetNickByUsername(requestedUser) + " puan kaybetmeden masadan kalkmak istiyor. Kabul ediyor musunuz?", "Uyarı",
             () => { SocketController.getInstance().SendStandUpAnswer(tableId, true); }, "Evet",
             () => { SocketController.getInstance().SendStandUpAnswer(tableId, false); }, "Hayır");
     }
@@ -444,12 +444,6 @@ public class MenuPanel : MonoBehaviour
         if (dialog == null) return;
 
         dialog.ShowMessage(message, "Bilgi", cbOk, "Tamam");
-    }
-
-    private static string GetNickOf(string username)
-    {
-        Profile profile = Constants.GetProfileByUsername(username);
-        return profile != null ? profile.GetNick() : username;
     }
 
     #endregion

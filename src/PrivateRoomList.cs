@@ -35,12 +35,6 @@ public class PrivateRoomList : MonoBehaviour
 
     public void OnClickedRoom()
     {
-        Constants.lastConnectedRoom = new Game();
-        Constants.lastConnectedRoom.ip = server;
-        Constants.lastConnectedRoom.port = int.Parse(port);
-        Constants.lastConnectedRoom.roomId = roomId;
-        Constants.lastConnectedRoom.roomname = roomName;
-
         GameManager.Instance.ConnectToServer(new string[] { server, port, roomId, "0", roomName });
     }
 }

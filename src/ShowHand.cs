@@ -34,16 +34,11 @@ public class ShowHand : MonoBehaviour
         gameObject.SetActive(true);
     }
 
-    public void Hide()
-    {
-        gameObject.SetActive(false);
-    }
-
     void Update()
     {
         if (Time.time >= hideTime)
         {
-            Hide();
+            gameObject.SetActive(false);
         }
     }
 
