@@ -1,17 +1,4 @@
-// Stand-in for the native edit box plugin (not rebuilt): the message object passed to and from the plugin.
-using System.Collections.Generic;
-
+// Stand-in for the native edit box plugin (not rebuilt): the message object passed to and from the plugin; nothing reads its contents.
 public class JsonObject
 {
-    private readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-    public object this[string key]
-    {
-        get
-        {
-            object value;
-            return values.TryGetValue(key, out value) ? value : null;
-        }
-        set { values[key] = value; }
-    }
 }

@@ -13,13 +13,9 @@ public class NativeEditBox : PluginMsgReceiver
     }
 
     /// <summary>
-    /// The keyboard's done key arrives as {"msg":"ReturnPressed"}.
+    /// Never called: there is no native keyboard to send messages (such as its done key).
     /// </summary>
     public override void OnPluginMsgDirect(JsonObject jsonMsg)
     {
-        if ("ReturnPressed".Equals(jsonMsg["msg"]) && OnDoneBtnPreesed != null)
-        {
-            OnDoneBtnPreesed(GetText());
-        }
     }
 }

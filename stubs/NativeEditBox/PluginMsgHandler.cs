@@ -1,11 +1,8 @@
 // Stand-in for the native edit box plugin (not rebuilt): the message hub between receivers and the (absent) native side.
-using System.Collections.Generic;
-
 public class PluginMsgHandler
 {
     private static PluginMsgHandler inst;
 
-    private readonly Dictionary<int, PluginMsgReceiver> receivers = new Dictionary<int, PluginMsgReceiver>();
     private int lastReceiverId;
 
     public static PluginMsgHandler getInst()
@@ -17,16 +14,16 @@ public class PluginMsgHandler
         return inst;
     }
 
+    /// <summary>
+    /// There is no native side to send to the receivers, so only the id is handed out.
+    /// </summary>
     public int RegisterAndGetReceiverId(PluginMsgReceiver receiver)
     {
-        lastReceiverId++;
-        receivers[lastReceiverId] = receiver;
-        return lastReceiverId;
+        return ++lastReceiverId;
     }
 
     public void RemoveReceiver(int receiverId)
     {
-        receivers.Remove(receiverId);
     }
 
     /// <summary>
@@ -35,19 +32,5 @@ public class PluginMsgHandler
     public JsonObject SendMsgToPlugin(int receiverId, JsonObject jsonMsg)
     {
         return new JsonObject();
-    }
-
-    /// <summary>
-    /// Delivers a message as the native side would (e.g. {"msg":"ReturnPressed"}); false when the id is unknown.
-    /// </summary>
-    public bool SendMsgToReceiver(int receiverId, JsonObject jsonMsg)
-    {
-        PluginMsgReceiver receiver;
-        if (!receivers.TryGetValue(receiverId, out receiver) || receiver == null)
-        {
-            return false;
-        }
-        receiver.OnPluginMsgDirect(jsonMsg);
-        return true;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Android in-app billing plugin (billing is not rebuilt): connected, nothing owned until a test calls SetOwnedForTest.
+// Stand-in for the Android in-app billing plugin (billing is not rebuilt): connected, with no products and nothing owned.
 using System.Collections.Generic;
 
 public class AndroidInAppPurchaseManager
@@ -21,31 +21,15 @@ public class AndroidInAppPurchaseManager
     {
         get { return inventory; }
     }
-
-    /// <summary>
-    /// Only a test calls this; the game itself never becomes paid through the stand-in.
-    /// </summary>
-    public static void SetOwnedForTest(string sku)
-    {
-        lock (client.inventory.purchases)
-        {
-            client.inventory.purchases.Add(sku);
-        }
-    }
 }
 
 public class AndroidInventory
 {
-    internal readonly HashSet<string> purchases = new HashSet<string>();
-
     public List<GoogleProductTemplate> Products { get; } = new List<GoogleProductTemplate>();
 
     public bool IsProductPurchased(string sku)
     {
-        lock (purchases)
-        {
-            return purchases.Contains(sku);
-        }
+        return false;
     }
 }
 

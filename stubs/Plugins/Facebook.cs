@@ -6,43 +6,34 @@ namespace Facebook.Unity
 {
     public delegate void InitDelegate();
 
-    public delegate void HideUnityDelegate(bool isUnityShown);
-
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
     public interface IResult
     {
-        string Error { get; }
-        bool Cancelled { get; }
     }
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public class AccessToken
     {
-        public AccessToken(string tokenString, string userId)
+        public AccessToken(string tokenString)
         {
             TokenString = tokenString;
-            UserId = userId;
         }
 
         public static AccessToken CurrentAccessToken { get; internal set; }
 
         public string TokenString { get; private set; }
-
-        public string UserId { get; private set; }
     }
 
     public static class FB
     {
         /// <summary>
-        /// Set by a test; when null the environment variables OKEY_FB_TOKEN and OKEY_FB_USER are read.
+        /// Set by a test; when null the environment variable OKEY_FB_TOKEN is read.
         /// </summary>
         public static string TestToken { get; set; }
-        public static string TestUserId { get; set; }
 
         public static bool IsInitialized { get; private set; }
 
@@ -51,7 +42,7 @@ namespace Facebook.Unity
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
+        public static void Init(InitDelegate onInitComplete = null)
         {
             IsInitialized = true;
             if (onInitComplete != null)
@@ -61,31 +52,19 @@ namespace Facebook.Unity
         }
 
         /// <summary>
-        /// Answers at once: a token when one is set up, otherwise a cancelled result with an error.
+        /// Answers at once: with a token when FB.Init was called and one is set up, otherwise without.
         /// </summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            LoginResult result = new LoginResult();
             string token = TestToken ?? Environment.GetEnvironmentVariable("OKEY_FB_TOKEN");
-            if (!IsInitialized)
+            if (IsInitialized && !string.IsNullOrEmpty(token))
             {
-                result.Error = "FB.Init has not been called.";
-            }
-            else if (string.IsNullOrEmpty(token))
-            {
-                result.Cancelled = true;
-                result.Error = "No Facebook account is set up (OKEY_FB_TOKEN).";
-            }
-            else
-            {
-                string userId = TestUserId ?? Environment.GetEnvironmentVariable("OKEY_FB_USER") ?? string.Empty;
-                AccessToken.CurrentAccessToken = new AccessToken(token, userId);
-                result.AccessToken = AccessToken.CurrentAccessToken;
+                AccessToken.CurrentAccessToken = new AccessToken(token);
             }
 
             if (callback != null)
             {
-                callback(result);
+                callback(new LoginResult());
             }
         }
 
@@ -96,9 +75,6 @@ namespace Facebook.Unity
 
         private class LoginResult : ILoginResult
         {
-            public string Error { get; set; }
-            public bool Cancelled { get; set; }
-            public AccessToken AccessToken { get; set; }
         }
     }
 }

@@ -89,26 +89,12 @@ namespace SimpleJSON
             }
         }
 
-        public double AsDouble
+        public int AsInt
         {
             get
             {
                 double value;
-                return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0;
-            }
-        }
-
-        public int AsInt
-        {
-            get { return (int)AsDouble; }
-        }
-
-        public bool AsBool
-        {
-            get
-            {
-                bool value;
-                return bool.TryParse(Value, out value) ? value : !string.IsNullOrEmpty(Value);
+                return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? (int)value : 0;
             }
         }
 

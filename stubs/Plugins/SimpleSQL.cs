@@ -44,14 +44,13 @@ namespace SimpleSQL
 
     public class SimpleDataTable
     {
-        public List<string> columns = new List<string>();
         public List<SimpleDataRow> rows = new List<SimpleDataRow>();
     }
 
     public class SimpleSQLManager : MonoBehaviour
     {
         /// <summary>
-        /// Path of the database file; when empty, OKEY_DB or "okey.db" in the current directory.
+        /// Path of the database file, opened on first use.
         /// </summary>
         public string databasePath;
 
@@ -63,8 +62,7 @@ namespace SimpleSQL
             {
                 if (connection == null)
                 {
-                    string path = !string.IsNullOrEmpty(databasePath) ? databasePath : (Environment.GetEnvironmentVariable("OKEY_DB") ?? "okey.db");
-                    connection = new SQLiteConnection(path);
+                    connection = new SQLiteConnection(databasePath);
                 }
                 return connection;
             }
@@ -103,9 +101,10 @@ namespace SimpleSQL
                     Bind(statement, i + 1, args[i]);
                 }
                 int count = SQLite3.ColumnCount(statement);
+                List<string> columns = new List<string>();
                 for (int i = 0; i < count; i++)
                 {
-                    table.columns.Add(SQLite3.ColumnName16(statement, i));
+                    columns.Add(SQLite3.ColumnName16(statement, i));
                 }
                 while (SQLite3.Step(statement) == SQLite3.Result.Row)
                 {
@@ -114,7 +113,7 @@ namespace SimpleSQL
                     {
                         values[i] = ReadColumn(statement, i);
                     }
-                    table.rows.Add(new SimpleDataRow(table.columns, values));
+                    table.rows.Add(new SimpleDataRow(columns, values));
                 }
             }
             finally
