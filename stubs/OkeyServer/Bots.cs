@@ -14,18 +14,16 @@ public sealed partial class RoomServer
 
     private void ScheduleBotFill(ServerTable table, double delay)
     {
-        int generation = table.Generation;
-        Schedule(delay, () =>
+        Schedule(table, delay, () =>
         {
-            if (!tables.ContainsKey(table.Id) || table.Generation != generation || !table.HasHumans)
+            if (!table.HasHumans)
                 return;
             for (int i = 0; i < 4; i++)
             {
                 if (table.Seats[i] == null)
                     SeatBot(table, i);
             }
-            if (!table.Started)
-                StartMatch(table);
+            StartMatch(table);
         });
     }
 
@@ -46,18 +44,7 @@ public sealed partial class RoomServer
 
     private static JObject BotJson(string name)
     {
-        return new JObject
-        {
-            ["un"] = name,
-            ["supernick"] = string.Empty,
-            ["use_supernick"] = "0",
-            ["avatar"] = "avrobotSeffaf",
-            ["score"] = 0,
-            ["won"] = 0,
-            ["lost"] = 0,
-            ["abandoned"] = 0,
-            ["bot"] = true
-        };
+        return PlayerJson(new Account { Username = name, Avatar = "avrobotSeffaf" }, true);
     }
 
     /// <summary>
@@ -79,12 +66,10 @@ public sealed partial class RoomServer
     /// </summary>
     private void ScheduleBotMove(ServerTable table)
     {
-        int generation = table.Generation;
         int position = table.Current;
-        Schedule(BotMoveDelay, () =>
+        Schedule(table, BotMoveDelay, () =>
         {
-            if (!tables.ContainsKey(table.Id) || table.Generation != generation || !table.RoundOn
-                || table.Current != position || !table.IsBot[position])
+            if (!table.RoundOn || table.Current != position || !table.IsBot[position])
                 return;
             List<int> choices = new List<int>(table.Hands[position]);
             int pull = -1;

@@ -79,7 +79,7 @@ public sealed partial class RoomServer
     const double StartCountdown = 5;
     const double NextRoundDelay = 6;
     const double NextMatchDelay = 10;
-    static readonly byte[] Delimiter = { 0xC, 0xA, 0x9, 0x8, 0xB };
+    internal static readonly byte[] Delimiter = { 0xC, 0xA, 0x9, 0x8, 0xB };
 
     private readonly TcpListener listener;
     private readonly object gate = new object();
@@ -123,20 +123,14 @@ public sealed partial class RoomServer
     public List<int> NextDeal { get; set; }
 
     /// <summary>
-    /// port 0 takes any free port; Port tells which after Start.
+    /// port 0 takes any free port; Port tells which.
     /// </summary>
     public RoomServer(int port)
     {
-        listener = new TcpListener(IPAddress.Loopback, port);
-    }
-
-    public void Start()
-    {
-        listener.Start();
-        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
         running = true;
-        StartThread(AcceptLoop);
-        StartThread(ClockLoop);
+        listener = ServerHost.Listen(port, ReceiveLoop);
+        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        ServerHost.StartThread(ClockLoop);
     }
 
     public void Stop()
@@ -152,38 +146,14 @@ public sealed partial class RoomServer
         }
     }
 
-    private static void StartThread(ThreadStart work)
+    private void ReceiveLoop(TcpClient client)
     {
-        Thread thread = new Thread(work);
-        thread.IsBackground = true;
-        thread.Start();
-    }
-
-    private void AcceptLoop()
-    {
-        while (running)
+        client.NoDelay = true;
+        RoomSession session = new RoomSession(client);
+        lock (gate)
         {
-            TcpClient client;
-            try
-            {
-                client = listener.AcceptTcpClient();
-            }
-            catch (Exception)
-            {
-                return;
-            }
-            client.NoDelay = true;
-            RoomSession session = new RoomSession(client);
-            lock (gate)
-            {
-                sessions.Add(session);
-            }
-            StartThread(() => ReceiveLoop(session));
+            sessions.Add(session);
         }
-    }
-
-    private void ReceiveLoop(RoomSession session)
-    {
         List<byte> incoming = new List<byte>();
         byte[] buffer = new byte[4096];
         try
@@ -248,6 +218,20 @@ public sealed partial class RoomServer
     private void Schedule(double seconds, Action work)
     {
         scheduled.Add(new KeyValuePair<DateTime, Action>(DateTime.UtcNow.AddSeconds(seconds * DelayScale), work));
+    }
+
+    /// <summary>
+    /// Work for the table, dropped if the table's Generation has been raised meanwhile (also when
+    /// the table closed).
+    /// </summary>
+    private void Schedule(ServerTable table, double seconds, Action work)
+    {
+        int generation = table.Generation;
+        Schedule(seconds, () =>
+        {
+            if (table.Generation == generation)
+                work();
+        });
     }
 
     private IEnumerable<RoomSession> InRoom
@@ -328,12 +312,10 @@ public sealed partial class RoomServer
                     UserAction(table, position, fields[1]);
                 break;
             case Cmd.SEND_LEFT_GAME:
+            case Cmd.KICK_IDLE_USER:
+                // KICK_IDLE_USER carries the table id alone: it abandons.
                 if (table != null && session.TableId == table.Id)
                     LeaveTable(table, session, false, fields.Length < 2 || fields[1] != "2");
-                break;
-            case Cmd.KICK_IDLE_USER:
-                if (table != null && session.TableId == table.Id)
-                    LeaveTable(table, session, false, true);
                 break;
             case Cmd.KICK_USER:
                 {
@@ -345,10 +327,7 @@ public sealed partial class RoomServer
             case Cmd.SEND_SET_OPTIONS:
                 if (table != null)
                 {
-                    string[] option = fields[1].Split('=');
-                    int value;
-                    if (option.Length == 2 && int.TryParse(option[1], out value))
-                        table.Options[option[0]] = value;
+                    table.SetOption(fields[1]);
                     BroadcastRoom(Cmd.GET_SET_OPTION, table.Id + ";" + fields[1]);
                 }
                 break;
@@ -427,7 +406,7 @@ public sealed partial class RoomServer
         }
     }
 
-    private static JObject PlayerJson(Account account)
+    private static JObject PlayerJson(Account account, bool bot = false)
     {
         return new JObject
         {
@@ -439,7 +418,7 @@ public sealed partial class RoomServer
             ["won"] = account.Won,
             ["lost"] = account.Lost,
             ["abandoned"] = account.Abandoned,
-            ["bot"] = false
+            ["bot"] = bot
         };
     }
 
@@ -546,10 +525,7 @@ public sealed partial class RoomServer
         ServerTable table = new ServerTable { Id = nextTableId++, Owner = session.Username };
         for (int i = 1; i < fields.Length; i++)
         {
-            string[] option = fields[i].Split('=');
-            int value;
-            if (option.Length == 2 && int.TryParse(option[1], out value))
-                table.Options[option[0]] = value;
+            table.SetOption(fields[i]);
         }
         tables[table.Id] = table;
         BroadcastRoom(Cmd.SEND_CREATE_TABLE_REQUEST, table.ToJson().ToString(Newtonsoft.Json.Formatting.None));
@@ -582,7 +558,7 @@ public sealed partial class RoomServer
             BroadcastTable(table, Cmd.SEND_RESUME_GAME, "" + table.Id, session);
         if (!table.IsFull)
             ScheduleBotFill(table, botFillDelay);
-        else if (!table.Started)
+        else
             StartMatch(table);
     }
 
@@ -659,12 +635,10 @@ public sealed partial class RoomServer
         if (table.Started || !table.IsFull)
             return;
         table.StartMatch(random);
-        int generation = ++table.Generation;
+        table.Generation++;
         BroadcastRoom(Cmd.GET_START_GAME, "" + table.Id);
-        Schedule(StartCountdown, () =>
+        Schedule(table, StartCountdown, () =>
         {
-            if (!tables.ContainsKey(table.Id) || table.Generation != generation)
-                return;
             table.Announced = true;
             BroadcastRoom(Cmd.SEND_START_GAME, "" + table.Id);
             DealRound(table);
@@ -682,10 +656,10 @@ public sealed partial class RoomServer
 
     private void ScheduleNextRound(ServerTable table)
     {
-        int generation = ++table.Generation;
-        Schedule(NextRoundDelay, () =>
+        table.Generation++;
+        Schedule(table, NextRoundDelay, () =>
         {
-            if (tables.ContainsKey(table.Id) && table.Generation == generation && table.Started)
+            if (table.Started)
                 DealRound(table);
         });
     }
@@ -775,10 +749,10 @@ public sealed partial class RoomServer
         {
             BroadcastRoom(Cmd.UPDATE_RATING, Stats(human));
         }
-        int generation = ++table.Generation;
-        Schedule(NextMatchDelay, () =>
+        table.Generation++;
+        Schedule(table, NextMatchDelay, () =>
         {
-            if (tables.ContainsKey(table.Id) && table.Generation == generation && table.HasHumans)
+            if (table.HasHumans)
                 StartMatch(table);
         });
     }
@@ -790,8 +764,6 @@ public sealed partial class RoomServer
 /// </summary>
 public sealed class RoomSession
 {
-    static readonly byte[] Delimiter = { 0xC, 0xA, 0x9, 0x8, 0xB };
-
     private readonly TcpClient client;
     public readonly NetworkStream Stream;
     public string Username;
@@ -808,9 +780,9 @@ public sealed class RoomSession
     public void Send(int code, string body)
     {
         byte[] payload = Cryptor.Encrypt(code + ";" + body, SocketController.EncryptionKey);
-        byte[] frame = new byte[payload.Length + Delimiter.Length];
+        byte[] frame = new byte[payload.Length + RoomServer.Delimiter.Length];
         payload.CopyTo(frame, 0);
-        Delimiter.CopyTo(frame, payload.Length);
+        RoomServer.Delimiter.CopyTo(frame, payload.Length);
         try
         {
             Stream.Write(frame, 0, frame.Length);

@@ -61,6 +61,17 @@ public sealed class ServerTable
     public bool IndicatorShown;
     public readonly bool[] GoingDouble = new bool[4];
 
+    /// <summary>
+    /// A "key=value" option; one whose value is not a number is not kept.
+    /// </summary>
+    public void SetOption(string keyValue)
+    {
+        string[] option = keyValue.Split('=');
+        int value;
+        if (option.Length == 2 && int.TryParse(option[1], out value))
+            Options[option[0]] = value;
+    }
+
     public static int JoinTypeOf(int position)
     {
         return position + 3;

@@ -43,12 +43,8 @@ public sealed class WebApi : IDisposable
     public WebApi(int port, int roomPort)
     {
         this.roomPort = roomPort;
-        listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
+        listener = ServerHost.Listen(port, Serve);
         Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        Thread acceptThread = new Thread(AcceptLoop);
-        acceptThread.IsBackground = true;
-        acceptThread.Start();
     }
 
     public void Dispose()
@@ -67,23 +63,6 @@ public sealed class WebApi : IDisposable
             Points = StartingPoints,
             Guest = guest
         };
-    }
-
-    private void AcceptLoop()
-    {
-        while (true)
-        {
-            TcpClient client;
-            try
-            {
-                client = listener.AcceptTcpClient();
-            }
-            catch (Exception)
-            {
-                return;
-            }
-            ThreadPool.QueueUserWorkItem(_ => Serve(client));
-        }
     }
 
     private void Serve(TcpClient client)
@@ -223,15 +202,19 @@ public sealed class WebApi : IDisposable
 
     private string GuestLogin()
     {
-        Account account;
-        do
-        {
-            string username = "mymobile_" + Interlocked.Increment(ref guestCount);
-            Account created = NewAccount(username, string.Empty, true);
-            account = Accounts.Add(created) == created ? created : null;
-        }
-        while (account == null);
+        Account account = AddNumbered("mymobile_", ref guestCount, true);
         return Json(new { status = "1", cvalue = account.Username });
+    }
+
+    // A new account without password, named by the prefix and the first number not taken.
+    private static Account AddNumbered(string prefix, ref int count, bool guest)
+    {
+        while (true)
+        {
+            Account created = NewAccount(prefix + Interlocked.Increment(ref count), string.Empty, guest);
+            if (Accounts.Add(created) == created)
+                return created;
+        }
     }
 
     private string SocialLogin(string token)
@@ -259,14 +242,8 @@ public sealed class WebApi : IDisposable
                 return Json(new { status = "0", error = "Access token eksik.", source = source });
             if (FindByFacebookToken(token) != null)
                 return Json(new { status = "0", error = "Bu Facebook hesabı zaten kayıtlı.", source = source });
-            Account account;
-            do
-            {
-                Account created = NewAccount("facebook_" + Interlocked.Increment(ref facebookCount), string.Empty, false);
-                created.FacebookToken = token;
-                account = Accounts.Add(created) == created ? created : null;
-            }
-            while (account == null);
+            Account account = AddNumbered("facebook_", ref facebookCount, false);
+            account.FacebookToken = token;
             return LoginReply(account);
         }
 
@@ -307,19 +284,7 @@ public sealed class WebApi : IDisposable
             daily_bonus = new { bonus = bonus.ToString(), days = bonus > 0 ? "1" : "0" },
             rateUs = new { url = RateUsUrl },
             profile = ProfileOf(account),
-            rooms = new[]
-            {
-                new
-                {
-                    server = "127.0.0.1",
-                    port = roomPort.ToString(),
-                    roomid = RoomId,
-                    roomname = RoomName,
-                    playercount = loggedIn.Count.ToString(),
-                    multiplier = "1",
-                    roomtype = "normal"
-                }
-            }
+            rooms = new[] { RoomJson(RoomId, RoomName, loggedIn.Count, "normal") }
         };
         return Json(new { zenvono = data });
     }
@@ -349,17 +314,23 @@ public sealed class WebApi : IDisposable
     {
         Account account = Accounts.Find(username);
         List<string> names = account != null ? account.PrivateRooms : new List<string>();
-        var rooms = names.Select((roomName, i) => new
+        var rooms = names.Select((roomName, i) => RoomJson((i + 2).ToString(), roomName, 0, "private"));
+        return Json(new { rooms = rooms });
+    }
+
+    // A room of the room server, as the room lists give it.
+    private object RoomJson(string roomId, string roomName, int playerCount, string roomType)
+    {
+        return new
         {
             server = "127.0.0.1",
             port = roomPort.ToString(),
-            roomid = (i + 2).ToString(),
+            roomid = roomId,
             roomname = roomName,
-            playercount = "0",
+            playercount = playerCount.ToString(),
             multiplier = "1",
-            roomtype = "private"
-        });
-        return Json(new { rooms = rooms });
+            roomtype = roomType
+        };
     }
 
     private string ProfileApi(string command, string newSuperNick, string loginState)
