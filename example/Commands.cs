@@ -40,7 +40,7 @@ public sealed class Commands
     public void Run(string line)
     {
         line = (line ?? string.Empty).Trim();
-        if (line.Length == 0 || line.StartsWith("#"))
+        if (line.Length == 0)
         {
             return;
         }
@@ -104,41 +104,16 @@ public sealed class Commands
         Segment last;
         Node parent = ResolveParent(path, out last);
         CheckNotNull(parent, last.Name);
-        if (last.Indexes.Count == 0)
+        MemberInfo member = FindMember(parent.Type, last.Name, parent.Value == null);
+        Type memberType = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
+        object value = Convert(valueText, memberType);
+        if (member is FieldInfo field)
         {
-            MemberInfo member = FindMember(parent.Type, last.Name, parent.Value == null);
-            Type memberType = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
-            object value = Convert(valueText, memberType);
-            if (member is FieldInfo field)
-            {
-                field.SetValue(parent.Value, value);
-            }
-            else
-            {
-                ((PropertyInfo)member).SetValue(parent.Value, value);
-            }
-            return;
-        }
-
-        // The last segment is an element of an array or list: set that element.
-        Node container = Member(parent, last.Name);
-        for (int i = 0; i < last.Indexes.Count - 1; i++)
-        {
-            container = Element(container, last.Indexes[i]);
-        }
-        int index = last.Indexes[last.Indexes.Count - 1];
-        if (container.Value is Array array)
-        {
-            array.SetValue(Convert(valueText, array.GetType().GetElementType()), index);
-        }
-        else if (container.Value is IList list)
-        {
-            Type elementType = container.Value.GetType().IsGenericType ? container.Value.GetType().GetGenericArguments()[0] : typeof(object);
-            list[index] = Convert(valueText, elementType);
+            field.SetValue(parent.Value, value);
         }
         else
         {
-            throw new InvalidOperationException(last.Name + " is not an array or list");
+            ((PropertyInfo)member).SetValue(parent.Value, value);
         }
     }
 
@@ -161,11 +136,6 @@ public sealed class Commands
             foreach (MethodInfo m in t.GetMethods(AnyMember))
             {
                 if (m.Name != last.Name || m.IsGenericMethodDefinition || (target.Value == null && !m.IsStatic))
-                {
-                    continue;
-                }
-                // An override declared lower down was already taken.
-                if (candidates.Any(c => c.GetBaseDefinition() == m.GetBaseDefinition() && SameParameters(c, m)))
                 {
                     continue;
                 }
@@ -209,11 +179,6 @@ public sealed class Commands
         throw new InvalidOperationException("no " + target.Type.Name + "." + last.Name + " takes " + arguments.Count + " argument(s)");
     }
 
-    static bool SameParameters(MethodInfo a, MethodInfo b)
-    {
-        return a.GetParameters().Select(p => p.ParameterType).SequenceEqual(b.GetParameters().Select(p => p.ParameterType));
-    }
-
     // drag Type.path Type.path: press on the first object, move to the second, release there.
     void Drag(string rest)
     {
@@ -246,10 +211,6 @@ public sealed class Commands
         if (value is Component component)
         {
             return component.transform.position;
-        }
-        if (value is Vector3 vector)
-        {
-            return vector;
         }
         throw new InvalidOperationException(path + " has no position");
     }
@@ -336,12 +297,7 @@ public sealed class Commands
     static Node Resolve(string path)
     {
         List<Segment> segments = ParsePath(path);
-        Node node = Root(segments[0]);
-        for (int i = 1; i < segments.Count; i++)
-        {
-            node = Step(node, segments[i]);
-        }
-        return node;
+        return Walk(segments, segments.Count);
     }
 
     /// <summary>Resolves all but the last segment; the last one is returned for the caller to
@@ -353,12 +309,19 @@ public sealed class Commands
         {
             throw new InvalidOperationException("path needs Type.member: " + path);
         }
-        Node node = Root(segments[0]);
-        for (int i = 1; i < segments.Count - 1; i++)
-        {
-            node = Step(node, segments[i]);
-        }
         last = segments[segments.Count - 1];
+        return Walk(segments, segments.Count - 1);
+    }
+
+    /// <summary>Resolves the first count segments.</summary>
+    static Node Walk(List<Segment> segments, int count)
+    {
+        Node node = Root(segments[0]);
+        for (int i = 1; i < count; i++)
+        {
+            node = Member(node, segments[i].Name);
+            node = Indexed(node, segments[i]);
+        }
         return node;
     }
 
@@ -367,33 +330,26 @@ public sealed class Commands
     static Node Root(Segment segment)
     {
         Type type = FindType(segment.Name);
+        Node node;
         if (type == null)
         {
-            GameObject go = FindObject(segment.Name);
-            Node named = new Node { Value = go, Type = typeof(GameObject) };
-            foreach (int index in segment.Indexes)
-            {
-                named = Element(named, index);
-            }
-            return named;
+            node = new Node { Value = FindObject(segment.Name), Type = typeof(GameObject) };
         }
-        Node node = new Node { Type = type, IsStatic = true };
-        if (typeof(Component).IsAssignableFrom(type))
+        else if (typeof(Component).IsAssignableFrom(type))
         {
-            node.Value = FindComponent(type);
-            node.Type = node.Value.GetType();
-            node.IsStatic = false;
+            Component component = FindComponent(type);
+            node = new Node { Value = component, Type = component.GetType() };
         }
-        foreach (int index in segment.Indexes)
+        else
         {
-            node = Element(node, index);
+            node = new Node { Type = type, IsStatic = true };
         }
-        return node;
+        return Indexed(node, segment);
     }
 
-    static Node Step(Node node, Segment segment)
+    /// <summary>Applies the segment's indexes, [i] after [i].</summary>
+    static Node Indexed(Node node, Segment segment)
     {
-        node = Member(node, segment.Name);
         foreach (int index in segment.Indexes)
         {
             node = Element(node, index);
@@ -451,9 +407,9 @@ public sealed class Commands
 
     static Type FindType(string name)
     {
-        Assembly[] assemblies = { typeof(BoardManager).Assembly, typeof(GameObject).Assembly, typeof(Text).Assembly, typeof(Commands).Assembly };
+        Assembly[] assemblies = { typeof(BoardManager).Assembly, typeof(GameObject).Assembly };
         Type found = null;
-        foreach (Assembly assembly in assemblies.Distinct())
+        foreach (Assembly assembly in assemblies)
         {
             foreach (Type type in assembly.GetTypes())
             {
@@ -474,61 +430,32 @@ public sealed class Commands
     /// <summary>The first active GameObject of that name, else the first inactive one.</summary>
     static GameObject FindObject(string name)
     {
-        GameObject inactive = null;
-        foreach (GameObject go in EngineHost.AllObjects.ToList())
-        {
-            if (go == null || go.name != name)
-            {
-                continue;
-            }
-            if (go.activeInHierarchy)
-            {
-                return go;
-            }
-            if (inactive == null)
-            {
-                inactive = go;
-            }
-        }
-        if (inactive == null)
-        {
-            throw new InvalidOperationException("no type or object named " + name);
-        }
-        return inactive;
+        IEnumerable<GameObject> named = EngineHost.AllObjects.ToList().Where(go => go != null && go.name == name);
+        return FirstActive(named, go => go) ?? throw new InvalidOperationException("no type or object named " + name);
     }
 
     /// <summary>The first component of that type on an active object; if none is active, the
     /// first on an inactive one (as a UI event wired to a hidden panel would reach it).</summary>
     static Component FindComponent(Type type)
     {
-        Component inactive = null;
-        foreach (GameObject go in EngineHost.AllObjects.ToList())
+        IEnumerable<Component> found = EngineHost.AllObjects.ToList().Where(go => go != null)
+            .SelectMany(go => go.GetComponents<Component>()).Where(c => c != null && type.IsInstanceOfType(c));
+        return FirstActive(found, c => c.gameObject) ?? throw new InvalidOperationException("no " + type.Name + " in the scene");
+    }
+
+    /// <summary>The first item on an active object, else the first item.</summary>
+    static T FirstActive<T>(IEnumerable<T> items, Func<T, GameObject> owner) where T : class
+    {
+        T first = null;
+        foreach (T item in items)
         {
-            if (go == null)
+            if (owner(item).activeInHierarchy)
             {
-                continue;
+                return item;
             }
-            foreach (Component component in go.GetComponents<Component>())
-            {
-                if (component == null || !type.IsInstanceOfType(component))
-                {
-                    continue;
-                }
-                if (go.activeInHierarchy)
-                {
-                    return component;
-                }
-                if (inactive == null)
-                {
-                    inactive = component;
-                }
-            }
+            first ??= item;
         }
-        if (inactive == null)
-        {
-            throw new InvalidOperationException("no " + type.Name + " in the scene");
-        }
-        return inactive;
+        return first;
     }
 
     #endregion
@@ -540,17 +467,10 @@ public sealed class Commands
         if (text.StartsWith("@"))
         {
             object value = Resolve(text.Substring(1)).Value;
-            if (value is Component component && typeof(GameObject).IsAssignableFrom(type))
-            {
-                value = component.gameObject;
-            }
-            else if (value is GameObject go && typeof(Component).IsAssignableFrom(type) && !type.IsInstanceOfType(value))
+            // A GameObject given for a component: its component of that type.
+            if (value is GameObject go && typeof(Component).IsAssignableFrom(type))
             {
                 value = go.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType);
-            }
-            else if (value is Component c && typeof(Component).IsAssignableFrom(type) && !type.IsInstanceOfType(value))
-            {
-                value = c.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType);
             }
             if (value != null && !type.IsInstanceOfType(value))
             {
