@@ -20,9 +20,9 @@ static class Assets
 
     public static void Register()
     {
-        Register("Prefabs/Dialog", Dialog(null, "Dialog"), false);
-        Register("Prefabs/Preloader", Preloader(), true);
-        Register("Prefabs/FirstRoundSplash", FirstRoundSplash(), true);
+        Register("Prefabs/Dialog", Dialog(null).gameObject, false);
+        Register("Prefabs/Preloader", SceneKit.Root("Preloader"), true);
+        Register("Prefabs/FirstRoundSplash", SceneKit.Root("FirstRoundSplash"), true);
         Register("Prefabs/goToolTip", ToolTip("goToolTip"), true);
         Register("Prefabs/goToolTipContact", ToolTip("goToolTipContact"), true);
         Register("Prefabs/UIPrivateChatPanel", PrivateChatPanel(), true);
@@ -36,7 +36,7 @@ static class Assets
         RegisterSprite("Avatars/roboticon");
         RegisterSprite("Avatars/silh");
 
-        Stone = StonePrefab();
+        Stone = AddStone(SceneKit.Root("StoneObject"));
         Register("ScenePrefabs/StoneObject", Stone.gameObject, true);
         ChatListItem = ChatRow();
         Register("ScenePrefabs/ChatListItem", ChatListItem, true);
@@ -69,9 +69,9 @@ static class Assets
 
     /// <summary>A message box (UICustomDialog); starts inactive, ShowMessage opens it. With a
     /// parent it is a scene object (a MenuPanel's dialog), else a prefab root.</summary>
-    public static GameObject Dialog(GameObject parent, string name)
+    public static UICustomDialog Dialog(GameObject parent)
     {
-        GameObject go = parent == null ? SceneKit.Root(name) : SceneKit.Child(parent, name, 640f, 360f, false);
+        GameObject go = parent == null ? SceneKit.Root("Dialog") : SceneKit.Child(parent, "Dialog", 640f, 360f, false);
         UICustomDialog dialog = go.AddComponent<UICustomDialog>();
         dialog.txtTitle = SceneKit.Label(go, "txtTitle", 0f, 120f);
         dialog.txtMessage = SceneKit.Label(go, "txtMessage", 0f, 40f);
@@ -80,27 +80,12 @@ static class Assets
         Button cancel = SceneKit.PlainButton(go, "btnCancel", -100f, -100f);
         dialog.txtCancel = SceneKit.Label(cancel.gameObject, "txtCancel");
         dialog.btnCancel = cancel.gameObject;
-        return go;
-    }
-
-    static GameObject Preloader()
-    {
-        GameObject go = SceneKit.Root("Preloader");
-        go.AddComponent<Image>();
-        return go;
-    }
-
-    static GameObject FirstRoundSplash()
-    {
-        GameObject go = SceneKit.Root("FirstRoundSplash");
-        go.AddComponent<Image>();
-        return go;
+        return dialog;
     }
 
     static GameObject ToolTip(string name)
     {
         GameObject go = SceneKit.Root(name);
-        go.AddComponent<Image>();
         go.AddComponent<ToolTipBoxDeactivator>();
         return go;
     }
@@ -124,25 +109,18 @@ static class Assets
         return go;
     }
 
-    /// <summary>A stone: one face per colour (0..3, and 4 for the false okey, code 53), shown by
-    /// Initialize, and its number.</summary>
-    static StoneObject StonePrefab()
+    /// <summary>A stone on go: one face per colour (0..3, and 4 for the false okey, code 53),
+    /// shown by Initialize, and its number.</summary>
+    public static StoneObject AddStone(GameObject go)
     {
-        GameObject go = SceneKit.Root("StoneObject");
         StoneObject stone = go.AddComponent<StoneObject>();
-        stone.colorObj = StoneFaces(go);
+        stone.colorObj = new GameObject[5];
+        for (int i = 0; i < stone.colorObj.Length; i++)
+        {
+            stone.colorObj[i] = SceneKit.Picture(go, "Color" + i, 0f, 0f, false).gameObject;
+        }
         stone.text = SceneKit.Label(go, "Text");
         return stone;
-    }
-
-    public static GameObject[] StoneFaces(GameObject stone)
-    {
-        GameObject[] faces = new GameObject[5];
-        for (int i = 0; i < faces.Length; i++)
-        {
-            faces[i] = SceneKit.Picture(stone, "Color" + i, 0f, 0f, false).gameObject;
-        }
-        return faces;
     }
 
     static GameObject ChatRow()

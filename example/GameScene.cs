@@ -164,9 +164,7 @@ static class GameScene
     {
         GameObject go = SceneKit.Child(parent, name);
         go.transform.position = place;
-        StoneObject stone = go.AddComponent<StoneObject>();
-        stone.colorObj = Assets.StoneFaces(go);
-        stone.text = SceneKit.Label(go, "Text");
+        StoneObject stone = Assets.AddStone(go);
         stone.targetPosition = place;
         return stone;
     }
@@ -219,7 +217,7 @@ static class GameScene
         UIInvite invite = Panels.Invite(root);
         UIKickUser kick = Panels.KickUser(root);
         hud.goBuyNow = Panels.BuyNow(root).gameObject;
-        hud.dialog = Assets.Dialog(root, "Dialog").GetComponent<UICustomDialog>();
+        hud.dialog = Assets.Dialog(root);
 
         UIManager pages = root.AddComponent<UIManager>();
         pages.pages = new GameObject[]

@@ -39,7 +39,7 @@ static class LoginMenuScene
         login.password.gameObject.AddComponent<NativeEditBox>();
 
         login.goRegister = RegisterPanel(root);
-        login.dialog = Assets.Dialog(root, "Dialog").GetComponent<UICustomDialog>();
+        login.dialog = Assets.Dialog(root);
 
         root.SetActive(true);
     }

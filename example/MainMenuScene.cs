@@ -54,7 +54,7 @@ static class MainMenuScene
         menu.profilePop = Panels.Profile(root);
         Panels.Settings(root);
         Panels.Notifications(root);
-        menu.dialog = Assets.Dialog(root, "Dialog").GetComponent<UICustomDialog>();
+        menu.dialog = Assets.Dialog(root);
 
         root.SetActive(true);
     }

@@ -59,7 +59,6 @@ static class SceneKit
     {
         GameObject go = Area(parent, name, x, y, ButtonWidth, ButtonHeight, active);
         go.layer = LayerMask.NameToLayer("button");
-        go.AddComponent<Image>();
         CustomButton button = go.AddComponent<CustomButton>();
         button.goScriptContainer = receiver;
         button.functionName = functionName;
@@ -68,9 +67,7 @@ static class SceneKit
 
     public static Button PlainButton(GameObject parent, string name, float x = 0f, float y = 0f, bool active = true)
     {
-        GameObject go = Area(parent, name, x, y, ButtonWidth, ButtonHeight, active);
-        go.AddComponent<Image>();
-        return go.AddComponent<Button>();
+        return Area(parent, name, x, y, ButtonWidth, ButtonHeight, active).AddComponent<Button>();
     }
 
     public static InputField Field(GameObject parent, string name, float x = 0f, float y = 0f)

@@ -38,10 +38,9 @@ static class TablesMenuScene
         SceneKit.TapButton(root, "btnPlayNow", root, "OnPlayNow", 640f, 60f);
 
         menu.masaKurPopup = Panels.MasaKur(root);
-        Panels.CreateBoard(root);
         menu.goBuyNow = Panels.BuyNow(root).gameObject;
         menu.profilePop = Panels.Profile(root);
-        menu.dialog = Assets.Dialog(root, "Dialog").GetComponent<UICustomDialog>();
+        menu.dialog = Assets.Dialog(root);
 
         root.SetActive(true);
     }
