@@ -24,19 +24,9 @@ namespace UnityEngine
             return gameObjectValue.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return gameObjectValue.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return gameObjectValue.GetComponentInChildren<T>();
         }
     }
 
@@ -132,13 +122,10 @@ namespace UnityEngine
             {
                 position = world;
             }
-            if (!gameObjectValue.isAsset)
-            {
-                EngineHost.ActiveChanged(gameObjectValue, wasActive);
-            }
+            EngineHost.ActiveChanged(gameObjectValue, wasActive);
         }
 
-        private List<Transform> Siblings()
+        internal List<Transform> Siblings()
         {
             if (parentValue != null)
             {
@@ -168,7 +155,7 @@ namespace UnityEngine
         }
     }
 
-    // A UI rectangle centred on the transform position; rect is sizeDelta wide and high.
+    // A UI rectangle centred on the transform position, sizeDelta wide and high.
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta;
@@ -177,12 +164,6 @@ namespace UnityEngine
         {
         }
 
-        public Rect rect => new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y);
-
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
+        public Rect rect => new Rect { width = sizeDelta.x };
     }
 }

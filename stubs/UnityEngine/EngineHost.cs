@@ -33,7 +33,6 @@ namespace UnityEngine
         private static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         private static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
         private static string pendingScene;
-        private static AsyncOperation pendingOperation;
 
         public static string LoadedSceneName { get; private set; }
 
@@ -85,7 +84,6 @@ namespace UnityEngine
             scenes.Clear();
             resources.Clear();
             pendingScene = null;
-            pendingOperation = null;
             LoadedSceneName = null;
             Time.Restart();
             Input.Restart();
@@ -122,8 +120,7 @@ namespace UnityEngine
             GameObject go = asset as GameObject;
             if (go != null)
             {
-                roots.Remove(go.transform);
-                go.transform.parentValue?.children.Remove(go.transform);
+                go.transform.Siblings().Remove(go.transform);
                 go.transform.parentValue = null;
                 go.assetRoot = true;
             }
@@ -273,37 +270,33 @@ namespace UnityEngine
             }
         }
 
-        internal static AsyncOperation RequestScene(string name)
+        internal static void RequestScene(string name)
         {
             if (!scenes.ContainsKey(name))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered.");
-                return new AsyncOperation { done = true };
+                return;
             }
             pendingScene = name;
-            pendingOperation = new AsyncOperation();
-            return pendingOperation;
         }
 
-        internal static AsyncOperation RequestScene(int buildIndex)
+        internal static void RequestScene(int buildIndex)
         {
             foreach (KeyValuePair<string, SceneEntry> scene in scenes)
             {
                 if (scene.Value.buildIndex == buildIndex)
                 {
-                    return RequestScene(scene.Key);
+                    RequestScene(scene.Key);
+                    return;
                 }
             }
             Debug.LogError("Scene with build index " + buildIndex + " couldn't be loaded because it has not been registered.");
-            return new AsyncOperation { done = true };
         }
 
         private static void ApplySceneLoad()
         {
             string name = pendingScene;
-            AsyncOperation operation = pendingOperation;
             pendingScene = null;
-            pendingOperation = null;
             foreach (Transform root in roots.ToArray())
             {
                 if (!root.gameObjectValue.dontDestroyOnLoad)
@@ -313,7 +306,6 @@ namespace UnityEngine
             }
             LoadedSceneName = name;
             scenes[name].build();
-            operation.done = true;
         }
 
         internal static void AddRoot(Transform t)
@@ -349,15 +341,7 @@ namespace UnityEngine
                     Deactivate(go);
                 }
                 DestroyTree(go);
-                Transform t = go.transform;
-                if (t.parentValue != null)
-                {
-                    t.parentValue.children.Remove(t);
-                }
-                else
-                {
-                    roots.Remove(t);
-                }
+                go.transform.Siblings().Remove(go.transform);
             }
             else if (component is Transform)
             {

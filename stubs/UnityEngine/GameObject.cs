@@ -14,10 +14,6 @@ namespace UnityEngine
 
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -124,7 +120,7 @@ namespace UnityEngine
             {
                 child.parentValue = replacement;
             }
-            List<Transform> siblings = old.parentValue != null ? old.parentValue.children : EngineHost.roots;
+            List<Transform> siblings = old.Siblings();
             int index = siblings.IndexOf(old);
             if (index >= 0)
             {
@@ -194,13 +190,8 @@ namespace UnityEngine
             return default(T);
         }
 
+        // Calls the method by name on every MonoBehaviour of this (active) object (null for a parameter it takes).
         public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        // Calls the method by name on every MonoBehaviour of this (active) object, with the value if it takes one.
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!activeInHierarchy)
             {
@@ -219,7 +210,7 @@ namespace UnityEngine
                     continue;
                 }
                 received = true;
-                object[] args = method.GetParameters().Length == 0 ? null : new object[] { value };
+                object[] args = method.GetParameters().Length == 0 ? null : new object[] { null };
                 EngineHost.Call(c, method, args);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)

@@ -81,11 +81,6 @@ namespace UnityEngine
         {
             return new Vector3(a.x / d, a.y / d, a.z / d);
         }
-
-        public override string ToString()
-        {
-            return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")";
-        }
     }
 
     // Rotation order as in Unity: Z, then X, then Y.
@@ -127,18 +122,13 @@ namespace UnityEngine
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
 
-        public static Quaternion Euler(float x, float y, float z)
+        public static Quaternion Euler(Vector3 euler)
         {
-            double hx = x * Mathf.Deg2Rad / 2.0, hy = y * Mathf.Deg2Rad / 2.0, hz = z * Mathf.Deg2Rad / 2.0;
+            double hx = euler.x * Mathf.Deg2Rad / 2.0, hy = euler.y * Mathf.Deg2Rad / 2.0, hz = euler.z * Mathf.Deg2Rad / 2.0;
             Quaternion qx = new Quaternion((float)Math.Sin(hx), 0f, 0f, (float)Math.Cos(hx));
             Quaternion qy = new Quaternion(0f, (float)Math.Sin(hy), 0f, (float)Math.Cos(hy));
             Quaternion qz = new Quaternion(0f, 0f, (float)Math.Sin(hz), (float)Math.Cos(hz));
             return qy * qx * qz;
-        }
-
-        public static Quaternion Euler(Vector3 euler)
-        {
-            return Euler(euler.x, euler.y, euler.z);
         }
 
         // Angles in degrees, each in [0, 360).
@@ -210,18 +200,7 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x;
-        public float y;
         public float width;
-        public float height;
-
-        public Rect(float x, float y, float width, float height)
-        {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public struct Mathf
@@ -268,28 +247,17 @@ namespace UnityEngine
         {
             return max <= min ? min : generator.Next(min, max);
         }
-
-        // Both ends inclusive.
-        public static float Range(float min, float max)
-        {
-            return min + (float)generator.NextDouble() * (max - min);
-        }
     }
 
     public struct LayerMask
     {
         public int value;
 
-        // Unity's built-in layers and the two the game names: "button" (8) and "slot" (9, the rack slots).
+        // The two layers the game names: "button" (8) and "slot" (9, the rack slots).
         public static int NameToLayer(string layerName)
         {
             switch (layerName)
             {
-                case "Default": return 0;
-                case "TransparentFX": return 1;
-                case "Ignore Raycast": return 2;
-                case "Water": return 4;
-                case "UI": return 5;
                 case "button": return 8;
                 case "slot": return 9;
                 default: return -1;
@@ -304,14 +272,6 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Vector3 origin;
-        public Vector3 direction;
-
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            this.direction = direction;
-        }
     }
 
     public struct RaycastHit

@@ -43,10 +43,7 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Moved
     }
 
     public struct Touch
@@ -120,7 +117,7 @@ namespace UnityEngine
         public static int width { get; set; } = 1280;
     }
 
-    // Log and LogWarning print only when the environment variable OKEY_DEBUG is set; errors always go to stderr.
+    // Log prints only when the environment variable OKEY_DEBUG is set; errors always go to stderr.
     public static class Debug
     {
         private static bool Verbose => !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("OKEY_DEBUG"));
@@ -130,14 +127,6 @@ namespace UnityEngine
             if (Verbose)
             {
                 Console.Out.WriteLine(message);
-            }
-        }
-
-        public static void LogWarning(object message)
-        {
-            if (Verbose)
-            {
-                Console.Error.WriteLine("Warning: " + message);
             }
         }
 
@@ -159,7 +148,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -190,7 +178,7 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             Store data = Data;
-            return data.ints.ContainsKey(key) || data.floats.ContainsKey(key) || data.strings.ContainsKey(key);
+            return data.ints.ContainsKey(key) || data.strings.ContainsKey(key);
         }
 
         public static int GetInt(string key)
@@ -204,39 +192,10 @@ namespace UnityEngine
             return Data.ints.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            float value;
-            return Data.floats.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            string value;
-            return Data.strings.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
         public static void SetInt(string key, int value)
         {
             RemoveKey(key);
             Data.ints[key] = value;
-            Save();
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            RemoveKey(key);
-            Data.floats[key] = value;
             Save();
         }
 
@@ -253,13 +212,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            store = new Store();
-            loadedFrom = FilePath;
-            Save();
-        }
-
         public static void Save()
         {
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
@@ -269,27 +221,20 @@ namespace UnityEngine
         {
             Store data = Data;
             data.ints.Remove(key);
-            data.floats.Remove(key);
             data.strings.Remove(key);
         }
     }
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
@@ -299,11 +244,10 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string lastOpenedURL { get; private set; }
-        public static bool quitRequested { get; private set; }
 
-        public static AsyncOperation LoadLevelAsync(int index)
+        public static void LoadLevelAsync(int index)
         {
-            return EngineHost.RequestScene(index);
+            EngineHost.RequestScene(index);
         }
 
         public static void OpenURL(string url)
@@ -311,21 +255,11 @@ namespace UnityEngine
             lastOpenedURL = url;
             Console.Out.WriteLine("OpenURL " + url);
         }
-
-        public static void Quit()
-        {
-            quitRequested = true;
-        }
     }
 
     // Returns what the host registered with EngineHost.RegisterResource under that path, or null.
     public static class Resources
     {
-        public static Object Load(string path)
-        {
-            return EngineHost.LoadResource(path);
-        }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             Object asset = EngineHost.LoadResource(path);
@@ -359,29 +293,22 @@ namespace UnityEngine
             return position;
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            return position;
-        }
-
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(position, new Vector3(0f, 0f, 1f));
+            return new Ray();
         }
     }
 
-    // Play records the clip; isPlaying stays true for clipLength game seconds.
+    // Play starts the clip; isPlaying stays true for clipLength game seconds.
     public sealed class Animation : Behaviour
     {
         public float clipLength = 1f;
-        public string clipName;
         private double startTime = double.NegativeInfinity;
 
         public bool isPlaying => Time.timeDouble < startTime + clipLength;
 
         public bool Play(string animation)
         {
-            clipName = animation;
             startTime = Time.timeDouble;
             return true;
         }
@@ -404,7 +331,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool mute;
         private bool playing;
 
         /// <summary>The clips given to PlayOneShot, in order.</summary>
@@ -431,7 +357,6 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
         public bool blocksRaycasts = true;
     }
 

@@ -33,17 +33,7 @@ namespace UnityEngine
                 return null;
             }
             object[] args = method.GetParameters().Length == 0 ? null : new object[] { value };
-            IEnumerator routine;
-            try
-            {
-                routine = (IEnumerator)method.Invoke(this, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException);
-                return null;
-            }
-            return StartCoroutine(routine, methodName);
+            return StartCoroutine((IEnumerator)EngineHost.Call(this, method, args), methodName);
         }
 
         private Coroutine StartCoroutine(IEnumerator routine, string methodName)
@@ -95,21 +85,6 @@ namespace UnityEngine
         {
             EngineHost.invokes.RemoveAll(i => i.owner == this);
         }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineHost.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineHost.invokes.Exists(i => i.owner == this);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineHost.invokes.Exists(i => i.owner == this && i.methodName == methodName);
-        }
     }
 
     public class YieldInstruction
@@ -143,15 +118,6 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        internal bool done;
-
-        public virtual bool isDone => done;
-
-        public float progress => isDone ? 1f : 0f;
-    }
-
     // A running coroutine: a stack of enumerators (a yielded IEnumerator runs nested) and what it waits for.
     public sealed class Coroutine : YieldInstruction
     {
@@ -175,10 +141,6 @@ namespace UnityEngine
             if (waitFor is Coroutine)
             {
                 return ((Coroutine)waitFor).finished;
-            }
-            if (waitFor is AsyncOperation)
-            {
-                return ((AsyncOperation)waitFor).isDone;
             }
             if (waitFor is WaitForSeconds)
             {

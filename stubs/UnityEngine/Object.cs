@@ -18,11 +18,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
-
         public override bool Equals(object other)
         {
             return ReferenceEquals(this, other);
@@ -80,15 +75,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject;
-            if (go == null && target is Component)
-            {
-                go = ((Component)target).gameObject;
-            }
-            if (go != null)
-            {
-                go.dontDestroyOnLoad = true;
-            }
+            ((GameObject)target).dontDestroyOnLoad = true;
         }
 
         public static Object FindObjectOfType(Type type)
@@ -98,10 +85,6 @@ namespace UnityEngine
                 if (!go.activeInHierarchy)
                 {
                     continue;
-                }
-                if (type.IsInstanceOfType(go))
-                {
-                    return go;
                 }
                 foreach (Component c in go.components)
                 {
@@ -127,18 +110,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject go = original as GameObject;
-            if (go == null && original is Component)
-            {
-                go = ((Component)original).gameObject;
-            }
-            if (go == null)
-            {
-                Object copy = (Object)original.MemberwiseClone();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
+            GameObject go = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject clone = CloneObjects(go, null, map);
             clone.name = go.name + "(Clone)";
@@ -304,13 +276,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min;
-        public readonly float max;
-
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
     }
 }

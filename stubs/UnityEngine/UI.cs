@@ -6,19 +6,12 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
 
     // Listeners are called in order; an exception in one is logged and the rest still run.
     public abstract class UnityEventBase
     {
         internal List<Delegate> listeners = new List<Delegate>();
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
 
         internal void Call(Action<Delegate> invoke)
         {
@@ -49,34 +42,11 @@ namespace UnityEngine.Events
         }
     }
 
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call)
-        {
-            listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void Invoke()
-        {
-            Call(listener => ((UnityAction)listener)());
-        }
-    }
-
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
         }
 
         public void Invoke(T0 arg0)
@@ -113,8 +83,6 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
     public class MaskableGraphic : Graphic
@@ -124,13 +92,11 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -141,14 +107,10 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    // Setting isOn to a new value fires onValueChanged; in a group, turning one on turns the others off.
+    // Setting isOn to a new value fires onValueChanged; in a group, turning one on turns the others off
+    // and the last one on stays on.
     public class Toggle : Selectable
     {
         public class ToggleEvent : UnityEvent<bool>
@@ -175,7 +137,7 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 if (m_Group != null && m_Group.isActiveAndEnabled && isActiveAndEnabled)
                 {
-                    if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                    if (m_IsOn || !m_Group.AnyTogglesOn())
                     {
                         m_IsOn = true;
                         m_Group.NotifyToggleOn(this);
@@ -230,7 +192,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : MonoBehaviour
     {
-        public bool allowSwitchOff;
         private readonly List<Toggle> toggles = new List<Toggle>();
 
         internal void RegisterToggle(Toggle toggle)
@@ -263,7 +224,7 @@ namespace UnityEngine.UI
         }
     }
 
-    // Setting text fires onValueChanged when it changes and shows it in textComponent.
+    // Setting text fires onValueChanged when it changes.
     public class InputField : Selectable
     {
         public class OnChangeEvent : UnityEvent<string>
@@ -271,7 +232,6 @@ namespace UnityEngine.UI
         }
 
         public Graphic placeholder;
-        public Text textComponent;
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
         [SerializeField]
@@ -288,10 +248,6 @@ namespace UnityEngine.UI
                     return;
                 }
                 m_Text = value;
-                if (textComponent != null)
-                {
-                    textComponent.text = value;
-                }
                 onValueChanged.Invoke(value);
             }
         }
