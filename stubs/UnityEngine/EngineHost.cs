@@ -153,8 +153,8 @@ namespace UnityEngine
 
         public static void RunSeconds(float seconds)
         {
-            double end = Time.unscaledTime + seconds;
-            while (Time.unscaledTime + 1e-6 < end)
+            double end = Time.timeDouble + seconds;
+            while (Time.timeDouble + 1e-6 < end)
             {
                 Step();
             }

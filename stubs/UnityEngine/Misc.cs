@@ -7,35 +7,32 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    // Game time advances EngineHost.FixedStep (times timeScale) per frame; realtimeSinceStartup is the
-    // unscaled game time, so timers stay in step with frames.
+    // Game time advances EngineHost.FixedStep per frame (time is never scaled); realtimeSinceStartup is
+    // the same game time, so timers stay in step with frames.
     public static class Time
     {
         internal static double timeDouble;
-        internal static double unscaledTime;
 
-        public static float timeScale { get; set; } = 1f;
+        public static float timeScale => 1f;
         public static int frameCount { get; private set; }
 
         public static float time => (float)timeDouble;
 
-        public static float deltaTime => EngineHost.FixedStep * timeScale;
+        public static float deltaTime => EngineHost.FixedStep;
 
         public static float unscaledDeltaTime => EngineHost.FixedStep;
 
-        public static float realtimeSinceStartup => (float)unscaledTime;
+        public static float realtimeSinceStartup => (float)timeDouble;
 
         internal static void Advance(float step)
         {
-            timeDouble += step * timeScale;
-            unscaledTime += step;
+            timeDouble += step;
             frameCount++;
         }
 
         internal static void Restart()
         {
             timeDouble = 0;
-            unscaledTime = 0;
             frameCount = 0;
         }
     }
@@ -114,7 +111,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
+        public static int width => 1280;
     }
 
     // Log prints only when the environment variable OKEY_DEBUG is set; errors always go to stderr.
@@ -240,8 +237,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        // Set by the host; the stand-in reads the mouse like a desktop player.
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        // The stand-in reads the mouse like a desktop player.
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string lastOpenedURL { get; private set; }
 
