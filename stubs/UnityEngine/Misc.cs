@@ -7,35 +7,32 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    // Game time advances EngineHost.FixedStep (times timeScale) per frame; realtimeSinceStartup is the
-    // unscaled game time, so timers stay in step with frames.
+    // Game time advances EngineHost.FixedStep per frame (time is never scaled); realtimeSinceStartup is
+    // the same game time, so timers stay in step with frames.
     public static class Time
     {
         internal static double timeDouble;
-        internal static double unscaledTime;
 
-        public static float timeScale { get; set; } = 1f;
+        public static float timeScale => 1f;
         public static int frameCount { get; private set; }
 
         public static float time => (float)timeDouble;
 
-        public static float deltaTime => EngineHost.FixedStep * timeScale;
+        public static float deltaTime => EngineHost.FixedStep;
 
         public static float unscaledDeltaTime => EngineHost.FixedStep;
 
-        public static float realtimeSinceStartup => (float)unscaledTime;
+        public static float realtimeSinceStartup => (float)timeDouble;
 
         internal static void Advance(float step)
         {
-            timeDouble += step * timeScale;
-            unscaledTime += step;
+            timeDouble += step;
             frameCount++;
         }
 
         internal static void Restart()
         {
             timeDouble = 0;
-            unscaledTime = 0;
             frameCount = 0;
         }
     }
@@ -43,10 +40,7 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Moved
     }
 
     public struct Touch
@@ -117,10 +111,10 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
+        public static int width => 1280;
     }
 
-    // Log and LogWarning print only when the environment variable OKEY_DEBUG is set; errors always go to stderr.
+    // Log prints only when the environment variable OKEY_DEBUG is set; errors always go to stderr.
     public static class Debug
     {
         private static bool Verbose => !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("OKEY_DEBUG"));
@@ -130,14 +124,6 @@ namespace UnityEngine
             if (Verbose)
             {
                 Console.Out.WriteLine(message);
-            }
-        }
-
-        public static void LogWarning(object message)
-        {
-            if (Verbose)
-            {
-                Console.Error.WriteLine("Warning: " + message);
             }
         }
 
@@ -159,7 +145,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -190,7 +175,7 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             Store data = Data;
-            return data.ints.ContainsKey(key) || data.floats.ContainsKey(key) || data.strings.ContainsKey(key);
+            return data.ints.ContainsKey(key) || data.strings.ContainsKey(key);
         }
 
         public static int GetInt(string key)
@@ -204,39 +189,10 @@ namespace UnityEngine
             return Data.ints.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            float value;
-            return Data.floats.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            string value;
-            return Data.strings.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
         public static void SetInt(string key, int value)
         {
             RemoveKey(key);
             Data.ints[key] = value;
-            Save();
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            RemoveKey(key);
-            Data.floats[key] = value;
             Save();
         }
 
@@ -253,13 +209,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            store = new Store();
-            loadedFrom = FilePath;
-            Save();
-        }
-
         public static void Save()
         {
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
@@ -269,41 +218,33 @@ namespace UnityEngine
         {
             Store data = Data;
             data.ints.Remove(key);
-            data.floats.Remove(key);
             data.strings.Remove(key);
         }
     }
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
     public static class Application
     {
-        // Set by the host; the stand-in reads the mouse like a desktop player.
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        // The stand-in reads the mouse like a desktop player.
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string lastOpenedURL { get; private set; }
-        public static bool quitRequested { get; private set; }
 
-        public static AsyncOperation LoadLevelAsync(int index)
+        public static void LoadLevelAsync(int index)
         {
-            return EngineHost.RequestScene(index);
+            EngineHost.RequestScene(index);
         }
 
         public static void OpenURL(string url)
@@ -311,21 +252,11 @@ namespace UnityEngine
             lastOpenedURL = url;
             Console.Out.WriteLine("OpenURL " + url);
         }
-
-        public static void Quit()
-        {
-            quitRequested = true;
-        }
     }
 
     // Returns what the host registered with EngineHost.RegisterResource under that path, or null.
     public static class Resources
     {
-        public static Object Load(string path)
-        {
-            return EngineHost.LoadResource(path);
-        }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             Object asset = EngineHost.LoadResource(path);
@@ -359,29 +290,22 @@ namespace UnityEngine
             return position;
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            return position;
-        }
-
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(position, new Vector3(0f, 0f, 1f));
+            return new Ray();
         }
     }
 
-    // Play records the clip; isPlaying stays true for clipLength game seconds.
+    // Play starts the clip; isPlaying stays true for clipLength game seconds.
     public sealed class Animation : Behaviour
     {
         public float clipLength = 1f;
-        public string clipName;
         private double startTime = double.NegativeInfinity;
 
         public bool isPlaying => Time.timeDouble < startTime + clipLength;
 
         public bool Play(string animation)
         {
-            clipName = animation;
             startTime = Time.timeDouble;
             return true;
         }
@@ -404,7 +328,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool mute;
         private bool playing;
 
         /// <summary>The clips given to PlayOneShot, in order.</summary>
@@ -431,7 +354,6 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
         public bool blocksRaycasts = true;
     }
 
