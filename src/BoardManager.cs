@@ -708,7 +708,7 @@ public class BoardManager : MonoBehaviour
         // are recorded so that the values can be restored below.
         if(perList[k-1].GetKeyCode() == 53)
         {
-            DegisenIndexler.Add(0);
+            DegisenIndexler.Add(k-1);
             perList[k-1].value = temp.value;
             perList[k-1].color = temp.color;
             perList[k-1].isFake = true;

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
@@ -199,6 +201,22 @@ public class PlayTests
 
         play.Run("call BoardManager.CiftDiz");
         Assert.Equal("0:4 0:4 __ 2:9 2:9 __ __ __ __ __ __ __ __ 3:12 3:11 3:6 3:3 3:2 3:1 2:9 1:6 1:2 0:6 0:1", Rack(board));
+    }
+
+    [Fact]
+    public void CheckingARunOfOkeyThenFalseOkeyLeavesTheRealOkeyAsItWas()
+    {
+        using var play = new Play();
+        BoardManager board = DealMyRack(play);
+        Stone[] stones = board.slots.Where(s => s.stone != null).Select(s => s.stone.stone).ToArray();
+        Stone okey = stones.First(s => s.GetKeyCode() == 35), falseOkey = stones.First(s => s.GetKeyCode() == 53);
+        // The okey stands for 2:8 and the false okey for 2:9, before 2:10.
+        var run = new List<Stone> { okey, falseOkey, Stone.IntToStone(36) };
+
+        object valid = typeof(BoardManager).GetMethod("IsPerStraight", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(board, new object[] { run });
+
+        Assert.True((bool)valid);
+        Assert.Equal((2, 9), (okey.color, okey.value));
     }
 
     [Theory]
