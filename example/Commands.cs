@@ -6,6 +6,7 @@
 //                                       "double quotes" keep blanks in one argument
 //   wait seconds                        run frames for that many game seconds
 //   drag path path                      press on the first object's position, release on the second's
+//                                       (one path twice: a tap, released on the next frame)
 //   show                                the scene's name and every active Text with its path
 //   quit
 // A path starts with a type name - its first component on an active object (else on an inactive
@@ -192,10 +193,15 @@ public sealed class Commands
 
         EngineHost.SetPointer(from, true);
         EngineHost.Step();
-        EngineHost.Step();
-        EngineHost.SetPointer(to, true);
-        EngineHost.Step();
-        EngineHost.Step();
+        // A tap (one path twice) is released on the next frame, so two taps in a row are a quick
+        // double click.
+        if (words[0] != words[1])
+        {
+            EngineHost.Step();
+            EngineHost.SetPointer(to, true);
+            EngineHost.Step();
+            EngineHost.Step();
+        }
         EngineHost.SetPointer(to, false);
         EngineHost.Step();
         EngineHost.Step();

@@ -1722,6 +1722,7 @@ public class BoardManager : MonoBehaviour
     private void OnDealHandReceived(string[] messageData)
     {
         GUIManager.Instance.GetMenuPanel().CPBottomCommands.SetActive(false);
+        GUIManager.Instance.GetMenuPanel().goBtnCifteGit.SetActive(true);
         gameStateManager = new Stack<GameState>();
         GameState state = new GameState();
         state.boardManager = this; 

@@ -236,23 +236,16 @@ public class PlayTests
     }
 
     [Theory]
-    [InlineData(0.02f, true)]
-    [InlineData(0.05f, false)]
-    public void QuickDoubleClickTurnsTheOkey(float frameSeconds, bool turned)
+    [InlineData("", true)]
+    [InlineData("wait 1", false)]
+    public void QuickDoubleClickTurnsTheOkey(string between, bool turned)
     {
         using var play = new Play();
         BoardManager board = DealMyRack(play);
         int okey = board.slots.First(s => s.stone != null && s.stone.stone.keyCode == 35).index;
         StoneObject stone = board.slots[okey].stone;
-        try
-        {
-            EngineHost.FixedStep = frameSeconds;
-            play.Run(Drag(okey, okey), Drag(okey, okey));
-        }
-        finally
-        {
-            EngineHost.FixedStep = 0.05f;
-        }
+
+        play.Run(new[] { Drag(okey, okey), between, Drag(okey, okey) }.Where(c => c != "").ToArray());
 
         Assert.Equal(turned, !stone.text.enabled);
         Assert.Equal(turned, !stone.colorObj[2].activeSelf);

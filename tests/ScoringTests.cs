@@ -118,6 +118,11 @@ public class ScoringTests
 
         play.WaitForText("ShowHand/txtPlayerName: deniz");
         Assert.Equal("11 3 7 7", Scores(play));
+        Assert.False(hud.goBtnCifteGit.activeSelf);
+        // The next hand of the match offers going double again.
+        play.WaitUntil(() => Board(play).slots[14].stone != null);
+        Assert.True(hud.goBtnCifteGit.activeSelf);
+        Assert.False(hud.goDoubleIndicators[0].activeSelf);
     }
 
     [Fact]
