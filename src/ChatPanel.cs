@@ -201,7 +201,7 @@ public class ChatPanel : MonoBehaviour {
 
 		for (int i = 0; i < Pattern.patt.Length; i++)
 		{
-			Regex regex = new Regex(Pattern.patt[i], RegexOptions.IgnoreCase);
+			Regex regex = new Regex(Pattern.patt[i], RegexOptions.IgnoreCase | RegexOptions.NonBacktracking);
 
 			if (regex.IsMatch(str))
 			{
@@ -260,10 +260,10 @@ public class ChatPanel : MonoBehaviour {
 
 	private static string reReplace(string str, string rep) {
 		for (int i = 0; i < Pattern.patt.Length; i++) {
-			Regex regex = new Regex(Pattern.patt [i], RegexOptions.IgnoreCase);
+			Regex regex = new Regex(Pattern.patt [i], RegexOptions.IgnoreCase | RegexOptions.NonBacktracking);
 
 			if (regex.IsMatch (str)) {
-				foreach (Match match in Regex.Matches(str, Pattern.patt[i]))
+				foreach (Match match in Regex.Matches(str, Pattern.patt[i], RegexOptions.NonBacktracking))
 				{
 					bool startedWithSpace = false;
 					char firstChar = match.Value[0];

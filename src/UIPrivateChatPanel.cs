@@ -94,6 +94,11 @@ public class UIPrivateChatPanel : MonoBehaviour
 
     private void OnMessageReceived(PrivateChat chat)
     {
+        // A line in the open conversation is read at once.
+        if (chat.IdSender == otherAccount)
+        {
+            PrivateChat.SetAllMessagesRead(Constants.profile.un, otherAccount);
+        }
         Refresh();
     }
 

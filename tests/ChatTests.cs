@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 // Table and lobby chat, the sending and receiving rules, and private messages. The other people
@@ -125,6 +127,18 @@ public class ChatTests
     }
 
     [Fact]
+    public void ALongLaughIsCheckedAndArrives()
+    {
+        using Play play = AtTable("alice");
+        string laugh = string.Concat(Enumerable.Repeat("ha", 15));
+        play.Run("drag btnChat btnChat");
+
+        // The filter's patterns once took minutes on such a line: a hang fails here.
+        Assert.True(Task.Run(() => play.Run("call UIChatPanel.SendChatClicked " + laugh)).Wait(20000));
+        play.WaitForText("txtChat: " + laugh);
+    }
+
+    [Fact]
     public void PrivateMessagesAreSentStoredListedNewestFirstReadAndDeleted()
     {
         using Play play = AtTable("alice");
@@ -147,10 +161,13 @@ public class ChatTests
         play.Run("call UIPrivateChatPanel.OpenConversation bob");
         Assert.Equal("carol\nbob\n", conversations());
         Assert.Contains("txtMessages: bob: merhaba", play.Show());
+        // A line arriving in the open conversation is read at once.
+        bob.Send(Cmd.SEND_GET_CHAT_MESSAGE, "3;-1;bob;-1;1;0;alice;orada mısın");
+        play.WaitUntil(() => conversations() == "bob\ncarol\n");
 
         play.Run("call UIPrivateChatPanel.DeleteConversation carol");
         Assert.Equal("bob\n", conversations());
-        Assert.Single(PrivateChat.LoadConversationMessages("alice"));
+        Assert.Equal(2, PrivateChat.LoadConversationMessages("alice").Count);
 
         play.Run("call MenuPanel.HidePrivateChat");
         Assert.Null(play.Find<UIPrivateChatPanel>());
