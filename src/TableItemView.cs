@@ -50,6 +50,7 @@ public class TableItemView : ListBoxItem
 
 	void UpdateView()
 	{
+		textTableScore.text = "" + GameManager.roomScore;
 		// Placeholder table: every seat shows as free so tapping one creates a new board instead.
 		if(itemContent != null && itemContent.isFakeTable)
 		{

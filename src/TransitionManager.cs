@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 using UnityEngine.UI;
 
@@ -60,8 +61,8 @@ public class TransitionManager : MonoBehaviour {
 
     public void Transition(int scene)
     {
-        // Keep the current scene before overwriting it so that TransitionBack can return to it.
-        previousSceneNo = sceneNo;
+        // Keep the current scene so that TransitionBack can return to it.
+        previousSceneNo = SceneManager.GetActiveScene().buildIndex;
         sceneNo = scene;
         fadeValue = 1;
         fader.enabled = true;

@@ -82,10 +82,9 @@ public class ExtrasTests
         play.WaitUntil(() => play.Scene == "TablesMenu");
         play.WaitUntil(() => !play.Find<TransitionManager>().fader.enabled);
 
-        play.Run("call TransitionManager.Transition 1");
-        play.WaitUntil(() => play.Scene == "MainMenu");
+        // Back to MainMenu, which SceneLoader opened.
         play.Run("call TransitionManager.TransitionBack");
-        play.WaitUntil(() => play.Scene == "TablesMenu");
+        play.WaitUntil(() => play.Scene == "MainMenu");
     }
 
     static int Count(string name) => EngineHost.AllObjects.Count(o => o != null && o.name == name);

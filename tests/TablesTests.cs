@@ -48,6 +48,8 @@ public class TablesTests
         Assert.True(card.goWithPartnerImage.activeSelf);
         Assert.Equal("5OP,GÖSTERGELİ", card.textTableOptions.text);
         Assert.Equal("2OP,GÖSTERGELİ", Card(0).textTableOptions.text);
+        // The room's score, on the first visit too.
+        Assert.Equal("10", card.textTableScore.text);
     }
 
     [Fact]

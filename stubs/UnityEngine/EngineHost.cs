@@ -36,6 +36,8 @@ namespace UnityEngine
 
         public static string LoadedSceneName { get; private set; }
 
+        internal static int LoadedSceneIndex => LoadedSceneName != null ? scenes[LoadedSceneName].buildIndex : -1;
+
         // Every live GameObject of the scene: each root followed by its children, in sibling order.
         public static IEnumerable<GameObject> AllObjects
         {

@@ -387,12 +387,13 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene()
         {
-            return new Scene { name = EngineHost.LoadedSceneName ?? string.Empty };
+            return new Scene { name = EngineHost.LoadedSceneName ?? string.Empty, buildIndex = EngineHost.LoadedSceneIndex };
         }
     }
 
     public struct Scene
     {
         public string name;
+        public int buildIndex;
     }
 }
