@@ -111,7 +111,7 @@ public class ProfileTests
     public void SuperNickIsCheckedSavedThenTurnedOff()
     {
         Account account = Member("ayse13");
-        account.SuperExpire = Later;
+        account.Grant("super", 30);
         using var play = WithOwnProfile(account);
         Assert.True(play.Find<ProfilePopup>().btnSuperNick.gameObject.activeSelf);
         const string edit = "call ProfilePopup.ClickSuperNickEdit", nick = "set ProfilePopup.inputSuperNick.text ";
@@ -133,7 +133,7 @@ public class ProfileTests
     public void PackagesAndPrivateRoomsAreListedThenClosed()
     {
         Account account = Member("ayse13");
-        account.SuperExpire = account.PaidExpire = Later;
+        account.Grant("super", 30); account.Grant("social", 30);
         account.PrivateRooms.Add("Dostlar");
         using var play = WithOwnProfile(account);
 
@@ -141,7 +141,7 @@ public class ProfileTests
         string screen = play.Show();
         Assert.Contains("txtPacketName: Süper Paket", screen);
         Assert.Contains("txtPacketName: Sosyal Paket", screen);
-        Assert.Contains("txtExpireDate: " + Later, screen);
+        Assert.Contains("txtExpireDate: " + account.SuperExpire, screen);
         play.Run("call ProfilePopup.ClosePacketList", "call ProfilePopup.GetPrivateRoom");
         Assert.DoesNotContain("PacketListItem", play.Show());
 

@@ -1,6 +1,8 @@
 // Stand-in for the game's web API / server (not rebuilt): the player accounts, kept in memory for both the web API and the room server.
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Account
 {
@@ -9,9 +11,25 @@ public class Account
     public bool Guest;
     // The Facebook access token this account was registered with (null for other accounts).
     public string FacebookToken;
-    // Package expiry dates ("dd.MM.yyyy HH:mm:ss", empty: none) and the private rooms open to this account.
+    // Package expiry dates (DateFormat, empty: none) and the private rooms open to this account.
     public string PaidExpire = string.Empty, SuperExpire = string.Empty, CharismaticExpire = string.Empty;
     public List<string> PrivateRooms = new List<string>();
+    const string DateFormat = "dd.MM.yyyy HH:mm:ss";
+
+    // Gives the package (social, super or charismatic) for that many days from now; false for another kind.
+    public bool Grant(string kind, int days)
+    {
+        string expire = DateTime.Now.AddDays(days).ToString(DateFormat, CultureInfo.InvariantCulture);
+        if (kind == "social")
+            PaidExpire = expire;
+        else if (kind == "super")
+            SuperExpire = expire;
+        else if (kind == "charismatic")
+            CharismaticExpire = expire;
+        else
+            return false;
+        return true;
+    }
 }
 
 public static class Accounts

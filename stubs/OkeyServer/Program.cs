@@ -1,4 +1,4 @@
-// Stand-in for the game's web API / server (not rebuilt): the console start, `-- --http 8080 --tcp 9000 --account alice:secret [--daily-bonus N] [--version V]`.
+// Stand-in for the game's web API / server (not rebuilt): the console start, `-- --http 8080 --tcp 9000 --account alice:secret [--package alice:super:30] [--private-room alice:Dostlar] [--daily-bonus N] [--version V]`.
 using System;
 using System.Threading;
 
@@ -26,6 +26,21 @@ public static class Program
                     Accounts.Add(WebApi.NewAccount(value.Substring(0, colon), value.Substring(colon + 1), false));
                     i++;
                     break;
+                case "--package":
+                    string[] package = value.Split(':');
+                    Account paid = Accounts.Find(package[0]);
+                    if (paid == null || package.Length != 3 || !paid.Grant(package[1], int.Parse(package[2])))
+                        goto default;
+                    i++;
+                    break;
+                case "--private-room":
+                    string[] room = value.Split(':', 2);
+                    Account member = Accounts.Find(room[0]);
+                    if (member == null || room.Length != 2)
+                        goto default;
+                    member.PrivateRooms.Add(room[1]);
+                    i++;
+                    break;
                 case "--daily-bonus":
                     WebApi.DailyBonus = int.Parse(value);
                     i++;
@@ -35,7 +50,7 @@ public static class Program
                     i++;
                     break;
                 default:
-                    Console.Error.WriteLine("usage: --http PORT --tcp PORT --account user:password [--account ...] [--daily-bonus N] [--version V]");
+                    Console.Error.WriteLine("usage: --http PORT --tcp PORT --account user:password [--account ...] [--package user:social|super|charismatic:days ...] [--private-room user:name ...] [--daily-bonus N] [--version V]");
                     return 1;
             }
         }
