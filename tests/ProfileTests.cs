@@ -130,6 +130,19 @@ public class ProfileTests
     }
 
     [Fact]
+    public void SuperNickWithoutTheSuperPackageIsRefusedByTheServer()
+    {
+        Account account = Member("ayse13");
+        account.Grant("social", 30);
+        using var play = WithOwnProfile(account);
+
+        play.Run("call ProfilePopup.ClickSuperNickEdit", "set ProfilePopup.inputSuperNick.text Kral_1", "call ProfilePopup.ClickSuperNickEdit");
+
+        play.WaitForText("txtMessage: Süper rumuz için süper paket sahibi olmalısınız.");
+        Assert.Equal(string.Empty, account.Nick);
+    }
+
+    [Fact]
     public void PackagesAndPrivateRoomsAreListedThenClosed()
     {
         Account account = Member("ayse13");

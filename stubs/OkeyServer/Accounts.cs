@@ -30,6 +30,13 @@ public class Account
             return false;
         return true;
     }
+
+    // Whether a package's expiry date is still ahead.
+    public static bool Valid(string expire)
+    {
+        DateTime date;
+        return DateTime.TryParseExact(expire, DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out date) && date > DateTime.Now;
+    }
 }
 
 public static class Accounts

@@ -341,6 +341,8 @@ public sealed class WebApi : IDisposable
         Account account = Accounts.Find(loginState);
         if (account == null)
             return Json(new { status = "-1", message = "Oturum bulunamadı.", use_supernick = "0" });
+        if (!Account.Valid(account.SuperExpire))
+            return Json(new { status = "-1", message = "Süper rumuz için süper paket sahibi olmalısınız.", use_supernick = "0" });
 
         if (string.IsNullOrEmpty(newSuperNick))
         {
