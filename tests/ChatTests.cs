@@ -54,18 +54,23 @@ public class ChatTests
     }
 
     [Fact]
-    public void LobbyChatOfAPaidMemberReachesTheRoom()
+    public void LobbyChatReachesTheRoomFromAPaidMemberOnly()
     {
         // Accounts outlive a test: the paid member has a name of its own.
-        Accounts.Add(WebApi.NewAccount("zeynep", "secret1", false)).PaidExpire
-            = DateTime.Now.AddDays(30).ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+        Accounts.Add(WebApi.NewAccount("zeynep", "secret1", false)).Grant("social", 30);
         using Play play = AtTable("zeynep");
         using RoomPerson bob = new RoomPerson(play, "bob");
+        // bob is not paid; his profile answer comes after his lobby line would have been relayed.
+        bob.Send(Cmd.SEND_GET_CHAT_MESSAGE, "1;-1;bob;-1;1;0;-;bedava");
+        bob.Send(Cmd.SEND_PROFILE_REQUEST, "bob");
+        play.WaitUntil(() => bob.Has(Cmd.GET_PROFILE_REQUEST));
 
         play.Run("drag btnChat btnChat", "set UIChatPanel.lobbyToggle.isOn true", "call UIChatPanel.SendChatClicked \"lobiye selam\"");
 
         play.WaitUntil(() => bob.Saw(Cmd.SEND_GET_CHAT_MESSAGE, "1;-1;zeynep;-1;2;0;-;lobiye selam"));
         play.WaitForText("txtChat: lobiye selam");
+        Assert.DoesNotContain("bedava", play.Show());
+        Assert.False(bob.HasGot(";-;bedava"));
     }
 
     [Fact]

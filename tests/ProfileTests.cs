@@ -70,6 +70,7 @@ public class ProfileTests
     {
         using var play = new Play();
         using RoomPerson client = InTablesMenuWithOther(play);
+        Accounts.Find("mehmet13").Grant("social", 30);
         Pattern.patt = new[] { "tahtakurusu" };
 
         play.Run("call TablesMenu.OnProfilePressed", "call ProfilePopup.radioButtonClicked " + choice);

@@ -15,7 +15,7 @@ using Newtonsoft.Json.Linq;
 //
 // client -> server
 //   0   SEND_NICKNAME              username;roomId;loginData                 enter the room
-//   4   SEND_GET_CHAT_MESSAGE      type;tableId;username;avatar;privateData;profaneWord;-;message (type 1 lobby, 2 table)
+//   4   SEND_GET_CHAT_MESSAGE      type;tableId;username;avatar;privateData;profaneWord;-;message (type 1 lobby: paid members only, 2 table)
 //                                  3;-1;username;avatar;privateData;profaneWord;addressee;message (private)
 //   7   SEND_INVITE_REQUEST        tableId;username
 //   8   SEND_CREATE_TABLE_REQUEST  firstRound(1/0);1=type;3=matchLength;4=partner;6=silent;7=indicator;12=hostsRack
@@ -502,6 +502,8 @@ public sealed partial class RoomServer
     private void Chat(RoomSession session, string[] fields, string body)
     {
         if (fields.Length < 8)
+            return;
+        if (fields[0] == "1" && !Account.Valid(session.Account.PaidExpire) && !Account.Valid(session.Account.SuperExpire))
             return;
         IEnumerable<RoomSession> receivers = InRoom;
         if (fields[0] == "3")
