@@ -167,6 +167,23 @@ public class TableOwnerTests
     }
 
     [Fact]
+    public void KickFromAnotherThanTheOwnerIsNotCarriedOut()
+    {
+        using var play = new Play();
+        play.Server.Rooms.DelayScale = 100;
+        using var bob = Person(play, "bob");
+        CreateAsAlice(play);
+        bob.SitAtTheGamesTable();
+
+        bob.Send(Cmd.KICK_USER, Constants.tableData.tableId + ";alice");
+        bob.Say("kal");
+
+        // Table chat reaches only those still at the table.
+        play.WaitUntil(() => play.Find<ChatBaloon>() != null);
+        Assert.Equal("Game", play.Scene);
+    }
+
+    [Fact]
     public void OwnersSettingsReachEveryClientAndOthersSeeThemDimmed()
     {
         using var play = new Play();

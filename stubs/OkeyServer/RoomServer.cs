@@ -23,7 +23,7 @@ using Newtonsoft.Json.Linq;
 //   11  SEND_STANDUP_REQUEST       tableId                                   leave without losing points?
 //   12  SEND_SET_OPTIONS           tableId;key=value
 //   13  KICK_IDLE_USER             tableId                                   three timed-out turns: leave
-//   14  KICK_USER                  tableId;username
+//   14  KICK_USER                  tableId;username                          the table's owner only
 //   23  SEND_INVITE_ANSWER         tableId;inviter;1/0
 //   27  SEND_USER_ACTION           tableId;pull=code=false=false             discard (pull 0 pile, 1 neighbour, -1 starter's first)
 //                                  tableId;2=code=pairs=pairs=rack           finish (pairs true/false, rack 24 codes with ',')
@@ -320,7 +320,7 @@ public sealed partial class RoomServer
             case Cmd.KICK_USER:
                 {
                     RoomSession kicked = SessionOf(fields[1]);
-                    if (table != null && kicked != null && kicked.TableId == table.Id)
+                    if (table != null && kicked != null && kicked.TableId == table.Id && table.Owner == session.Username)
                         LeaveTable(table, kicked, true, false);
                 }
                 break;
