@@ -54,6 +54,17 @@ public class LeaveTests
     }
 
     [Fact]
+    public void LeavingInTheStartCountdownIsNoAbandon()
+    {
+        using var play = Seat(true, 1);
+        int abandoned = Abandoned;
+        play.WaitUntil(() => BoardManager.GetGameModel().state == GameModel.GameStatus.Ready_To_Start);
+        play.Run("drag btnLeave btnLeave");
+        play.WaitUntil(() => play.Scene == "MainMenu");
+        Assert.Equal(abandoned, Abandoned);
+    }
+
+    [Fact]
     public void LeavingDuringPlayNamesTheTakerAndAbandons()
     {
         using var play = Seat();

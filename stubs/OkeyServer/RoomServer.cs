@@ -29,7 +29,7 @@ using Newtonsoft.Json.Linq;
 //                                  tableId;2=code=pairs=pairs=rack           finish (pairs true/false, rack 24 codes with ',')
 //                                  tableId;4=side                            show the indicator
 //   40  SEND_PROFILE_REQUEST       username
-//   44  SEND_LEFT_GAME             tableId;leaveType                         1 leave (abandons a match), 2 stand-up accepted
+//   44  SEND_LEFT_GAME             tableId;leaveType                         1 leave (abandons a dealt match), 2 stand-up accepted
 //   46  SEND_STANDUP_ANSWER        tableId;1/0
 //   53  SEND_LAST_INFO_REQUEST     tableId
 //   66  GO_DOUBLE                  tableId
@@ -581,7 +581,7 @@ public sealed partial class RoomServer
 
     /// <summary>
     /// The player leaves the seat (if seated) and the table. During a match a bot takes the seat
-    /// and leaving counts as abandoning unless the stand-up was accepted.
+    /// and, once the hand is dealt, leaving counts as abandoning unless the stand-up was accepted.
     /// </summary>
     private void LeaveTable(ServerTable table, RoomSession session, bool kicked, bool abandons)
     {
@@ -591,7 +591,7 @@ public sealed partial class RoomServer
         {
             table.Seats[position] = null;
             BroadcastRoom(Cmd.SEND_DELETE_USER_FROM_TABLE, table.Id + ";" + session.Username + ";" + ServerTable.JoinTypeOf(position) + ";" + kickedText);
-            if (abandons && table.Started)
+            if (abandons && table.Announced)
             {
                 session.Account.Abandoned++;
                 BroadcastRoom(Cmd.UPDATE_RATING, Stats(session.Username));
