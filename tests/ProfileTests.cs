@@ -70,6 +70,7 @@ public class ProfileTests
     {
         using var play = new Play();
         using RoomPerson client = InTablesMenuWithOther(play);
+        Accounts.Find("mehmet13").Grant("social", 30);
         Pattern.patt = new[] { "tahtakurusu" };
 
         play.Run("call TablesMenu.OnProfilePressed", "call ProfilePopup.radioButtonClicked " + choice);
@@ -111,7 +112,7 @@ public class ProfileTests
     public void SuperNickIsCheckedSavedThenTurnedOff()
     {
         Account account = Member("ayse13");
-        account.SuperExpire = Later;
+        account.Grant("super", 30);
         using var play = WithOwnProfile(account);
         Assert.True(play.Find<ProfilePopup>().btnSuperNick.gameObject.activeSelf);
         const string edit = "call ProfilePopup.ClickSuperNickEdit", nick = "set ProfilePopup.inputSuperNick.text ";
@@ -130,10 +131,23 @@ public class ProfileTests
     }
 
     [Fact]
+    public void SuperNickWithoutTheSuperPackageIsRefusedByTheServer()
+    {
+        Account account = Member("ayse13");
+        account.Grant("social", 30);
+        using var play = WithOwnProfile(account);
+
+        play.Run("call ProfilePopup.ClickSuperNickEdit", "set ProfilePopup.inputSuperNick.text Kral_1", "call ProfilePopup.ClickSuperNickEdit");
+
+        play.WaitForText("txtMessage: Süper rumuz için süper paket sahibi olmalısınız.");
+        Assert.Equal(string.Empty, account.Nick);
+    }
+
+    [Fact]
     public void PackagesAndPrivateRoomsAreListedThenClosed()
     {
         Account account = Member("ayse13");
-        account.SuperExpire = account.PaidExpire = Later;
+        account.Grant("super", 30); account.Grant("social", 30);
         account.PrivateRooms.Add("Dostlar");
         using var play = WithOwnProfile(account);
 
@@ -141,7 +155,7 @@ public class ProfileTests
         string screen = play.Show();
         Assert.Contains("txtPacketName: Süper Paket", screen);
         Assert.Contains("txtPacketName: Sosyal Paket", screen);
-        Assert.Contains("txtExpireDate: " + Later, screen);
+        Assert.Contains("txtExpireDate: " + account.SuperExpire, screen);
         play.Run("call ProfilePopup.ClosePacketList", "call ProfilePopup.GetPrivateRoom");
         Assert.DoesNotContain("PacketListItem", play.Show());
 

@@ -15,7 +15,7 @@ using Newtonsoft.Json.Linq;
 //
 // client -> server
 //   0   SEND_NICKNAME              username;roomId;loginData                 enter the room
-//   4   SEND_GET_CHAT_MESSAGE      type;tableId;username;avatar;privateData;profaneWord;-;message (type 1 lobby, 2 table)
+//   4   SEND_GET_CHAT_MESSAGE      type;tableId;username;avatar;privateData;profaneWord;-;message (type 1 lobby: paid members only, 2 table)
 //                                  3;-1;username;avatar;privateData;profaneWord;addressee;message (private)
 //   7   SEND_INVITE_REQUEST        tableId;username
 //   8   SEND_CREATE_TABLE_REQUEST  firstRound(1/0);1=type;3=matchLength;4=partner;6=silent;7=indicator;12=hostsRack
@@ -23,13 +23,13 @@ using Newtonsoft.Json.Linq;
 //   11  SEND_STANDUP_REQUEST       tableId                                   leave without losing points?
 //   12  SEND_SET_OPTIONS           tableId;key=value
 //   13  KICK_IDLE_USER             tableId                                   three timed-out turns: leave
-//   14  KICK_USER                  tableId;username
+//   14  KICK_USER                  tableId;username                          the table's owner only
 //   23  SEND_INVITE_ANSWER         tableId;inviter;1/0
 //   27  SEND_USER_ACTION           tableId;pull=code=false=false             discard (pull 0 pile, 1 neighbour, -1 starter's first)
 //                                  tableId;2=code=pairs=pairs=rack           finish (pairs true/false, rack 24 codes with ',')
 //                                  tableId;4=side                            show the indicator
 //   40  SEND_PROFILE_REQUEST       username
-//   44  SEND_LEFT_GAME             tableId;leaveType                         1 leave (abandons a match), 2 stand-up accepted
+//   44  SEND_LEFT_GAME             tableId;leaveType                         1 leave (abandons a dealt match), 2 stand-up accepted
 //   46  SEND_STANDUP_ANSWER        tableId;1/0
 //   53  SEND_LAST_INFO_REQUEST     tableId
 //   66  GO_DOUBLE                  tableId
@@ -320,7 +320,7 @@ public sealed partial class RoomServer
             case Cmd.KICK_USER:
                 {
                     RoomSession kicked = SessionOf(fields[1]);
-                    if (table != null && kicked != null && kicked.TableId == table.Id)
+                    if (table != null && kicked != null && kicked.TableId == table.Id && table.Owner == session.Username)
                         LeaveTable(table, kicked, true, false);
                 }
                 break;
@@ -503,6 +503,8 @@ public sealed partial class RoomServer
     {
         if (fields.Length < 8)
             return;
+        if (fields[0] == "1" && !Account.Valid(session.Account.PaidExpire) && !Account.Valid(session.Account.SuperExpire))
+            return;
         IEnumerable<RoomSession> receivers = InRoom;
         if (fields[0] == "3")
             receivers = receivers.Where(x => x.Username == fields[6]);
@@ -579,7 +581,7 @@ public sealed partial class RoomServer
 
     /// <summary>
     /// The player leaves the seat (if seated) and the table. During a match a bot takes the seat
-    /// and leaving counts as abandoning unless the stand-up was accepted.
+    /// and, once the hand is dealt, leaving counts as abandoning unless the stand-up was accepted.
     /// </summary>
     private void LeaveTable(ServerTable table, RoomSession session, bool kicked, bool abandons)
     {
@@ -589,7 +591,7 @@ public sealed partial class RoomServer
         {
             table.Seats[position] = null;
             BroadcastRoom(Cmd.SEND_DELETE_USER_FROM_TABLE, table.Id + ";" + session.Username + ";" + ServerTable.JoinTypeOf(position) + ";" + kickedText);
-            if (abandons && table.Started)
+            if (abandons && table.Announced)
             {
                 session.Account.Abandoned++;
                 BroadcastRoom(Cmd.UPDATE_RATING, Stats(session.Username));
