@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,8 +5,6 @@ using Xunit;
 // ayse13 and mehmet13's profiles, through the profile popup.
 public class ProfileTests
 {
-    static readonly string Later = DateTime.Now.AddDays(30).ToString("dd.MM.yyyy HH:mm:ss");
-
     static Account Member(string username)
     {
         Account account = Accounts.Add(WebApi.NewAccount(username, "secret1", false));
@@ -86,7 +83,9 @@ public class ProfileTests
     public void BlockTogglesTheIgnoreListAndTellsTheServerForPaidMembers(bool paid)
     {
         using var play = new Play();
-        Member("ayse13").PaidExpire = paid ? Later : string.Empty;
+        Account account = Member("ayse13");
+        if (paid)
+            account.Grant("social", 30);
         using RoomPerson client = AtTableWithProfile(play, "ayse13");
 
         play.Run("call ProfilePopup.ignorePlayerClicked");
