@@ -263,7 +263,7 @@ public class ChatPanel : MonoBehaviour {
 			Regex regex = new Regex(Pattern.patt [i], RegexOptions.IgnoreCase | RegexOptions.NonBacktracking);
 
 			if (regex.IsMatch (str)) {
-				foreach (Match match in Regex.Matches(str, Pattern.patt[i], RegexOptions.NonBacktracking))
+				foreach (Match match in regex.Matches(str))
 				{
 					bool startedWithSpace = false;
 					char firstChar = match.Value[0];

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -121,6 +122,24 @@ public class ChatTests
             OpenProfile(play, "call BoardManager.OnProfileButtonPressed 0", "alice", "call ProfilePopup.radioButtonClicked " + choice);
             bob.Say("naber lan");
             play.WaitForText("txtChat: " + shown);
+        }
+
+        // Masked too: a word in another letter case than its pattern, a word after other words, a
+        // dotless ı, and capitals with the ASCII I under the Turkish culture of the players' phones.
+        OpenProfile(play, "call BoardManager.OnProfileButtonPressed 0", "alice", "call ProfilePopup.radioButtonClicked 2");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
+        try
+        {
+            foreach (var (said, shown) in new[] { ("tamam PEZO", "tamam ****"), ("sen yala", "sen ****"), ("bir pıç", "bir ****"), ("ne PENIS", "ne ****") })
+            {
+                bob.Say(said);
+                play.WaitForText("txtChat: " + shown);
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
         }
 
         OpenProfile(play, "call ChatItem.OnProfileButtonPressed", "bob", "call ProfilePopup.ignorePlayerClicked");
