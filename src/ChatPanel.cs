@@ -185,13 +185,13 @@ public class ChatPanel : MonoBehaviour {
 	public static string[] checkWords(string str)
 	{
 		string modifyStr = str;
-		modifyStr = modifyStr.Replace(unwantedChars, " ");
+		modifyStr = Regex.Replace(modifyStr, unwantedChars, " ");
 		modifyStr = remSameChars(modifyStr);
 		modifyStr = modifyStr.Replace("þ", "ş");
 		modifyStr = modifyStr.Replace("Þ", "Ş");
 		modifyStr = modifyStr.Replace("ð", "ğ");
 		modifyStr = modifyStr.Replace("Ð", "Ğ");
-		modifyStr = modifyStr.Replace("ý", "I");
+		modifyStr = modifyStr.Replace("ý", "ı");
 		modifyStr = modifyStr.Replace("Ý", "İ");
 		modifyStr = modifyStr.Replace("Þ", "Ş");
 		modifyStr = modifyStr.Replace("Þ", "Ş");
@@ -203,7 +203,7 @@ public class ChatPanel : MonoBehaviour {
 		{
 			Regex regex = new Regex(Pattern.patt[i], RegexOptions.IgnoreCase | RegexOptions.NonBacktracking);
 
-			if (regex.IsMatch(str))
+			if (regex.IsMatch(modifyStr))
 			{
 				cnt++;
 			}
