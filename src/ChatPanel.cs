@@ -35,7 +35,7 @@ public class ChatPanel : MonoBehaviour {
 
 			foreach(Chat c in Constants.allChats)
 			{
-				if(c.chatType == 2 && c.roomId == System.Convert.ToInt32(Constants.lastConnectedRoom.roomId) && c.tableId == Constants.tableData.tableId)
+				if(c.chatType == 2 && c.roomId == System.Convert.ToInt32(Constants.lastConnectedRoom.roomId) && Constants.tableData != null && c.tableId == Constants.tableData.tableId)
 				{
 					filteredChatList.Add(c);
 				}

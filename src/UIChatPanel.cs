@@ -51,8 +51,6 @@ public class UIChatPanel : MonoBehaviour
     void Start()
     {
         InitChatTypeToggle();
-        GameManager.OnPlayerLeftTable += OnPlayerLeftTable;
-        GameManager.OnPlayerJoinedTable += OnPlayerJoinedTable;
         tableChat();
 
     }
@@ -81,8 +79,10 @@ public class UIChatPanel : MonoBehaviour
         }
         txtUnreadBoardChatCount.text = string.Empty;
         goUnreadBoardChatNotification.SetActive(false);
-        // Added on every enable and removed in OnDisable, so the handler is attached only once at
+        // Added on every enable and removed in OnDisable, so the handlers are attached only once at
         // a time.
+        GameManager.OnPlayerLeftTable += OnPlayerLeftTable;
+        GameManager.OnPlayerJoinedTable += OnPlayerJoinedTable;
         ChatPanel.OnChatHandlerReceived += ChatPanel_OnChatHandlerReceived;
 
     }
@@ -138,8 +138,6 @@ public class UIChatPanel : MonoBehaviour
     void OnDisable()
     {
         BoardManager.IsBlockingStoneDrag--;
-        // This also removes the GameManager handlers, which only Start adds and OnEnable does not
-        // add again.
         UnSubscribeHandlers();
     }
 
@@ -203,7 +201,7 @@ public class UIChatPanel : MonoBehaviour
             // removal here.
             children.ForEach(child => Destroy(child));
         }
-        if (Constants.tableData.GetPlayerNameArrayCount() <= 0)
+        if (Constants.tableData == null || Constants.tableData.GetPlayerNameArrayCount() <= 0)
         {
             return;
         }
@@ -247,8 +245,8 @@ public class UIChatPanel : MonoBehaviour
         //Control size change listItem
         RectTransform rectTr = inRoomSliderContent.GetComponent<RectTransform>();
 
-        // Height is the last row index times 35, so 3 rows give 70.
-        rectTr.sizeDelta = new Vector2(rectTr.rect.width, item_count * 35);
+        // Height is the row count times 35, so 3 rows give 105.
+        rectTr.sizeDelta = new Vector2(rectTr.rect.width, (item_count + 1) * 35);
     }
 
     public void InstantMessageClicked(Text instantMessageText)
@@ -343,7 +341,7 @@ public class UIChatPanel : MonoBehaviour
                 }
                 catch (Exception)
                 {
-
+                    return false;
                 }
             }
         }

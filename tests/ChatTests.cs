@@ -150,6 +150,16 @@ public class ChatTests
     }
 
     [Fact]
+    public void PeopleListFollowsTheTableAfterTheChatIsOpenedAgain()
+    {
+        using Play play = AtTable("alice");
+        play.Run("drag btnChat btnChat", "call UIChatPanel.CloseButtonPressed", "drag btnChat btnChat");
+        using RoomPerson bob = new RoomPerson(play, "bob");
+        bob.SitAtTheGamesTable();
+        play.WaitForText("InRoomListItem(Clone)/Text: bob");
+    }
+
+    [Fact]
     public void ALongLaughIsCheckedAndArrives()
     {
         using Play play = AtTable("alice");
