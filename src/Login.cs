@@ -76,9 +76,14 @@ public class Login : MenuPanel
 		}
 
 		// The response may arrive wrapped as test(...); stripping the wrapper leaves plain JSON
-		// for Json.NET. For example, test({"status":"1"}); becomes {"status":"1"}.
+		// for Json.NET. For example, test({"status":"1"}); becomes {"status":"1"}. A reply that is
+		// not JSON (an error page) counts as one without a status.
 		string temp = data.Replace("test(",string.Empty).Replace(");",string.Empty);
-		LoginData loginData = Newtonsoft.Json.JsonConvert.DeserializeObject<LoginData>(temp);
+		LoginData loginData = new LoginData();
+		try {
+			loginData = Newtonsoft.Json.JsonConvert.DeserializeObject<LoginData>(temp);
+		} catch(JsonException) {
+		}
 		Constants.loginData = loginData.login_state;
 
 		if(loginData.status == "1") {
@@ -106,8 +111,8 @@ public class Login : MenuPanel
 
 	private void OnGuestLogin(string data)
 	{
-		// This path returns without hiding the preloader shown in GuestLoginPressed.
 		if(string.IsNullOrEmpty(data) || data == "-1") {
+			GUIManager.Instance.HidePreloader();
 			return;
 		}
 
@@ -251,8 +256,8 @@ public class Login : MenuPanel
 		JSONNode node = JSON.Parse(data);
 		string status = node["status"].Value;
 
-		// int.Parse throws when status is missing or not a number, because Value is then empty.
-		if(int.Parse(status) == 1)  
+		// A reply without a status (Value is then empty) fails like any other status.
+		if(status == "1")  
 		{
 			Constants.username = node["username"].Value;
 			Constants.loginData = node["login_state"].Value;
@@ -262,7 +267,7 @@ public class Login : MenuPanel
 		{
 			// Status 0 means no account exists for this Facebook token, so one is registered with
 			// the same token and login goes on in onFBRegister.
-			if(int.Parse(status) == 0)  //register
+			if(status == "0")  //register
 			{
 				userData newUserData = new userData {
 					source = "facebook",
@@ -289,7 +294,7 @@ public class Login : MenuPanel
 		JSONNode node = JSON.Parse(data);
 		string status = node["status"].Value;
 
-		if(int.Parse(status) == 1)  //başarılı
+		if(status == "1")  //başarılı
 		{
 			Constants.username = node["username"].Value;
 			Constants.loginData = node["login_state"].Value;
@@ -297,7 +302,7 @@ public class Login : MenuPanel
 		}
 		else
 		{
-			if(int.Parse(status) == 0) //hata
+			if(status == "0") //hata
 			{
 				string error = node["error"].Value;
 				string source = node["source"].Value; 

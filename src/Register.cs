@@ -184,12 +184,12 @@ public class Register : MonoBehaviour
 	private void onRegister(string data)
 	{
 		Tools.Log("zenvonoRegisterResult :" + data, true);
-		// There is no empty or "-1" check here as in Login; int.Parse throws when status is
-		// missing.
+		// An empty or failed reply, or one without a status, parses to an empty status and ends
+		// in the else branch, which hides the preloader.
 		JSONNode node = JSON.Parse(data);
 		string status = node["status"].Value;
 
-		if(int.Parse(status) == 1)  //başarılı
+		if(status == "1")  //başarılı
 		{
 			Constants.username = node["username"].Value;
 			Constants.loginData = node["login_state"].Value;
@@ -203,7 +203,7 @@ public class Register : MonoBehaviour
 		else
 		{
             GUIManager.Instance.HidePreloader();
-            if (int.Parse(status) == 0) //hata
+            if (status == "0") //hata
 			{
 				string error = node["error"].Value;
 				string source = node["source"].Value;

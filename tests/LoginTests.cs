@@ -99,6 +99,35 @@ public class LoginTests
         Assert.Null(play.Preloader());
     }
 
+    // The web API answering an empty body or an error page: each way in hides its preloader again.
+    [Theory]
+    [InlineData("", "call Login.GuestLoginPressed")]
+    [InlineData("", "call Register.RegisterClick")]
+    [InlineData("<b>Fatal error</b>", "call Login.LoginPressed")]
+    [InlineData("<b>Fatal error</b>", "call Login.FBLoginPressed")]
+    public void FailedAnswerHidesThePreloader(string reply, string press)
+    {
+        FB.TestToken = "fb-known-token";
+        try
+        {
+            using var play = new Play();
+            play.Run("call GameManager.SetFBInit", "set Login.username.text alice", "set Login.password.text secret1",
+                "call Login.OpenRegisterPanel", "set Register.nameInput.text Ali", "set Register.username.text newplayer",
+                "set Register.password.text secret1");
+            WebApi.ErrorPage = reply;
+
+            play.Run(press);
+
+            play.WaitUntil(() => play.Preloader() == null, 10);
+        }
+        finally
+        {
+            WebApi.ErrorPage = null;
+            FB.TestToken = null;
+            FB.LogOut();
+        }
+    }
+
     [Fact]
     public void RegistrationPanelsSwitchAndAGoodFormLogsIn()
     {

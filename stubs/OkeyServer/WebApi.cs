@@ -21,6 +21,8 @@ public sealed class WebApi : IDisposable
     public static int DailyBonus = 0;
     // The version the API reports (--version V); the client's own version by default, so no update is asked.
     public static string Version = "1.421";
+    // When set (by a test), every request is answered with this text instead, as an API in trouble answers: an empty body or an error page.
+    public static string ErrorPage = null;
     public const string RoomId = "1";
     public const string RoomName = "Salon 1";
     public const string RateUsUrl = "http://game.example/mobileClient/rateUs.php";
@@ -169,6 +171,8 @@ public sealed class WebApi : IDisposable
     /// </summary>
     private string Answer(string name, Dictionary<string, string> fields)
     {
+        if (ErrorPage != null)
+            return ErrorPage;
         switch (name)
         {
             case "login.php": return Login(Field(fields, "username"), Field(fields, "password"));
