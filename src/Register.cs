@@ -156,15 +156,21 @@ public class Register : MonoBehaviour
     public void RegisterClick()
     {
         Tools.Log("click...", true);
+        int day, month, year;
+        if (!int.TryParse(birthDay.text, out day) || !int.TryParse(birthMonth.text, out month) || !int.TryParse(birthYear.text, out year))
+        {
+            GUIManager.Instance.ShowMessage("Doğum tarihini rakamlarla giriniz.", "HATA", null, "Tamam", null, "iptal");
+            return;
+        }
         newUserData = new userData
         {
             source = "zenvono",
             access_token = string.Empty,
             namesurname = nameInput.text +" "+ surname.text,
             gender = gender,
-            birthDay = int.Parse(birthDay.text),
-            birthMonth = int.Parse(birthMonth.text),
-            birthYear = int.Parse(birthYear.text),
+            birthDay = day,
+            birthMonth = month,
+            birthYear = year,
             password = password.text,
             zenvono = registerType,
             username = username.text,

@@ -87,13 +87,15 @@ public class LoginTests
     [InlineData("Ali", 1, "abcd", "12345", "Şifre minimum 6 karakter olmak zorundadır.")]
     [InlineData("Ali", 1, "abc", "123456", "Kullanıcı adı minimum 4 karakter olmak zorundadır.")]
     [InlineData("Ali", 1, "alice", "123456", "Bu kullanıcı adı zaten alınmış.")]
-    public void RegistrationRefusesBadForms(string name, int type, string user, string password, string message)
+    [InlineData("Ali", 1, "abcd", "123456", "Doğum tarihini rakamlarla giriniz.", "")]
+    public void RegistrationRefusesBadForms(string name, int type, string user, string password, string message, string day = "1")
     {
         using var play = new Play();
         Accounts.Add(WebApi.NewAccount("alice", "secret1", false));
         play.Run("call Login.OpenRegisterPanel", "call Register.zenvonoRegisterTypeToggleChanged " + type,
             "set Register.nameInput.text " + name, "set Register.surname.text " + name, "set Register.username.text " + user,
-            "set Register.email.text " + user, "set Register.password.text " + password, "call Register.RegisterClick");
+            "set Register.email.text " + user, "set Register.password.text " + password, "set Register.birthDay.text " + day,
+            "call Register.RegisterClick");
 
         play.WaitUntil(() => play.Dialog() == message);
         Assert.Null(play.Preloader());
