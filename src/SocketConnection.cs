@@ -69,8 +69,7 @@ public class SocketConnection
             if (isDNS)
             {
                 IPHostEntry hostEntry = Dns.GetHostEntry(host);
-                // Only the first resolved address is tried; the socket below is IPv4, so an IPv6
-                // first entry would fail to connect.
+                // Only the first resolved address is tried; the socket below takes its family.
                 ipAddress = hostEntry.AddressList[0];
                 Tools.Log(string.Empty + ipAddress, true);
             }
@@ -81,13 +80,15 @@ public class SocketConnection
             
             IPEndPoint endPoint = new IPEndPoint(ipAddress, port);
 
-            socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            socket = new Socket(ipAddress.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             socket.NoDelay = true;
             socket.BeginConnect(endPoint, new AsyncCallback(ConnectCallback), socket);
         }
         catch (Exception ex)
         {
             DebugPanel.Log("SocketConnection Connect", ex.Message);
+            if (onDisconnect != null)
+                onDisconnect(this, "Bağlantı sırasında sorun oluştu.");
         }
         // Set even when connecting throws, so the timestamp marks the attempt, not a successful
         // link.
@@ -97,8 +98,8 @@ public class SocketConnection
 
     void ConnectCallback(IAsyncResult ar)
     {
-        // A failed connect is only logged (as Unity would do with the uncaught exception), so
-        // onConnect is never raised for that attempt.
+        // A failed connect is reported through onDisconnect, as a failed read is; onConnect is
+        // never raised for that attempt.
         try
         {
             socket.EndConnect(ar);
@@ -106,6 +107,8 @@ public class SocketConnection
         catch (Exception ex)
         {
             DebugPanel.Log("ConnectCallback", ex.Message);
+            if (onDisconnect != null)
+                onDisconnect(this, "Bağlantı sırasında sorun oluştu.");
             return;
         }
         DebugPanel.Log("ConnectCallback", "Socket connected to " + socket.RemoteEndPoint.ToString());
