@@ -348,11 +348,11 @@ public class Profile
 
     private int sortPoint;
     /// <summary>
-    /// Adds to the existing total rather than resetting, so each call raises it again; paid and
-    /// super alone give 2 + 3 = 5, plus 1 for diffPaid.
+    /// Computed afresh on each call: paid and super give 2 + 3 = 5, plus 1 for diffPaid.
     /// </summary>
     public void setSortPoint()
     {
+        sortPoint = 0;
         if (isPaid)
         {
             sortPoint = sortPoint + 2;

@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// A dictionary guarded by a lock, except GetKeys and GetValues, which copy without taking the
-/// lock.
+/// A dictionary guarded by a lock.
 /// </summary>
 public sealed class SafeList<D, T>
 {
@@ -22,11 +21,15 @@ public sealed class SafeList<D, T>
 	}
 
 	public List<D> GetKeys(){
-		return new List<D>(m_list.Keys);
+		lock(m_lock){
+			return new List<D>(m_list.Keys);
+		}
 	}
 
 	public List<T> GetValues(){
-		return new List<T>(m_list.Values);
+		lock(m_lock){
+			return new List<T>(m_list.Values);
+		}
 	}
 
 	public bool TryRemove(D key){
