@@ -122,7 +122,7 @@ public class FirstRoundController : MonoBehaviour
             if(checkTime + 10f < Time.time)
             {
                 WWWForm reportForm = new WWWForm();
-                reportForm.AddField("version", 1.421f.ToString());
+                reportForm.AddField("version", 1.421f.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 reportForm.AddField("un", "Oyun ici sorun !!!");
                 reportForm.AddField("sikayetBasligi", "Servera ulasilamiyor.");
                 reportForm.AddField("sikayet", Constants.lastConnectedRoom.ip + "    " + Constants.lastConnectedRoom.port + "     " + Constants.lastConnectedRoom.roomname);

@@ -164,7 +164,7 @@ public class ProfilePopup : Popup {
 	public void radioButtonClicked(int filterVal) {
 		if(un == Constants.profile.un){
 			Constants.profile.setSwearFilterType(filterVal-1);
-		} else{
+		} else if(Constants.GetProfileByUsername(un) != null){
 			Constants.GetProfileByUsername(un).setSwearFilterType(filterVal-1);
 		}
 	}
@@ -272,7 +272,7 @@ public class ProfilePopup : Popup {
 				string path = string.Format("http://game.example/mobileClient/profileAPI.php?command=updateSuperNick&new_supernick={0}&loginState={1}", string.Empty, Constants.loginData);
                 HTTPController.instance.StartCoroutine(HTTPController.instance.MakeHTTPGET(path, OnSuperNickEditResult, true));
 			}else{
-				if (newNick.Length < 4 || newNick.Length > 31) {
+				if (newNick.Length < 4 || newNick.Length > 32) {
 					GUIManager.Instance.ShowMessage("Rumuz en az 4 en fazla 32 karakter olmalıdır.", "Uyarı", delegate { }, "Tamam", null, "iptal");
 					return;
 				}

@@ -66,8 +66,8 @@ public class UINotifications : MonoBehaviour {
 		}
 		
 		WWWForm www = new WWWForm ();
-		// Same culture-dependent formatting as the displayed version.
-		www.AddField ("version",1.421f.ToString());
+		// Sent with a point whatever the culture, unlike the displayed version.
+		www.AddField ("version",1.421f.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		www.AddField ("un", Constants.profile.un);
 		www.AddField ("sikayetBasligi",ddlComplaintReason.captionText.text);
 		www.AddField ("sikayet",inputComplaintText.text);
@@ -85,13 +85,13 @@ public class UINotifications : MonoBehaviour {
 		string status = jsonNode ["status"].Value;
 		
 		// Status 0 shows the server's error and 1 closes the form with a confirmation. Any other
-		// number does nothing, and a non-numeric status makes int.Parse throw.
-		if(int.Parse(status)==0){
+		// status, or none, does nothing.
+		if(status=="0"){
 			string error = jsonNode ["error"].Value;
 			string source = jsonNode ["source"].Value;
 			GUIManager.Instance.ShowMessage(error,"HATA");
 			
-		}else if(int.Parse(status)==1){
+		}else if(status=="1"){
 			Close();
 			GUIManager.Instance.ShowMessage("Şikayetiniz oluşturuldu. En kısa sürede ilgilenilecektir.","GÖNDERİLDİ");
 		}
