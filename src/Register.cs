@@ -156,15 +156,21 @@ public class Register : MonoBehaviour
     public void RegisterClick()
     {
         Tools.Log("click...", true);
+        int day, month, year;
+        if (!int.TryParse(birthDay.text, out day) || !int.TryParse(birthMonth.text, out month) || !int.TryParse(birthYear.text, out year))
+        {
+            GUIManager.Instance.ShowMessage("Doğum tarihini rakamlarla giriniz.", "HATA", null, "Tamam", null, "iptal");
+            return;
+        }
         newUserData = new userData
         {
             source = "zenvono",
             access_token = string.Empty,
             namesurname = nameInput.text +" "+ surname.text,
             gender = gender,
-            birthDay = int.Parse(birthDay.text),
-            birthMonth = int.Parse(birthMonth.text),
-            birthYear = int.Parse(birthYear.text),
+            birthDay = day,
+            birthMonth = month,
+            birthYear = year,
             password = password.text,
             zenvono = registerType,
             username = username.text,
@@ -184,12 +190,12 @@ public class Register : MonoBehaviour
 	private void onRegister(string data)
 	{
 		Tools.Log("zenvonoRegisterResult :" + data, true);
-		// There is no empty or "-1" check here as in Login; int.Parse throws when status is
-		// missing.
+		// An empty or failed reply, or one without a status, parses to an empty status and ends
+		// in the else branch, which hides the preloader.
 		JSONNode node = JSON.Parse(data);
 		string status = node["status"].Value;
 
-		if(int.Parse(status) == 1)  //başarılı
+		if(status == "1")  //başarılı
 		{
 			Constants.username = node["username"].Value;
 			Constants.loginData = node["login_state"].Value;
@@ -203,7 +209,7 @@ public class Register : MonoBehaviour
 		else
 		{
             GUIManager.Instance.HidePreloader();
-            if (int.Parse(status) == 0) //hata
+            if (status == "0") //hata
 			{
 				string error = node["error"].Value;
 				string source = node["source"].Value;
