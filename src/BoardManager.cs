@@ -704,8 +704,8 @@ public class BoardManager : MonoBehaviour
             }
         }
 
-        // Code 53 stones are set to the okey's colour and value only for this check. The indices
-        // are recorded so that the values can be restored below.
+        // Code 53 stones are set to the okey's colour and value, which they also carry on the rack.
+        // The indices are recorded so that the values can be restored below.
         if(perList[k-1].GetKeyCode() == 53)
         {
             DegisenIndexler.Add(k-1);
@@ -748,12 +748,12 @@ public class BoardManager : MonoBehaviour
             }
         }
 
-        // Code 53 stones are restored to their own colour and value. isFake stays set.
+        // Code 53 stones are restored to the okey's colour and value, as the rest of the rack code
+        // reads them (sorting, the next check). isFake stays set.
         for (int i = 0; i < DegisenIndexler.Count; i++)
         {
-            Stone temp2 = Stone.IntToStone(53);
-            perList[DegisenIndexler[i]].value = temp2.value;
-            perList[DegisenIndexler[i]].color = temp2.color;
+            perList[DegisenIndexler[i]].value = temp.value;
+            perList[DegisenIndexler[i]].color = temp.color;
         }
         return retVal;
     }
@@ -806,9 +806,8 @@ public class BoardManager : MonoBehaviour
         }
         for (int i = 0; i < DegisenIndexler.Count; i++)
         {
-            Stone temp2 = Stone.IntToStone(53);
-            perList[DegisenIndexler[i]].value = temp2.value;
-            perList[DegisenIndexler[i]].color = temp2.color;
+            perList[DegisenIndexler[i]].value = temp.value;
+            perList[DegisenIndexler[i]].color = temp.color;
         }
         return retVal;
     }

@@ -204,7 +204,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void CheckingARunOfOkeyThenFalseOkeyLeavesTheRealOkeyAsItWas()
+    public void CheckingARunOfOkeyThenFalseOkeyLeavesBothAsTheyWere()
     {
         using var play = new Play();
         BoardManager board = DealMyRack(play);
@@ -217,6 +217,8 @@ public class PlayTests
 
         Assert.True((bool)valid);
         Assert.Equal((2, 9), (okey.color, okey.value));
+        // On the rack the false okey carries the okey's colour and value too.
+        Assert.Equal((2, 9), (falseOkey.color, falseOkey.value));
     }
 
     [Theory]

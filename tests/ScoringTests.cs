@@ -93,6 +93,23 @@ public class ScoringTests
     }
 
     [Fact]
+    public void AFalseOkeyLeadingARunKeepsTheOkeysFaceThroughChecksAndSorting()
+    {
+        // Red 6..8 led by a false okey (53, the red 6), blue 1..3, black 1..4, yellow 1..4 and the
+        // yellow 9 to finish with; sorted into slots 0..2, 4..6, 8..11, 13..16 and 23.
+        using Play play = Sit(Deal(53, 7, 8, 14, 15, 16, 27, 28, 29, 30, 40, 41, 42, 43, 48));
+
+        // Throwing the blue 1 breaks its run: refused. The sort then still reads the false okey as red 6.
+        Drop(play, 4);
+        play.Run("call BoardManager.SiraliDiz");
+        Stone falseOkey = Board(play).slots[0].stone.stone;
+        Assert.Equal((53, 0, 6), (falseOkey.keyCode, falseOkey.color, falseOkey.value));
+
+        Drop(play, 23);
+        play.WaitForText("ShowHand/txtPlayerName: deniz");
+    }
+
+    [Fact]
     public void GoingDoubleIsAnnouncedAllowsOnlyPairsAndMakesADoubledLoserPayTwice()
     {
         // Sorted into runs of blue 1..3 (twice) and black 1..4 (twice), and yellow 1 in slot 23.
