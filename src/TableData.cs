@@ -368,8 +368,12 @@ public class TableData
             if (mlistnersArray[i].Length > 2)
             {
                 Profile prf = Constants.GetProfileByUsername(mlistnersArray[i]);
-                AddPlayer(prf, JoinType.NONE);
-                prf.TableId = mtableId;
+                // Like gamers, listeners without a known profile are left off the table.
+                if (prf != null)
+                {
+                    AddPlayer(prf, JoinType.NONE);
+                    prf.TableId = mtableId;
+                }
             }
         }
         Multiplier = tMultiplayer;
@@ -454,8 +458,8 @@ public class TableData
     {
         if (profileNames == null && audience.Count == 0)
             return false;
-        // pName must be non-null.
-        return profileNames.Where(x => pName.Equals(x)).Count() > 0 || audience.Where(x => pName.Equals(x)).Count() > 0;
+        // pName must be non-null. A seat array that was never initialised holds nobody.
+        return (profileNames != null && profileNames.Where(x => pName.Equals(x)).Count() > 0) || audience.Where(x => pName.Equals(x)).Count() > 0;
     }
 
     /// <summary>
