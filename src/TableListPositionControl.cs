@@ -261,9 +261,9 @@ public class TableListPositionControl : MonoBehaviour {
                             ListBank.Instance.contents[safeIndexToTransferContent] = listAStore;
                             ListBank.Instance.contents.RemoveAt(safeIndexToTransferContent);
 
-                            if (containerPointer == 0)
-                                containerPointer = ListBank.Instance.contents.Count-1;
-                            else
+                            // With the pointer at 0 the last entry goes, so nothing before the
+                            // pointer shifts and it stays; otherwise it moves back one.
+                            if (containerPointer != 0)
                                 containerPointer--;
                             tableItem.UpdateContent(listBStore);
                             return;

@@ -126,6 +126,25 @@ public class TablesTests
         Assert.Equal("2,1,4", Ids());
     }
 
+    [Fact]
+    public void AShownTableLeavingTheFilterGivesItsCardToTheTableBeforeAndTurningGoesOn()
+    {
+        using Play play = Start();
+        RoomPerson[] people = new[] { "bob", "carol", "dave", "erin" }.Select(name => new RoomPerson(play, name)).ToArray();
+        foreach (RoomPerson person in people)
+            person.CreateTable(Single);
+        EnterTables(play, 4);
+        play.Run("call UITopBar.SetEsFilter 2");
+        Assert.Equal("4,3,2", Ids());
+
+        // dave's table takes a partner: the table before the left card (the last, 1) takes its card.
+        people[2].Send(Cmd.SEND_SET_OPTIONS, "3;4=3");
+        play.WaitUntil(() => Ids() == "4,1,2");
+
+        play.Run("drag TableListPositionControl.listBoxes[2] TableListPositionControl.listBoxes[1]", "wait 4");
+        Assert.Equal("1,2,4", Ids());
+    }
+
     static void WaitForGame(Play play) => play.WaitUntil(() => play.Scene == "Game" && BoardManager.instance != null);
 
     static string Seat(JoinType seat) => Constants.tableData.GetPlayerNameByPosition(seat - JoinType.SOUTH);
