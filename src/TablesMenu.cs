@@ -37,11 +37,14 @@ public class TablesMenu : MenuPanel
 		if(!GameManager.Instance.IsPlayerInRoom() || Constants.lastConnectedRoom == null)
 		{
 			bool found = false;
+			bool answered = false;
 			// Cleared first so a half-finished earlier result is never reused if this lookup
 			// stalls.
 			Constants.lastConnectedRoom = null;
 
 			HTTPController.instance.QuickPlay((data) =>{
+				// Set first: the callback also comes for a failed request (data null).
+				answered = true;
 				SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(data);
 				SimpleJSON.JSONNode ip = root["server"];
 				SimpleJSON.JSONNode port = root["port"];
@@ -54,12 +57,13 @@ public class TablesMenu : MenuPanel
 				found = true;
 			});
 
-			// Waits one frame at a time with no timeout; if the callback never fires, the
-			// connection is never attempted.
-			while(!found)
+			// Waits one frame at a time for the answer; without a room in it, nothing is connected.
+			while(!answered)
 			{
 				yield return null;
 			}
+			if(!found)
+				yield break;
 		}
 
 		StartCoroutine(BeConnected(Constants.lastConnectedRoom));

@@ -152,9 +152,11 @@ public class UICreateBoard : Popup
 		if (!GameManager.Instance.IsPlayerInRoom() || Constants.lastConnectedRoom == null) {
 			
 			bool found = false;
+			bool answered = false;
 			Constants.lastConnectedRoom = null;
 			HTTPController.instance.QuickPlay (response => {
-				
+				// Set first: the callback also comes for a failed request (response null).
+				answered = true;
 				JSONNode jsonNode = JSON.Parse (response);
 				JSONNode serverNode = jsonNode ["server"];
 				JSONNode portNode = jsonNode ["port"];
@@ -168,10 +170,13 @@ public class UICreateBoard : Popup
                 found = true;
             });
 
-			// Yields one frame at a time until the QuickPlay callback sets found.
-			while(!found){
+			// Yields one frame at a time until the QuickPlay answer came; without a room in it,
+			// nothing is connected and the popup stays open.
+			while(!answered){
 				yield return null;
 			}
+			if(!found)
+				yield break;
 		}
 		StartCoroutine (BeConnected (Constants.lastConnectedRoom));
 		
