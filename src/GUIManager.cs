@@ -11,15 +11,16 @@ public class GUIManager : MonoBehaviour {
     void Awake()
     {
         // A second copy, for example from reloading a scene that holds one, destroys itself so
-        // only the first instance survives scene loads.
-        if (instance != null)
+        // only the first instance survives scene loads. This one may already be the instance,
+        // when the getter found it before this Awake ran.
+        if (instance != null && instance != this)
         {
             Destroy(gameObject);
             return;
         }
 
         instance = this;
-        LMStoneObject = LayerMask.NameToLayer("slot");
+        LMStoneObject = 1 << LayerMask.NameToLayer("slot");
         DontDestroyOnLoad(gameObject);
     }
 
