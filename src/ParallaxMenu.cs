@@ -102,20 +102,23 @@ public class ParallaxMenu : MonoBehaviour {
 	void GetTargetAngle(){
 		int lastItem = currentItem;
 		// Adding half an item's angle before dividing rounds to the nearest item, and speed/10
-		// carries the swipe's momentum forward.
-		currentItem = (int)(((transform.rotation.eulerAngles.y + speed/10) % 360 + (180 / itemCount)) / (360 / itemCount));
-		if(currentItem == 6) currentItem = 0;
+		// carries the swipe's momentum forward; the angle is taken into 0..360 first, as a fast
+		// leftward swipe can take it below zero.
+		currentItem = (int)((((transform.rotation.eulerAngles.y + speed/10) % 360 + 360) % 360 + (180 / itemCount)) / (360 / itemCount));
+		if(currentItem == itemCount) currentItem = 0;
+		// index counts the items passed, one down for each item to the right; past the wrap the
+		// distance goes round the whole circle of itemCount items.
 		if(currentItem != lastItem){
 			if( speed > 0){
 				if(currentItem > lastItem)index += lastItem - currentItem;
-				else index -= lastItem - currentItem - 4;
+				else index -= currentItem - lastItem + (int)itemCount;
 			}else{
 				if(currentItem < lastItem)index += lastItem - currentItem;
-				else index -= lastItem - currentItem + 4;
+				else index -= currentItem - lastItem - (int)itemCount;
 			}
 		}
 
-		targetAngle = Quaternion.Euler( new Vector3(0,360/ itemCount * (int)(((transform.rotation.eulerAngles.y + speed/10) % 360 + (180 / itemCount) )/ (360 / itemCount)), 0));
+		targetAngle = Quaternion.Euler( new Vector3(0,360/ itemCount * (int)((((transform.rotation.eulerAngles.y + speed/10) % 360 + 360) % 360 + (180 / itemCount) )/ (360 / itemCount)), 0));
 	}
 	
 }

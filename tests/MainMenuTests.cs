@@ -104,13 +104,20 @@ public class MainMenuTests
         Transform front = menu.parallaxMenu.transform.Cast<Transform>().OrderBy(t => t.position.z).Last();
         Assert.Equal("Item5", front.name);
         Assert.Equal(0.95f, front.localScale.x, 2);
+        // One more to the right, then a fast swipe 600 pixels left, past the start: it snaps to
+        // the nearest item on the far side, 300 degrees, having passed three items back.
+        play.Run("drag btnMasalar btnMasaKur");
+        play.WaitUntil(() => Mathf.Abs(menu.parallaxMenu.transform.rotation.eulerAngles.y - 120f) < 0.5f);
+        play.Run("drag btnBildirimler btnMasaKur");
+        play.WaitUntil(() => Mathf.Abs(menu.parallaxMenu.transform.rotation.eulerAngles.y - 300f) < 0.5f, 10);
+        Assert.Equal((5, 1), (menu.parallaxMenu.currentItem, menu.parallaxMenu.index));
 
         // Once the menu is made unmovable (after 0.3 s), a drag turns it no more.
         play.Run("call MainMenu.ToggleMenuMovable false");
         Assert.True(menu.isMenuMovable);
         play.WaitUntil(() => !menu.isMenuMovable);
         play.Run("drag btnMasalar btnMasaKur", "wait 2");
-        Assert.Equal(60f, menu.parallaxMenu.transform.rotation.eulerAngles.y, 0);
+        Assert.Equal(300f, menu.parallaxMenu.transform.rotation.eulerAngles.y, 0);
 
         play.Run("drag btnMasaKur btnMasaKur");
         Assert.True(menu.goMasaKur.activeSelf);
