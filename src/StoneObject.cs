@@ -66,8 +66,8 @@ public class StoneObject : MonoBehaviour{
       if(effectiveVal < 0){
         return 0;
       }
-      // Integer division happens before Ceil, so this is a floor; for example 18 gives 1.
-      return (int)Mathf.Ceil( getEffectiveVal() / 13);
+      // Codes are one-based (colour * 13 + value, value 1..13), so 13 gives 0 and 18 gives 1.
+      return (getEffectiveVal() - 1) / 13;
     }
 
 	public void Initialize(Stone stone){
