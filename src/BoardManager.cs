@@ -281,9 +281,10 @@ public class BoardManager : MonoBehaviour
         }
 
 
-        foreach (Transform child in stoneArea.transform)
+        // From the last child down: destroying at once while enumerating skips every other one.
+        for (int i = stoneArea.transform.childCount - 1; i >= 0; i--)
         {
-            DestroyImmediate(child.gameObject);
+            DestroyImmediate(stoneArea.transform.GetChild(i).gameObject);
         }
         gosterge.transform.position = new Vector3(9999f, 9999f, 0f);
         gosterge.targetPosition = new Vector3(9999f, 9999f, 0f);
@@ -2207,7 +2208,7 @@ public class BoardManager : MonoBehaviour
                     {
                         JoinType currentType = TableData.ConvertPositionToJoinType(gameStateManager.Peek().currentPlayer);
                         kaptan = Constants.tableData.GetPlayerByType(TableData.GetNextTurnType(currentType));
-                        if (kaptan.isBot)
+                        if (kaptan == null || kaptan.isBot)
                         {
                             kaptan = Constants.tableData.GetPlayerByType(TableData.GetPrevTurnType(currentType));
                         }
