@@ -28,11 +28,10 @@ public class TableItemView : ListBoxItem
 
 	public override void UpdateContent(ItemTableContent newContent)
 	{
-		// Unsubscribes the content held before the previous call, so up to two contents may stay
-		// subscribed at once.
-		if (prevItemContent != null)
+		// Unsubscribes the outgoing content, so only the shown one stays subscribed, once.
+		if (itemContent != null)
 		{
-			prevItemContent.OnTableContentChanged -= UpdateView;
+			itemContent.OnTableContentChanged -= UpdateView;
 		}
 		prevItemContent = itemContent;
 		itemContent = newContent;
