@@ -238,15 +238,15 @@ public class BoardManager : MonoBehaviour
     /// Each seat keeps only its two newest discards. A new stone pushes the current top down to
     /// [1], and any old [1] is destroyed.
     /// </summary>
-    private void AddNewtoCollectableStone(int tempPos, StoneObject stn)
+    private void AddNewtoCollectableStone(int localIndex, StoneObject stn)
     {
-        StoneObject oldZero = collectableStones[tempPos][0];
-        collectableStones[tempPos][0] = stn;
-        if (collectableStones[tempPos][1] != null)
+        StoneObject oldZero = collectableStones[localIndex][0];
+        collectableStones[localIndex][0] = stn;
+        if (collectableStones[localIndex][1] != null)
         {
-            Destroy(collectableStones[tempPos][1].gameObject);
+            Destroy(collectableStones[localIndex][1].gameObject);
         }
-        collectableStones[tempPos][1] = oldZero;
+        collectableStones[localIndex][1] = oldZero;
 
         
         stn.transform.SetAsLastSibling();
@@ -256,11 +256,11 @@ public class BoardManager : MonoBehaviour
     /// The top discard is returned to the caller, which becomes responsible for it. The lower one
     /// moves up, and [1] is left empty.
     /// </summary>
-    private StoneObject RemoveTopOneFromCollectableStones(int tempPos)
+    private StoneObject RemoveTopOneFromCollectableStones(int localIndex)
     {
-        StoneObject removedStone = collectableStones[tempPos][0];
-        collectableStones[tempPos][0] = collectableStones[tempPos][1];
-        collectableStones[tempPos][1] = null;
+        StoneObject removedStone = collectableStones[localIndex][0];
+        collectableStones[localIndex][0] = collectableStones[localIndex][1];
+        collectableStones[localIndex][1] = null;
         return removedStone;
     }
 
@@ -273,8 +273,7 @@ public class BoardManager : MonoBehaviour
         {
             if (slots[i].stone != null)
             {
-                StoneObject temp = slots[i].stone;
-                Destroy(temp.gameObject);
+                Destroy(slots[i].stone.gameObject);
             }
 
             slots[i].SetStoneObject(null);
@@ -354,7 +353,7 @@ public class BoardManager : MonoBehaviour
                         if (p != null && !p.isBot && Constants.tableData.IsPlayerInTable(p.un))
                         {
                             // Index 0 is this player, who has no chat balloon.
-                            GameObject[] obj = new GameObject[] {  null, goRightPlayerChatBaloon,goTopPlayerChatBaloon, goLeftPlayerChatBaloon};
+                            GameObject[] chatBaloons = new GameObject[] {  null, goRightPlayerChatBaloon,goTopPlayerChatBaloon, goLeftPlayerChatBaloon};
                             for (int i = 0; i < 4; i++)
                             {
                                 int localIndex = GetLocalIndex(i);
@@ -362,7 +361,7 @@ public class BoardManager : MonoBehaviour
                                 Profile player = Constants.tableData.GetPlayerByPosition(i);
                                 if (player != null && p.un == player.un)
                                 {
-                                    var chatBaloon = obj[localIndex].GetComponent<ChatBaloon>();
+                                    var chatBaloon = chatBaloons[localIndex].GetComponent<ChatBaloon>();
                                     chatBaloon.Show(lastChat.chatMessage);
                                 }
 
@@ -404,7 +403,7 @@ public class BoardManager : MonoBehaviour
     public void InitScoreboard()
     {
         // JoinType values 3 to 6 are the four seats. An empty seat is shown with score -1.
-        for (int i = 3; i <= 6; i++)
+        for (int i = (int)JoinType.SOUTH; i <= (int)JoinType.WEST; i++)
         {
             Profile p = Constants.tableData.GetPlayerByType((JoinType)i);
             if (p != null)
@@ -496,17 +495,17 @@ public class BoardManager : MonoBehaviour
 
     string GetIstakaString()
     {
-        int temp = -1;
+        int heldIndex = -1;
         if (holdedSlot != null)
         {
-            temp = holdedSlot.index;
+            heldIndex = holdedSlot.index;
         }
         string retVal = string.Empty;
         // Builds 24 comma-separated codes for the rack. Empty slots and the held stone are written
         // as 0.
         for (int i = 0; i < 24; i++)
         {
-            if (slots[i].stone != null && i != temp)
+            if (slots[i].stone != null && i != heldIndex)
             {
                 retVal += slots[i].stone.stone.GetKeyCode();
             }
@@ -541,12 +540,12 @@ public class BoardManager : MonoBehaviour
         List<Stone> tempPer = new List<Stone>();
         for (int i = 0; i < 24; i++)
         {
-            int temp = -1;
+            int heldIndex = -1;
             if (holdedSlot != null)
             {
-                temp = holdedSlot.index;
+                heldIndex = holdedSlot.index;
             }
-            if (slots[i].stone != null && i != temp)
+            if (slots[i].stone != null && i != heldIndex)
             {
                 if (!ilgiliPer)
                 {
@@ -616,12 +615,12 @@ public class BoardManager : MonoBehaviour
         List<Stone> tempPer = new List<Stone>();
         for (int i = 0; i < 24; i++)
         {
-            int temp = -1;
+            int heldIndex = -1;
             if (holdedSlot != null)
             {
-                temp = holdedSlot.index;
+                heldIndex = holdedSlot.index;
             }
-            if (slots[i].stone != null && i != temp)
+            if (slots[i].stone != null && i != heldIndex)
             {
                 if (!ilgiliPer)
                 {
@@ -669,7 +668,7 @@ public class BoardManager : MonoBehaviour
     private bool IsPerStraight(List<Stone> perList)
     {
         List<int> DegisenIndexler = new List<int>();
-        Stone temp = gameStateManager.Peek().okey;
+        Stone okey = gameStateManager.Peek().okey;
         bool retVal = true;
 
         int renk;
@@ -710,8 +709,8 @@ public class BoardManager : MonoBehaviour
         if(perList[k-1].GetKeyCode() == 53)
         {
             DegisenIndexler.Add(k-1);
-            perList[k-1].value = temp.value;
-            perList[k-1].color = temp.color;
+            perList[k-1].value = okey.value;
+            perList[k-1].color = okey.color;
             perList[k-1].isFake = true;
         }
 
@@ -720,8 +719,8 @@ public class BoardManager : MonoBehaviour
             if(perList[i].GetKeyCode() == 53)
             {
                 DegisenIndexler.Add(i);
-                perList[i].value = temp.value;
-                perList[i].color = temp.color;
+                perList[i].value = okey.value;
+                perList[i].color = okey.color;
                 perList[i].isFake = true;
             }
             deger++;
@@ -753,8 +752,8 @@ public class BoardManager : MonoBehaviour
         // reads them (sorting, the next check). isFake stays set.
         for (int i = 0; i < DegisenIndexler.Count; i++)
         {
-            perList[DegisenIndexler[i]].value = temp.value;
-            perList[DegisenIndexler[i]].color = temp.color;
+            perList[DegisenIndexler[i]].value = okey.value;
+            perList[DegisenIndexler[i]].color = okey.color;
         }
         return retVal;
     }
@@ -762,7 +761,7 @@ public class BoardManager : MonoBehaviour
     private bool IsPerColor(List<Stone> perList)
     {
         List<int> DegisenIndexler = new List<int>();
-        Stone temp = gameStateManager.Peek().okey;
+        Stone okey = gameStateManager.Peek().okey;
         bool retVal = true;
         // A set has three or four stones of one value, each a different colour. Okeys fill any
         // place.
@@ -780,8 +779,8 @@ public class BoardManager : MonoBehaviour
                     if(perList[0].GetKeyCode() == 53)
                     {
                         DegisenIndexler.Add(0);
-                        perList[0].value = temp.value;
-                        perList[0].color = temp.color;
+                        perList[0].value = okey.value;
+                        perList[0].color = okey.color;
                         perList[0].isFake = true;
                     }
 
@@ -807,8 +806,8 @@ public class BoardManager : MonoBehaviour
         }
         for (int i = 0; i < DegisenIndexler.Count; i++)
         {
-            perList[DegisenIndexler[i]].value = temp.value;
-            perList[DegisenIndexler[i]].color = temp.color;
+            perList[DegisenIndexler[i]].value = okey.value;
+            perList[DegisenIndexler[i]].color = okey.color;
         }
         return retVal;
     }
@@ -942,7 +941,7 @@ public class BoardManager : MonoBehaviour
     private void OnPlayerJoinedTable(int tableId, string username, int joinType)
     {
         // JoinType 7 is ignored here.
-        if (tableId == Constants.tableData.tableId && joinType != 7)
+        if (tableId == Constants.tableData.tableId && joinType != (int)JoinType.NONE)
         {
             Profile p = Constants.GetProfileByUsername(username);
             AddScoreboard(p.GetNick(), (JoinType)joinType);
@@ -953,7 +952,7 @@ public class BoardManager : MonoBehaviour
                 timers[GetLocalIndex(gameStateManager.Peek().currentPlayer)].PauseTimer(gameStateManager.Peek().currentPlayer == TableData.ConvertJoinTypeToPosition((JoinType)joinType));
             }
 
-            if ((joinType != 7 && username != Constants.profile.un) || 
+            if ((joinType != (int)JoinType.NONE && username != Constants.profile.un) || 
                         (username == Constants.profile.un && Constants.tableData.Owner != Constants.profile.un))
             {
                 AudioAssistant.Shot("SitBoardSound");
@@ -1059,13 +1058,13 @@ public class BoardManager : MonoBehaviour
             if (gameStateManager.Peek().currentPlayer != Constants.playersPositionOnTable)
             {
                 int localIndex = GetLocalIndex( gameStateManager.Peek().currentPlayer);
-                if (actionType == 1)
+                if (actionType == CardActions.TAKEN_FROM_PLAYER)
                 {
-                    StoneObject t = RemoveTopOneFromCollectableStones(localIndex);
-                    t.targetPosition = seats[localIndex].transform.position;
-                    t.destroy = true;
+                    StoneObject pickedStone = RemoveTopOneFromCollectableStones(localIndex);
+                    pickedStone.targetPosition = seats[localIndex].transform.position;
+                    pickedStone.destroy = true;
                 }
-                else if (actionType == 0)
+                else if (actionType == CardActions.TAKEN_FROM_PILE)
                 {
                     fakeStone.transform.position = pileSlot.transform.position;
                     fakeStone.targetPosition = seats[localIndex].transform.position;
@@ -1073,7 +1072,7 @@ public class BoardManager : MonoBehaviour
                     remainingStoneText.text = gameStateManager.Peek().middle.Count.ToString();
                 }
                 Stone newCard = Stone.IntToStone(clickedCard);
-				StoneObject stn = Instantiate (stonePrefab) as StoneObject;
+				StoneObject stn = Instantiate (stonePrefab);
 				stn.Initialize(newCard);
 				stn.transform.SetParent(stoneArea.transform);
 				stn.transform.localPosition = Vector3.zero;
@@ -1112,10 +1111,9 @@ public class BoardManager : MonoBehaviour
                     // When the turn was not finished and we had drawn from the neighbour's
                     // discard, that stone is put back on our collect pile before auto-play sends a
                     // stone.
-                    if (gameStateManager.Peek().CanSendStone() && gameStateManager.Peek().pullType == 1)
+                    if (gameStateManager.Peek().CanSendStone() && gameStateManager.Peek().pullType == CardActions.TAKEN_FROM_PLAYER)
                     {                        
                         StoneObject takenStone = null;
-                        Stone t2 = gameStateManager.Peek().takenStone;
                         Slot slot = slots.First(x => x.stone != null && x.stone.stone != null && x.stone.stone.instanceId == gameStateManager.Peek().takenStone.instanceId);
                         takenStone = slot.stone;
                         slot.SetStoneObject(null);
@@ -1146,7 +1144,7 @@ public class BoardManager : MonoBehaviour
 
         // Action 4 is showing the indicator. It only lowers scores when every seat is above 1, so
         // no one can reach 0 from it. It is applied once per round.
-        if (formerAction == 4 && !isGostergeShown)
+        if (formerAction == GameModel.GOSTERGE && !isGostergeShown)
         {
             if (Scoreboard.main.GetScore(JoinType.NORTH) > 1 && Scoreboard.main.GetScore(JoinType.SOUTH) > 1 && Scoreboard.main.GetScore(JoinType.WEST) > 1 && Scoreboard.main.GetScore(JoinType.EAST) > 1)
             {
@@ -1191,13 +1189,11 @@ public class BoardManager : MonoBehaviour
             return;
         }
 
-        int where = int.Parse(userActionInfo[dataCount++]);
+        int stoneCode = int.Parse(userActionInfo[dataCount++]);
         bool withDouble = userActionInfo[dataCount++] == "true" ? true : false;
         bool withIstaka = false;
-        int indexToReplace = -1;
         string doubleOrNormal = userActionInfo[dataCount++];
         string istaka = string.Empty;
-        string middleStone = string.Empty;
         if (userActionInfo.Length > dataCount)
         {
             istaka = userActionInfo[dataCount++];
@@ -1232,36 +1228,34 @@ public class BoardManager : MonoBehaviour
 
         if(actionType == CardActions.PUT_PIECE_TO_FINISH)
         {
-            showHand.SetHand(Constants.tableData.GetPlayerByPosition(gameStateManager.Peek().currentPlayer), istaka, where, farketmezTasi);
+            showHand.SetHand(Constants.tableData.GetPlayerByPosition(gameStateManager.Peek().currentPlayer), istaka, stoneCode, farketmezTasi);
            
         }
-        // The argument order differs from passbyValue's parameter names. actionType fills "where",
-        // and the finishing stone's code fills "value".
-        passbyValue(actionType, where, withIstaka);
+        passbyValue(actionType, stoneCode, withIstaka);
 
     }
 
-    private void passbyValue(int where, int value, bool withDouble)
+    private void passbyValue(int actionType, int stoneCode, bool withDouble)
     {
-        bool good = false;
-        if (where == CardActions.PUT_PIECE_TO_FINISH)
+        bool withOkey = false;
+        if (actionType == CardActions.PUT_PIECE_TO_FINISH)
         {
             // Finishing by discarding the okey itself counts as an okey finish, and the penalty
             // doubles.
-            if (value == gameStateManager.Peek().okey.GetKeyCode())
+            if (stoneCode == gameStateManager.Peek().okey.GetKeyCode())
             {
-                good = true;
+                withOkey = true;
             }
 
             gameModel.state = GameModel.GameStatus.Paused;
 
-            bool isPartyOver = gameOver(false, good, withDouble, value);
+            bool isPartyOver = gameOver(false, withOkey, withDouble, stoneCode);
             if (!isPartyOver)
             {
                 GUIManager.Instance.GetMenuPanel().GameOver(new string[] { Constants.tableData.GetPlayerByPosition(gameStateManager.Peek().currentPlayer).un }, new string[] { string.Empty }, string.Empty, false);
             }
         }
-        else if (where != CardActions.PUT_PIECE_TO_FINISH)
+        else if (actionType != CardActions.PUT_PIECE_TO_FINISH)
         {
             // An empty pile during play ends the round as a draw.
             if (gameStateManager.Peek().middle.Count == 0 && gameModel.state == GameModel.GameStatus.Playing)
@@ -1281,11 +1275,11 @@ public class BoardManager : MonoBehaviour
     {
         // Base penalty is 2, or 4 for a pairs (double) finish. It doubles again for an okey
         // finish. Example: pairs plus okey gives 8.
-        int temporaryScore = (withDouble ? 4 : 2);
+        int penalty = (withDouble ? 4 : 2);
         if (withOkey)
         {
             
-            temporaryScore *= 2;
+            penalty *= 2;
             AudioAssistant.Shot("FinishOK");
         }
         else
@@ -1302,27 +1296,27 @@ public class BoardManager : MonoBehaviour
             if (Constants.tableData.IsWithPartner) {
                 if (TableData.ConvertPositionToJoinType(gameStateManager.Peek().currentPlayer) == JoinType.SOUTH || TableData.ConvertPositionToJoinType(gameStateManager.Peek().currentPlayer) == JoinType.NORTH) {
                     multiplier = 1;
-                    Scoreboard.main.DecreaseScore(temporaryScore * multiplier, JoinType.EAST);
-                    Scoreboard.main.DecreaseScore(temporaryScore * multiplier, JoinType.WEST);
+                    Scoreboard.main.DecreaseScore(penalty * multiplier, JoinType.EAST);
+                    Scoreboard.main.DecreaseScore(penalty * multiplier, JoinType.WEST);
                 }
                 else {
                     multiplier = 1;
-                    Scoreboard.main.DecreaseScore(temporaryScore * multiplier, JoinType.NORTH);
-                    Scoreboard.main.DecreaseScore(temporaryScore * multiplier, JoinType.SOUTH);
+                    Scoreboard.main.DecreaseScore(penalty * multiplier, JoinType.NORTH);
+                    Scoreboard.main.DecreaseScore(penalty * multiplier, JoinType.SOUTH);
                 }
             }
             else
             {
                 JoinType jt = TableData.ConvertPositionToJoinType(gameStateManager.Peek().currentPlayer);
                 multiplier = 1;
-                for (int i = 3; i <= 6; i++)
+                for (int i = (int)JoinType.SOUTH; i <= (int)JoinType.WEST; i++)
                 {
                     if ((int)jt != i)
                     {
                         // In solo games, a loser who declared going double pays twice. Example: a
                         // base of 4 means 8 for that seat.
                         multiplier = hands[TableData.ConvertJoinTypeToPosition((JoinType)i)].getGoingDouble() ? 2 : 1;
-                        Scoreboard.main.DecreaseScore(temporaryScore * multiplier, (JoinType)i);
+                        Scoreboard.main.DecreaseScore(penalty * multiplier, (JoinType)i);
                     }
                 }
             }
@@ -1380,7 +1374,7 @@ public class BoardManager : MonoBehaviour
     string getWinnerNick()
     {
         string retVal = string.Empty;
-        for (int i = 3; i <= 6; i++)
+        for (int i = (int)JoinType.SOUTH; i <= (int)JoinType.WEST; i++)
         {
             // Every seat still above 0 is listed as a winner, with names separated by commas.
             if (Scoreboard.main.GetScore((JoinType)i) > 0)
@@ -1435,15 +1429,15 @@ public class BoardManager : MonoBehaviour
         try
         {
             if (gameModel == null || gameModel.state != GameModel.GameStatus.Playing) return;
-            int p = 0;
-            if (data != null && data.Length > 0 && int.TryParse(data[0], out p))
+            int elapsedMs = 0;
+            if (data != null && data.Length > 0 && int.TryParse(data[0], out elapsedMs))
             {
-                var t = timers[GetLocalIndex(gameStateManager.Peek().currentPlayer)];
-                t.StopTimer();
-                // p is the time in milliseconds since the turn started. The timer resumes with
-                // what is left of 40 seconds, and never goes below zero. Example: p = 12500 leaves
-                // 28.
-                t.StartTimer(Math.Max(0, 40 - (p / 1000)));
+                var timer = timers[GetLocalIndex(gameStateManager.Peek().currentPlayer)];
+                timer.StopTimer();
+                // elapsedMs is the time in milliseconds since the turn started. The timer resumes
+                // with what is left of 40 seconds, and never goes below zero. Example: elapsedMs =
+                // 12500 leaves 28.
+                timer.StartTimer(Math.Max(0, 40 - (elapsedMs / 1000)));
             }
         }
         catch (Exception ex)
@@ -1503,15 +1497,15 @@ public class BoardManager : MonoBehaviour
         gosterge.transform.position = gostergeSlot.transform.position;
         gosterge.targetPosition = gostergeSlot.transform.position;
 
-        int temp = gosterge.stone.value + 1;
-        if (temp == 14)
+        int okeyValue = gosterge.stone.value + 1;
+        if (okeyValue == 14)
         {
-            temp = 1;
+            okeyValue = 1;
         }
 
-        state.okey = new Stone(gosterge.stone.color, temp, Stone.StoneToInt(gosterge.stone.color, temp));
+        state.okey = new Stone(gosterge.stone.color, okeyValue, Stone.StoneToInt(gosterge.stone.color, okeyValue));
         int index = 0;
-        int[][] hands = new int[4][];
+        int[][] handCodes = new int[4][];
         int val = 0;
         // Each of the four hands arrives as a run of codes ended by -1. The two pile segments and
         // the four discard piles that follow use the same layout, so every loop must read exactly
@@ -1525,7 +1519,7 @@ public class BoardManager : MonoBehaviour
                 perHand.Add(val);
                 val = int.Parse(parsedVal[index++]);
             }
-            hands[i] = perHand.ToArray();
+            handCodes[i] = perHand.ToArray();
         }
 
         int order = 0;
@@ -1580,25 +1574,25 @@ public class BoardManager : MonoBehaviour
         {
             // Server discard-list order maps onto table positions here: list 0 goes to position 1,
             // and list 1 goes to position 0. Lists 2 and 3 keep their own positions.
-            int tempPos = 0;
+            int position = 0;
             if(i == 0)
             {
-                tempPos = 1;
+                position = 1;
             }
             else if(i == 1)
             {
-                tempPos = 0;
+                position = 0;
             }
             else if (i == 2)
             {
-                tempPos = 2;
+                position = 2;
             }
             else if (i == 3)
             {
-                tempPos = 3;
+                position = 3;
             }
 
-            int localIndex = GetLocalIndex(tempPos);
+            int localIndex = GetLocalIndex(position);
 
             if (collectedList[i].Length == 0)
             {
@@ -1611,7 +1605,7 @@ public class BoardManager : MonoBehaviour
                 if (collectedList[i].Length - 1 - j < 0) break;
                 int tempCodeByServer = collectedList[i][collectedList[i].Length - 1 - j];
                 Stone tempStone = state.GetStone(tempCodeByServer);
-                StoneObject stn = Instantiate(stonePrefab) as StoneObject;
+                StoneObject stn = Instantiate(stonePrefab);
                 stn.Initialize(tempStone);
                 stn.transform.SetParent(stoneArea.transform);
                 stn.transform.localPosition = Vector3.zero;
@@ -1661,19 +1655,19 @@ public class BoardManager : MonoBehaviour
         if (firstInfoRequired)
         {
             List<int> updatedSlotIndex = new List<int>();
-            for (int i = 0; i < hands[order].Length; i++)
+            for (int i = 0; i < handCodes[order].Length; i++)
             {
                 StoneObject stn = null;
                 // updatedSlotIndex stops two identical codes from both matching the same slot.
-                Slot s = slots.Take(24).FirstOrDefault(x => x.stone != null && x.stone.stone.codeByServer == hands[order][i] && !updatedSlotIndex.Contains(x.index));
+                Slot s = slots.Take(24).FirstOrDefault(x => x.stone != null && x.stone.stone.codeByServer == handCodes[order][i] && !updatedSlotIndex.Contains(x.index));
                 if(s != null)
                 {
 					stn = s.stone;
                 }
                 else
                 {
-                    Stone tempStone = state.GetStone(hands[order][i]);
-                    stn = Instantiate(stonePrefab) as StoneObject;
+                    Stone tempStone = state.GetStone(handCodes[order][i]);
+                    stn = Instantiate(stonePrefab);
                     stn.Initialize( tempStone);
                     stn.transform.SetParent(stoneArea.transform);
                     stn.transform.localScale = Vector3.one;
@@ -1694,7 +1688,7 @@ public class BoardManager : MonoBehaviour
                 }
             }
             //true ise ben vericem
-            if (Constants.playersPositionOnTable == state.currentPlayer && hands[order].Length == 15)
+            if (Constants.playersPositionOnTable == state.currentPlayer && handCodes[order].Length == 15)
             {
                 state.stoneTaken = true;
                 state.takenStone = slots.Take(24).Last(x => x.stone != null).stone.stone;
@@ -1707,7 +1701,7 @@ public class BoardManager : MonoBehaviour
         // If it is our turn and we already drew from the neighbour's discard (pullType 1), the
         // stone is handed back to the collection. This keeps the state consistent with an undrawn
         // turn.
-        if(gameStateManager.Peek().currentPlayer == Constants.playersPositionOnTable && !gameStateManager.Peek().CanGetStone() && gameStateManager.Peek().pullType == 1)
+        if(gameStateManager.Peek().currentPlayer == Constants.playersPositionOnTable && !gameStateManager.Peek().CanGetStone() && gameStateManager.Peek().pullType == CardActions.TAKEN_FROM_PLAYER)
         {
             gameStateManager.Peek().PutStoneBackToCollection();
         }
@@ -1728,16 +1722,16 @@ public class BoardManager : MonoBehaviour
         state.boardManager = this; 
         gameStateManager.Push(state);
         state.currentPlayer = TableData.ConvertJoinTypeToPosition( (JoinType)(int.Parse(messageData[1])));
-        int a = Constants.playersPositionOnTable;
+        int myBlock = Constants.playersPositionOnTable;
         // Positions 1, 2 and 3 are remapped to 3, 1 and 2 so that they match the order of the
         // blocks in the deal message.
-        if (a == 1) a = 3; else if (a == 2) a = 1; else if (a == 3) a = 2;
-        int b = state.currentPlayer; if (b == 1) b = 3; else if (b == 2) b = 1; else if (b == 3) b = 2;
+        if (myBlock == 1) myBlock = 3; else if (myBlock == 2) myBlock = 1; else if (myBlock == 3) myBlock = 2;
+        int starterBlock = state.currentPlayer; if (starterBlock == 1) starterBlock = 3; else if (starterBlock == 2) starterBlock = 1; else if (starterBlock == 3) starterBlock = 2;
         // Deal offset: each seat owns a 14-stone block starting after the first two fields, at 2 +
-        // a*14, where a is this seat's position remapped by the lines above. A seat that acts
-        // after the starting player starts one stone later, because the starting player's block
-        // holds 15. Example: a = 2 and b = 1 gives start = 31.
-        int start = 2 + a * 14; if (b < a) start++;
+        // myBlock*14, where myBlock is this seat's position remapped by the lines above. A seat
+        // that acts after the starting player starts one stone later, because the starting
+        // player's block holds 15. Example: myBlock = 2 and starterBlock = 1 gives start = 31.
+        int start = 2 + myBlock * 14; if (starterBlock < myBlock) start++;
         int end = start + 14;
         // The player who starts the round is dealt 15 stones. The 15th one is recorded as already
         // drawn, so that this player must discard first.
@@ -1749,15 +1743,15 @@ public class BoardManager : MonoBehaviour
 
         for (int i = start; i < end; i++)
         {
-            Stone t = state.GetStone(int.Parse(messageData[i]));
-            StoneObject stn = Instantiate(stonePrefab) as StoneObject;
-            stn.Initialize(t);
+            Stone stone = state.GetStone(int.Parse(messageData[i]));
+            StoneObject stn = Instantiate(stonePrefab);
+            stn.Initialize(stone);
             stn.transform.SetParent(stoneArea.transform);
             stn.transform.position = slots[i - start].transform.position;
             stn.transform.localScale = Vector3.one;
             slots[i - start].SetStoneObject( stn);
             stn.targetPosition = slots[i - start].transform.position;
-            Tools.Log("keycode:" + t.keyCode + "  color: " + t.color + "  value:" + t.value, true);
+            Tools.Log("keycode:" + stone.keyCode + "  color: " + stone.color + "  value:" + stone.value, true);
         }
 
 
@@ -1777,28 +1771,28 @@ public class BoardManager : MonoBehaviour
         }
         for (int i = 104; i < 108; i++)
         {
-            int temp = int.Parse(messageData[i]);
-            if (temp != 53 && !isGosterge)
+            int code = int.Parse(messageData[i]);
+            if (code != 53 && !isGosterge)
             {
 
                 isGosterge = true;
-                gosterge.Initialize(Stone.IntToStone(temp));
+                gosterge.Initialize(Stone.IntToStone(code));
                 gosterge.transform.SetParent(goGostergeParent);
                 gosterge.transform.SetAsFirstSibling();
                 gosterge.transform.position = gostergeSlot.transform.position;
                 gosterge.targetPosition = gostergeSlot.transform.position;
                 // The okey is one above the indicator in the same colour, and it wraps past 13.
                 // Example: an indicator of 13 gives an okey of 1.
-                int k = gosterge.stone.value + 1;
-                if (k == 14)
+                int okeyValue = gosterge.stone.value + 1;
+                if (okeyValue == 14)
                 {
-                    k = 1;
+                    okeyValue = 1;
                 }
-                state.okey = new Stone(gosterge.stone.color, k, Stone.StoneToInt(gosterge.stone.color, k));
+                state.okey = new Stone(gosterge.stone.color, okeyValue, Stone.StoneToInt(gosterge.stone.color, okeyValue));
             }
             else
             {
-                state.AddStoneToMiddle(temp);
+                state.AddStoneToMiddle(code);
             }
 
         }
@@ -2079,14 +2073,14 @@ public class BoardManager : MonoBehaviour
                         }
                         else if(k == renkler[i].Count - 1 && c >= 2)
                         {
-                            List<StoneObject> temp = new List<StoneObject>();
+                            List<StoneObject> per = new List<StoneObject>();
                             for(;c >= 0;c--)
                             {
-                                temp.Add(renkler[i][k]);
+                                per.Add(renkler[i][k]);
                                 renkler[i].RemoveAt(k);
                                 k--;
                             }
-                            perler.Add(temp);
+                            perler.Add(per);
                         }
                     }
                 }
@@ -2100,18 +2094,18 @@ public class BoardManager : MonoBehaviour
         {
             for (int j = 0; j < stones.Count; j++)
             {
-				int temp = stones [i].stone.GetKeyCode();
+				int codeI = stones [i].stone.GetKeyCode();
 
 				// Code 53 stones sort as the stone whose colour and value they have taken on.
 				if (stones [i].stone.keyCode == 53) {
-					temp = Stone.StoneToInt (stones [i].stone.color, stones [i].stone.value);
+					codeI = Stone.StoneToInt (stones [i].stone.color, stones [i].stone.value);
 				}
-				int temp2 = stones [j].stone.GetKeyCode();
+				int codeJ = stones [j].stone.GetKeyCode();
 				if (stones [j].stone.keyCode == 53) {
-					temp2 = Stone.StoneToInt (stones [j].stone.color, stones [j].stone.value);
+					codeJ = Stone.StoneToInt (stones [j].stone.color, stones [j].stone.value);
 				}
 
-				if (temp < temp2) {
+				if (codeI < codeJ) {
 					StoneObject ekstra = stones [i];
 					stones [i] = stones [j];
 					stones [j] = ekstra;
@@ -2348,7 +2342,6 @@ public class BoardManager : MonoBehaviour
         if (mousePressed || mouseDown)
         {
             pointerIndex = -1;
-            RaycastHit hit;
             PointerEventData ped = new PointerEventData(null);
             List<RaycastResult> results = new List<RaycastResult>();
             ped.position = Input.mousePosition;
@@ -2456,7 +2449,6 @@ public class BoardManager : MonoBehaviour
             if (gameStateManager.Peek().CanSendStone())
             {
                 StoneObject takenStone = null;
-                Stone t2 = gameStateManager.Peek().takenStone;
                 Slot takenSlot = null;
 
                 takenSlot = slots.First(x => x.stone != null && x.stone.stone != null && x.stone.stone.instanceId == gameStateManager.Peek().takenStone.instanceId);
@@ -2495,7 +2487,7 @@ public class BoardManager : MonoBehaviour
                 }
                 fakeStone.transform.position = emptySlotAsTarget;
 
-                StoneObject stn = Instantiate(stonePrefab) as StoneObject;
+                StoneObject stn = Instantiate(stonePrefab);
                 stn.Initialize(gameStateManager.Peek().GetStoneFromMiddle());
 				stn.transform.SetParent(stoneArea.transform);
                 stn.transform.SetAsLastSibling();
@@ -2583,7 +2575,7 @@ public class BoardManager : MonoBehaviour
                     }
                     if (lastNullSlot < 999)
                     {
-                        StoneObject temp = holdedSlot.stone;
+                        StoneObject heldStone = holdedSlot.stone;
                         if (lastNullSlot > pointerIndex)
                         {
                             for (int i = lastNullSlot; i > pointerIndex; i--)
@@ -2601,8 +2593,8 @@ public class BoardManager : MonoBehaviour
                             }
                         }
 
-                        slots[pointerIndex].SetStoneObject(temp);
-                        if (holdedSlot.stone == temp)
+                        slots[pointerIndex].SetStoneObject(heldStone);
+                        if (holdedSlot.stone == heldStone)
                         {
                             holdedSlot.SetStoneObject(null);
                         }
@@ -2631,7 +2623,7 @@ public class BoardManager : MonoBehaviour
             Tools.Log("Show gosterge",true);
             try
             {
-                SocketController.getInstance().SendMessageToServer(27, Constants.tableData.tableId + ";" + 4 + "=" + (int)TableData.ConvertPositionToJoinType(gameStateManager.Peek().currentPlayer));
+                SocketController.getInstance().SendMessageToServer(Cmd.SEND_USER_ACTION, Constants.tableData.tableId + ";" + GameModel.GOSTERGE + "=" + (int)TableData.ConvertPositionToJoinType(gameStateManager.Peek().currentPlayer));
                 validSlot = holdedSlot.index;
             }
             catch (Exception)
@@ -2675,7 +2667,7 @@ public class BoardManager : MonoBehaviour
             // slot 24.
             if (validSlot != holdedSlot.index)
             {
-                StoneObject stoneOfMiddle = Instantiate(stonePrefab) as StoneObject;
+                StoneObject stoneOfMiddle = Instantiate(stonePrefab);
                 stoneOfMiddle.Initialize(gameStateManager.Peek().GetStoneFromMiddle());
 				if (stoneOfMiddle.stone.keyCode == 53)
 				{

@@ -4,7 +4,7 @@ using System;
 public class GameModel
 {
 	/// <summary>
-	/// Four is used as a fixed value here and in the four-seat turn and score logic elsewhere.
+	/// The user action code for showing the indicator.
 	/// </summary>
 	public const int GOSTERGE = 4;
 
