@@ -122,8 +122,7 @@ public class TableListPositionControl : MonoBehaviour {
     {
         if (Constants.tablesInRoom == null)
             return;
-        List<int> tableIds = Constants.tablesInRoom.GetKeys();
-        ShowTables(tableIds);
+        ShowTables(Constants.tablesInRoom.GetKeys());
     }
 
     void HandleTableIsCreated(int tableId)
@@ -148,7 +147,6 @@ public class TableListPositionControl : MonoBehaviour {
 
             // A placeholder is reused first so the list length stays the same and no slot needs to
             // be rebound.
-            int fakeTableIndex = -1;
             for (int i = 0; i < ListBank.Instance.contents.Count; i++)
             {
                 if (ListBank.Instance.contents[i].isFakeTable)
@@ -255,17 +253,17 @@ public class TableListPositionControl : MonoBehaviour {
                             // index 4.
                             if (safeIndexToTransferContent < 0) safeIndexToTransferContent = ListBank.Instance.contents.Count + safeIndexToTransferContent;
 
-                            ItemTableContent listAStore = ListBank.Instance.contents[index];
-                            ItemTableContent listBStore = ListBank.Instance.contents[safeIndexToTransferContent];
-                            ListBank.Instance.contents[index] = listBStore;
-                            ListBank.Instance.contents[safeIndexToTransferContent] = listAStore;
+                            ItemTableContent removedContent = ListBank.Instance.contents[index];
+                            ItemTableContent movedContent = ListBank.Instance.contents[safeIndexToTransferContent];
+                            ListBank.Instance.contents[index] = movedContent;
+                            ListBank.Instance.contents[safeIndexToTransferContent] = removedContent;
                             ListBank.Instance.contents.RemoveAt(safeIndexToTransferContent);
 
                             // With the pointer at 0 the last entry goes, so nothing before the
                             // pointer shifts and it stays; otherwise it moves back one.
                             if (containerPointer != 0)
                                 containerPointer--;
-                            tableItem.UpdateContent(listBStore);
+                            tableItem.UpdateContent(movedContent);
                             return;
                         }
 
@@ -462,12 +460,12 @@ public class TableListPositionControl : MonoBehaviour {
             
             // Sorted in descending id order, so placeholders (-1) come last; ids not found in
             // tablesInRoom are skipped.
-            List<int> mockIds = idsToShow.OrderByDescending(x => x).ToList();
+            List<int> sortedIds = idsToShow.OrderByDescending(x => x).ToList();
             
-            for (int i = 0; i < mockIds.Count; i++)
+            for (int i = 0; i < sortedIds.Count; i++)
             {
                 TableData td = null;
-                if (mockIds[i] == -1)
+                if (sortedIds[i] == -1)
                 {
                     td = new TableData();
                     td.tableId = -1;
@@ -477,7 +475,7 @@ public class TableListPositionControl : MonoBehaviour {
                     continue;
                 }
                 
-                if (Constants.tablesInRoom.TryGet(mockIds[i], out td))
+                if (Constants.tablesInRoom.TryGet(sortedIds[i], out td))
                 {
                     ListBank.Instance.contents.Add(new ItemTableContent(i, td));
                 }
@@ -487,9 +485,9 @@ public class TableListPositionControl : MonoBehaviour {
             // order 1, the middle slot.
             if(ListBank.Instance.contents.Count == 3)
             {
-                ItemTableContent listAStore = ListBank.Instance.contents[1];
+                ItemTableContent secondContent = ListBank.Instance.contents[1];
                 ListBank.Instance.contents[1] = ListBank.Instance.contents[0];
-                ListBank.Instance.contents[0] = listAStore;
+                ListBank.Instance.contents[0] = secondContent;
             }
             
             for (int i = 0; i < listBoxes.Length; i++)
@@ -558,21 +556,21 @@ public class TableListPositionControl : MonoBehaviour {
 
     int GetContentIndex(int id)
     {
-        int temp = 0;
+        int index = 0;
         if (id == 3)
-            temp = 0;
+            index = 0;
         else if (id < 3)
-            temp = ListBank.Instance.getListLength() - (3 - id);
+            index = ListBank.Instance.getListLength() - (3 - id);
         else
-            temp = id - 3;
+            index = id - 3;
 
-        while (temp < 0)
+        while (index < 0)
         {
-            temp += ListBank.Instance.getListLength();
+            index += ListBank.Instance.getListLength();
         }
-        temp %= ListBank.Instance.getListLength();
-        temp -= 1;
-        return temp;
+        index %= ListBank.Instance.getListLength();
+        index -= 1;
+        return index;
 
     }
 
@@ -761,21 +759,21 @@ public class TableListPositionControl : MonoBehaviour {
     Vector3 slidingDistanceLeft_L;
     void setSlidingEffect()
     {
-        Vector3 dWP = deltaInputWorldPos / transform.parent.localScale.x;
+        Vector3 snapDistance = deltaInputWorldPos / transform.parent.localScale.x;
 
 
         if (alignToCenter)
         {
-            ListBoxItem nnb = FindMinumumCloseItemToCenter();
+            ListBoxItem centerItem = FindMinumumCloseItemToCenter();
             // The snap distance in this mode is the angle from the slot nearest 180 degrees to 180
             // itself.
-            float alpha = 180 - nnb.currentAngle;
-            dWP = new Vector3(alpha, 0, 0);
+            float alpha = 180 - centerItem.currentAngle;
+            snapDistance = new Vector3(alpha, 0, 0);
         }
 
         foreach (var item in listBoxes)
         {
-            item.setSlidingDistance(dWP);
+            item.setSlidingDistance(snapDistance);
         }
     }
     /// <summary>
@@ -784,27 +782,27 @@ public class TableListPositionControl : MonoBehaviour {
     /// </summary>
     ListBoxItem FindMinumumCloseItemToCenter()
     {
-        ListBoxItem lbf = null;
+        ListBoxItem closest = null;
 
         foreach (var item in listBoxes)
         {
-            if (lbf == null)
+            if (closest == null)
             {
-                lbf = item;
+                closest = item;
             }
             else
             {
                 float dif = Mathf.Abs(item.CurrentAngle) - 180;
 
 
-                if (Mathf.Abs(dif) < Mathf.Abs(lbf.CurrentAngle - 180))
+                if (Mathf.Abs(dif) < Mathf.Abs(closest.CurrentAngle - 180))
                 {
-                    lbf = item;
+                    closest = item;
                 }
             }
         }
 
-        return lbf;
+        return closest;
 
 
     }
