@@ -78,10 +78,10 @@ public class Login : MenuPanel
 		// The response may arrive wrapped as test(...); stripping the wrapper leaves plain JSON
 		// for Json.NET. For example, test({"status":"1"}); becomes {"status":"1"}. A reply that is
 		// not JSON (an error page) counts as one without a status.
-		string temp = data.Replace("test(",string.Empty).Replace(");",string.Empty);
+		string json = data.Replace("test(",string.Empty).Replace(");",string.Empty);
 		LoginData loginData = new LoginData();
 		try {
-			loginData = Newtonsoft.Json.JsonConvert.DeserializeObject<LoginData>(temp);
+			loginData = Newtonsoft.Json.JsonConvert.DeserializeObject<LoginData>(json);
 		} catch(JsonException) {
 		}
 		Constants.loginData = loginData.login_state;
@@ -165,7 +165,7 @@ public class Login : MenuPanel
     
     void Start()
     {
-		txtVersion.text = "V " + 1.421f.ToString();
+		txtVersion.text = "V " + GameManager.Version.ToString();
 
         TouchScreenKeyboard.hideInput = true;
 

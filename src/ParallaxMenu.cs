@@ -92,10 +92,10 @@ public class ParallaxMenu : MonoBehaviour {
 		}
 	}
 
-	void SetOrder(Transform obj){
+	void SetOrder(Transform item){
 		float dist = radius * 2 / itemCount;
 		// Depth is mapped to a sibling index so that nearer items draw on top of farther ones.
-		obj.SetSiblingIndex((int)((obj.position.z + radius) /dist));
+		item.SetSiblingIndex((int)((item.position.z + radius) /dist));
 	}
 
 

@@ -282,8 +282,8 @@ public class ProfilePopup : Popup {
 					return;
 				}
 
-				string updateMavisurname = string.Format("http://game.example/mobileClient/profileAPI.php?command=updateSuperNick&new_supernick={0}&loginState={1}", newNick, Constants.loginData);
-                HTTPController.instance.StartCoroutine(HTTPController.instance.MakeHTTPGET(updateMavisurname, OnSuperNickEditResult, true));
+				string path = string.Format("http://game.example/mobileClient/profileAPI.php?command=updateSuperNick&new_supernick={0}&loginState={1}", newNick, Constants.loginData);
+                HTTPController.instance.StartCoroutine(HTTPController.instance.MakeHTTPGET(path, OnSuperNickEditResult, true));
 			}
 		}
 	}
@@ -347,7 +347,7 @@ public class ProfilePopup : Popup {
 				int i = 0;
 
 				foreach (var item in myPacketList) {
-					GameObject go = Instantiate (packetListItem) as GameObject;
+					GameObject go = Instantiate (packetListItem);
 					go.transform.SetParent (packetScroolListContent.transform);
 					go.gameObject.SetActive (true);
 					go.transform.localScale = Vector3.one;
@@ -431,7 +431,7 @@ public class ProfilePopup : Popup {
 			float rowHeight = 40f;
 
 			for (int i = 0; i < Constants.initialData.privateRoomList.Count; i++) {
-				GameObject goPRoom = Instantiate (PrivateListItem) as GameObject;
+				GameObject goPRoom = Instantiate (PrivateListItem);
 				goPRoom.transform.SetParent (PrivateRoomListContent.transform);
 				goPRoom.gameObject.SetActive (true);
 				goPRoom.transform.localScale = Vector3.one;
