@@ -87,8 +87,7 @@ public class ChatPanel : MonoBehaviour {
 					isBlue = true;
 				}
 			}
-			Profile profile = Constants.profile;
-			int swearFilterType = profile.getSwearFilterType ();
+			int swearFilterType = Constants.profile.getSwearFilterType ();
 
 			tmpStr = msg;
 			// Type 1 masks matches. Type 2 hides the whole message once anything was masked. Any
@@ -110,7 +109,7 @@ public class ChatPanel : MonoBehaviour {
 	public static void appendAutomatedText(string _text, int _chatType)
 	{
 		string tmpStr = _text;
-		string progressId = string.Empty;
+		string senderId = string.Empty;
 		string recipientId = string.Empty;
 		Profile player;
 		// Expects "sender, recipient'..." with a comma. For "ab, cde'ye özel mesaj gönderdi..."
@@ -118,13 +117,13 @@ public class ChatPanel : MonoBehaviour {
 		// "cde". Math.Max returns an empty recipient when no apostrophe follows the comma.
 		if (tmpStr.IndexOf ("özel mesaj gönderdi...") > -1) {
 			int commaPlace = tmpStr.IndexOf (",");
-			progressId = tmpStr.Substring (0, commaPlace);
+			senderId = tmpStr.Substring (0, commaPlace);
 			recipientId = tmpStr.Substring (commaPlace + 2, Math.Max (0, tmpStr.IndexOf ("'") - (commaPlace + 2)));
-			player = Constants.GetProfileByUsername (progressId);
-			progressId = (!(player != null)) ? progressId : player.GetNick ();
+			player = Constants.GetProfileByUsername (senderId);
+			senderId = (!(player != null)) ? senderId : player.GetNick ();
 			player = Constants.GetProfileByUsername (recipientId);
 			recipientId = (!(player != null)) ? recipientId : player.GetNick ();
-			tmpStr = progressId + ", " + recipientId + " kullanıcısına özel mesaj gönderdi...";
+			tmpStr = senderId + ", " + recipientId + " kullanıcısına özel mesaj gönderdi...";
 		}
 		writeMessage ("<b>**" + tmpStr + "</b>", "default", false, string.Empty, string.Empty, _chatType);
 	}
@@ -212,9 +211,7 @@ public class ChatPanel : MonoBehaviour {
 		string[] words = modifyStr.Split(Convert.ToChar(" "));
 		int wordCount = words.Length - cnt;
 
-		string[] bleepResult = new string [3]{modifyStr,cnt.ToString(), wordCount.ToString()};
-
-		return bleepResult;
+		return new string [3]{modifyStr,cnt.ToString(), wordCount.ToString()};
 	}
 
 	/// <summary>
@@ -228,9 +225,9 @@ public class ChatPanel : MonoBehaviour {
 		char prevLetter = '_';
 		string newMessage = string.Empty;
 
-		for (int a = 0; a < message.Length; a++)
+		for (int i = 0; i < message.Length; i++)
 		{
-			char letter = message[a];
+			char letter = message[i];
 
 			if ((letter == prevLetter) && (counter <= 5))
 			{
@@ -291,7 +288,7 @@ public class ChatPanel : MonoBehaviour {
 	private static string filterInput(string str) {
 		string returnStr = string.Empty;
 		try {
-			string modifyStr = (string)str;
+			string modifyStr = str;
 			modifyStr = reReplace (modifyStr, "****");
 			modifyStr = modifyStr.Replace (":~", ";");
 			modifyStr = modifyStr.Replace ("þ", "ş");

@@ -64,9 +64,7 @@ public class PrivateChat
             sql += " LIMIT " + limit;
         }
 
-        List<PrivateChat> chat = GameManager.Instance.dbManager.Query<PrivateChat>(sql, args.ToArray());
-
-        return chat;
+        return GameManager.Instance.dbManager.Query<PrivateChat>(sql, args.ToArray());
     }
 
     public static List<PrivateChat> LoadConversationMessages(string myAccount, string otherAccount = "", int limit = 0)
@@ -89,9 +87,7 @@ public class PrivateChat
             sql += " LIMIT " + limit;
         }
 
-        List<PrivateChat> chat = GameManager.Instance.dbManager.Query<PrivateChat>(sql, args.ToArray());
-
-        return chat;
+        return GameManager.Instance.dbManager.Query<PrivateChat>(sql, args.ToArray());
     }
 
     public static int GetUnreadMessageCount(string myAccount, string otherAccount = "")

@@ -47,9 +47,9 @@ public class UIInvite : MonoBehaviour
 
 	public void OnInviteClicked ()
 	{
-		int maxPlayer = Constants.tableData.GetPlayerCountOnBoard();
+		int playerCount = Constants.tableData.GetPlayerCountOnBoard();
 		// Invites are offered only while fewer than four players are on the board.
-		if (maxPlayer < 4) {
+		if (playerCount < 4) {
 			goInvite.SetActive(true);
 			InvitePlayerPopup(Constants.tableData.tableId, Constants.profiles.GetKeys());
 		} else {
