@@ -169,8 +169,8 @@ public class ProfileQuery
     {
         un = (string)obj["nick"];
         superNick = (string)obj["supernick"];
-        string _s = (string)obj["use_supernick"];
-        useSuperNick = _s.Equals("1");
+        string useSuperNickText = (string)obj["use_supernick"];
+        useSuperNick = useSuperNickText.Equals("1");
         score = int.Parse((string)obj["score"]);
         ip = (string)obj["ip"];
         port = (string)obj["port"];

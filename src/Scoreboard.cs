@@ -40,7 +40,7 @@ public class Scoreboard : MonoBehaviour {
 		}
 	
 		scores[jType] = score;
-		if(scoreTexts != null)scoreTexts[(int)jType - 3].text = scoreToWrite;
+		if(scoreTexts != null)scoreTexts[(int)jType - (int)JoinType.SOUTH].text = scoreToWrite;
 	}
 
 	private void SetName(string userName, JoinType jType){
@@ -69,7 +69,7 @@ public class Scoreboard : MonoBehaviour {
 
 	public void decreaseAll(JoinType who, bool isPartner){
 		// Values 3 to 6 are assumed to be the four seat values of JoinType.
-		for(int i = 3; i <= 6; i++){
+		for(int i = (int)JoinType.SOUTH; i <= (int)JoinType.WEST; i++){
 			if((int)who != i){
 
 				//We must check here whether the player is opholding's partner or not

@@ -44,7 +44,7 @@ public class SocketConnection
     {
     }
 
-    int test = 0;
+    int sendCounter = 0;
     public static SocketConnection createConnection(string host, int port, bool isDNS = false)
     {
         return new SocketConnection { isDNS = isDNS, host = host, port = port };
@@ -123,10 +123,10 @@ public class SocketConnection
 
     public void Send(string data)
     {
-        Tools.Log(test + "Sent >>" + data, true);
-        test++;
-        if (test > 3)
-            test = 0;
+        Tools.Log(sendCounter + "Sent >>" + data, true);
+        sendCounter++;
+        if (sendCounter > 3)
+            sendCounter = 0;
 
         byte[] byteData = Cryptor.Encrypt(data, "ENCRYPTION_KEY_PLACEHOLDER");
         byte[] delimiter = new byte[] { 0xC, 0xA, 0x9, 0x8, 0xB };
@@ -316,13 +316,13 @@ public class SocketConnection
         int delimiterIndex = 0;
         int startIndex = 0;
 
-        string ss = string.Empty;
+        string bytesText = string.Empty;
 
         for (int i = 0; i < source.Length; i++)
         {
-            ss += source[i] + ",";
+            bytesText += source[i] + ",";
 
-            if ((int)source[i] == (int)delimiter[delimiterIndex])
+            if (source[i] == delimiter[delimiterIndex])
             {
                 delimiterIndex += 1;
 
@@ -354,7 +354,7 @@ public class SocketConnection
                     if (data.Length > 0)
                         Parts.Add(data);
                 }
-                else if ((int)source[i] == (int)delimiter[0])
+                else if (source[i] == delimiter[0])
                     delimiterIndex += 1;
             }
         }
