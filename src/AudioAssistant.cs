@@ -23,7 +23,7 @@ public class AudioAssistant : MonoBehaviour {
 
 	private string currentTrack;
 
-	private static Dictionary<string, AudioClip> data = new Dictionary<string, AudioClip>();
+	private static Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
 	public static bool muteEffect = false;
 
 	private float musicVolume = 0.34f;
@@ -34,15 +34,15 @@ public class AudioAssistant : MonoBehaviour {
 		AudioSource[] sources = GetComponents<AudioSource>();
 		sfx = sources[0];
 
-		data.Clear();
-		data.Add("DropSound", audioDrop);
-		data.Add("Gosterge", audioGosterge);
-		data.Add("Deskbell", audioDeskbell);
-		data.Add("TurnSound", audioTurnSound);
-		data.Add("ElBitiris", audioHandOver);
-		data.Add("FinishOK", audioFinishOK);
-		data.Add("NewBoardSound", audioNewBoard);
-		data.Add("SitBoardSound", audioSitBoard);
+		clips.Clear();
+		clips.Add("DropSound", audioDrop);
+		clips.Add("Gosterge", audioGosterge);
+		clips.Add("Deskbell", audioDeskbell);
+		clips.Add("TurnSound", audioTurnSound);
+		clips.Add("ElBitiris", audioHandOver);
+		clips.Add("FinishOK", audioFinishOK);
+		clips.Add("NewBoardSound", audioNewBoard);
+		clips.Add("SitBoardSound", audioSitBoard);
 
 		muteEffect = (PlayerPrefs.GetInt("MuteEffect") == 1);
 	}
@@ -88,10 +88,10 @@ public class AudioAssistant : MonoBehaviour {
 	}
 
 	public static void Shot(string clip) {
-		if (!muteEffect && data.ContainsKey(clip)) {
-			if(data[clip] == null)
+		if (!muteEffect && clips.ContainsKey(clip)) {
+			if(clips[clip] == null)
 				return;
-			main.sfx.PlayOneShot(data[clip]);
+			main.sfx.PlayOneShot(clips[clip]);
 		}
 	}
 

@@ -37,7 +37,7 @@ public class FirstRoundController : MonoBehaviour
     {
 
         GameObject splashScreen = (GameObject)Resources.Load("Prefabs/FirstRoundSplash", typeof(GameObject));
-        goObjSplash = (GameObject)GameObject.Instantiate(splashScreen);
+        goObjSplash = GameObject.Instantiate(splashScreen);
         goObjSplash.transform.SetParent(transform);
        
         HTTPController.instance.GuestLogin((data) =>
@@ -55,8 +55,7 @@ public class FirstRoundController : MonoBehaviour
             }
             var jObj = SimpleJSON.JSON.Parse(data);
             
-            var tempCValue = jObj["cvalue"];
-            Constants.loginData = (string)tempCValue;
+            Constants.loginData = (string)jObj["cvalue"];
             Constants.username = "Misafir";
             Constants.loginState = LoginState.GUEST;
 
@@ -82,15 +81,14 @@ public class FirstRoundController : MonoBehaviour
         goObjSplash.SetActive(true);
         if (!GameManager.Instance.IsPlayerInRoom() || Constants.lastConnectedRoom == null)
         {
-            var found = false;
             Constants.lastConnectedRoom = null;
             Room selRoom = null;
             var zenvonoRooms = Constants.initialData.rooms.Where(r => r.roomtype == "normal").ToList();
             // Rooms are tried from busiest down, taking the first under 60 players; if every room
             // is at 60 or more, one is picked at random. This throws if there are no "normal"
             // rooms.
-            var res = zenvonoRooms.OrderByDescending(x => int.Parse(x.playercount));
-            foreach (var room in res)
+            var roomsBusiestFirst = zenvonoRooms.OrderByDescending(x => int.Parse(x.playercount));
+            foreach (var room in roomsBusiestFirst)
             {
                 if (int.Parse(room.playercount) < 60)
                 {
@@ -122,7 +120,7 @@ public class FirstRoundController : MonoBehaviour
             if(checkTime + 10f < Time.time)
             {
                 WWWForm reportForm = new WWWForm();
-                reportForm.AddField("version", 1.421f.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                reportForm.AddField("version", GameManager.Version.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 reportForm.AddField("un", "Oyun ici sorun !!!");
                 reportForm.AddField("sikayetBasligi", "Servera ulasilamiyor.");
                 reportForm.AddField("sikayet", Constants.lastConnectedRoom.ip + "    " + Constants.lastConnectedRoom.port + "     " + Constants.lastConnectedRoom.roomname);

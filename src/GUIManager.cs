@@ -90,7 +90,7 @@ public class GUIManager : MonoBehaviour {
 	public void ShowInstantMessage(Transform parent, string message, string title, System.Action cbOk, string textOkBtn = "Tamam", System.Action cbCancel = null, string textCancalBtn = "iptal")
 	{
 		GameObject messageBox = (GameObject)Resources.Load("Prefabs/Dialog", typeof(GameObject));
-		GameObject go = (GameObject)Instantiate(messageBox);
+		GameObject go = Instantiate(messageBox);
 		go.transform.SetParent(parent, false);
 
 		// Each wrapped callback runs the caller's action first and then destroys this dialog copy,
@@ -150,8 +150,8 @@ public class GUIManager : MonoBehaviour {
         // Only one tooltip at a time; a new one is skipped while any is still counted as live.
         if (ToolTipBoxDeactivator.count > 0) return;
 
-        GameObject pg = (GameObject)Resources.Load("Prefabs/goToolTip", typeof(GameObject));
-        GameObject go = (GameObject)Instantiate(pg);
+        GameObject prefab = (GameObject)Resources.Load("Prefabs/goToolTip", typeof(GameObject));
+        GameObject go = Instantiate(prefab);
         go.transform.SetParent(parent, false);
     }
 
@@ -159,8 +159,8 @@ public class GUIManager : MonoBehaviour {
     {
         if (ToolTipBoxDeactivator.count > 0) return;
 
-        GameObject pg = (GameObject)Resources.Load("Prefabs/goToolTipContact", typeof(GameObject));
-        GameObject go = (GameObject)Instantiate(pg);
+        GameObject prefab = (GameObject)Resources.Load("Prefabs/goToolTipContact", typeof(GameObject));
+        GameObject go = Instantiate(prefab);
         go.transform.SetParent(parent, false);
     }
 
@@ -173,8 +173,8 @@ public class GUIManager : MonoBehaviour {
             return;
         }
 
-        GameObject pg = (GameObject)Resources.Load("Prefabs/Preloader", typeof(GameObject));
-        activePreloader = (GameObject)Instantiate(pg);
+        GameObject prefab = (GameObject)Resources.Load("Prefabs/Preloader", typeof(GameObject));
+        activePreloader = Instantiate(prefab);
 
         // Kept across scene loads so the overlay stays up during a scene change until
         // HidePreloader is called.

@@ -24,7 +24,7 @@ public class UICreateBoard : Popup
 	/// This is 1-based (1 to 3), while the board type slider runs from 0 to 2. initToggles
 	/// subtracts 1 and the slide handlers add 1.
 	/// </summary>
-	public static int typeIndex = 1;
+	public static int typeIndex = (int)TableData.TableType.PUBLIC;
 
 	public static int gostergeIndex;
 
@@ -62,13 +62,12 @@ public class UICreateBoard : Popup
 			boardTypeToolTip.transform.localPosition.y);
 		var tooltip = boardTypeToolTip.GetComponentInChildren<Text> ();
 
-		var val = slide.value;
-		switch (System.Convert.ToInt16 (val)) {
+		switch (System.Convert.ToInt16 (slide.value)) {
 		// The slider step is one lower than the stored index. For example, step 2 stores typeIndex
 		// 3.
-		case 0: tooltip.text = "GİZLİLİK: AÇIK"; typeIndex = 1; break;
-		case 1: tooltip.text = "GİZLİLİK: ÖZEL"; typeIndex = 2; break;
-		case 2: tooltip.text = "GİZLİLİK: KORUMALI"; typeIndex = 3; break;
+		case 0: tooltip.text = "GİZLİLİK: AÇIK"; typeIndex = (int)TableData.TableType.PUBLIC; break;
+		case 1: tooltip.text = "GİZLİLİK: ÖZEL"; typeIndex = (int)TableData.TableType.PRIVATE; break;
+		case 2: tooltip.text = "GİZLİLİK: KORUMALI"; typeIndex = (int)TableData.TableType.PROTECTED; break;
 		}
 	}
 
@@ -83,11 +82,10 @@ public class UICreateBoard : Popup
 			sliderBoardType.value = 2;
 		}
 
-		var val = sliderBoardType.value;
-		switch (System.Convert.ToInt16(val)) {
-		case 0: boardTypeToolTip.GetComponentInChildren<Text>().text = "GİZLİLİK: AÇIK"; typeIndex = 1; break;
-		case 1: boardTypeToolTip.GetComponentInChildren<Text>().text = "GİZLİLİK: ÖZEL"; typeIndex = 2; break;
-		case 2: boardTypeToolTip.GetComponentInChildren<Text>().text = "GİZLİLİK: KORUMALI"; typeIndex = 3; break;
+		switch (System.Convert.ToInt16(sliderBoardType.value)) {
+		case 0: boardTypeToolTip.GetComponentInChildren<Text>().text = "GİZLİLİK: AÇIK"; typeIndex = (int)TableData.TableType.PUBLIC; break;
+		case 1: boardTypeToolTip.GetComponentInChildren<Text>().text = "GİZLİLİK: ÖZEL"; typeIndex = (int)TableData.TableType.PRIVATE; break;
+		case 2: boardTypeToolTip.GetComponentInChildren<Text>().text = "GİZLİLİK: KORUMALI"; typeIndex = (int)TableData.TableType.PROTECTED; break;
 		}
 	}
 
@@ -102,7 +100,7 @@ public class UICreateBoard : Popup
 		// opens the popup with the toggle off.
 		gostergeIndex = PlayerPrefs.GetInt("MK_GostergeIndex", 1);
 		HandCountIndex = PlayerPrefs.GetInt("MK_HandCountIndex", 2);
-		typeIndex = PlayerPrefs.GetInt("MK_TypeIndex", 1);
+		typeIndex = PlayerPrefs.GetInt("MK_TypeIndex", (int)TableData.TableType.PUBLIC);
 
 		tglPartner.isOn = partnerIndex == 1;
 		tglPartner.onValueChanged.AddListener(delegate(bool on) {
@@ -228,8 +226,8 @@ public class UICreateBoard : Popup
 		} else {
 			optionsIndexes = new int[4];
 			optionsIndexes [0] = HandCountIndex;
-			// On the first round the type is forced to 2, whatever the slider shows.
-			optionsIndexes [1] = Constants.isFirstRound ? 2 : UICreateBoard.typeIndex;
+			// On the first round the table is forced to private, whatever the slider shows.
+			optionsIndexes [1] = Constants.isFirstRound ? (int)TableData.TableType.PRIVATE : UICreateBoard.typeIndex;
 			optionsIndexes [2] = UICreateBoard.gostergeIndex;
 			optionsIndexes [3] = UICreateBoard.partnerIndex;
 			
@@ -242,7 +240,7 @@ public class UICreateBoard : Popup
 	static public int[] GetDefaultOptions (){
 		optionsIndexes = new int[4];
 		optionsIndexes [0] = 0;
-		optionsIndexes [1] = 1;
+		optionsIndexes [1] = (int)TableData.TableType.PUBLIC;
 		optionsIndexes [2] = 0;
 		optionsIndexes [3] = 0;
 		return optionsIndexes;
