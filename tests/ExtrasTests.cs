@@ -18,6 +18,9 @@ public class ExtrasTests
     {
         using var play = new Play(firstStart: true);
         play.Server.Rooms.DelayScale = 0.1;
+        // Game time keeps to real time here: the first round gives up after ten game seconds
+        // without a table, which a cold start of the process could pass at full speed.
+        EngineHost.RealSleepPerFrameMs = 50;
         play.WaitUntil(() => play.Scene == "Game" && Constants.tableData != null);
         Assert.True(Constants.profile.isGuest());
 
